@@ -1,0 +1,31 @@
+// The start: plays Unity's part. It registers the scenes' builders and the prefabs, and loads the first scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example
+{
+    public static class Boot
+    {
+        /// <summary>The scenes by name, each built in code as Unity would load it.</summary>
+        public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+
+        public const string FirstScene = "LevelMap";
+
+        /// <summary>Clears the world, points saved progress at dataDir, registers the scenes and prefabs, and loads the first scene if there is one.</summary>
+        public static void Start(string dataDir, int seed = 1)
+        {
+            EngineHost.Clear();
+            Application.persistentDataPath = dataDir;
+            UnityEngine.Random.InitState(seed);
+            foreach (var scene in Scenes)
+            {
+                EngineHost.RegisterScene(scene.Key, scene.Value);
+            }
+            if (Scenes.ContainsKey(FirstScene))
+            {
+                EngineHost.LoadScene(FirstScene);
+            }
+        }
+    }
+}
