@@ -11,14 +11,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
 
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-
-        public bool CompareTag(string t)
-        {
-            return gameObject.CompareTag(t);
-        }
 
         public Component GetComponent(Type type)
         {

@@ -57,11 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t)
-        {
-            return tag == t;
-        }
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value)

@@ -60,11 +60,6 @@ namespace UnityEngine
             s_nextMouseDown = s_nextMouseUp = s_mouseDown = s_mouseUp = s_mouseHeld = false;
         }
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_down.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return s_up.Contains(key);
