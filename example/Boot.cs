@@ -12,12 +12,13 @@ namespace Example
 
         public const string FirstScene = "LevelMap";
 
-        /// <summary>Clears the world, points saved progress at dataDir, registers the scenes and prefabs, and loads the first scene if there is one.</summary>
+        /// <summary>Clears the world, points saved progress at dataDir, registers the audio, the scenes and prefabs, and loads the first scene if there is one.</summary>
         public static void Start(string dataDir, int seed = 1)
         {
             EngineHost.Clear();
             Application.persistentDataPath = dataDir;
             UnityEngine.Random.InitState(seed);
+            Audio.Register();
             foreach (var scene in Scenes)
             {
                 EngineHost.RegisterScene(scene.Key, scene.Value);
