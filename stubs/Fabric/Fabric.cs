@@ -149,7 +149,7 @@ namespace Fabric
             PostedEvents.Add(new PostedEvent { Name = eventName, Action = eventAction, Parameter = parameter, Parent = parentGameObject });
             foreach (var c in new List<Component>(FabricManager.s_components.Values))
             {
-                if (c.EventName != eventName)
+                if (eventName == null || c.EventName != eventName)
                 {
                     continue;
                 }
