@@ -1,6 +1,5 @@
 using UnityEngine;
 using SolneDex.Bubble;
-using SolneDex.Bubble.UI;
 using SolneDex.Bubble.DB;
 using SoldevoPackage;
 

@@ -5,7 +5,6 @@ namespace SolneDex.Advertisement
     using UnityEngine;
     using Random = UnityEngine.Random;
     using System.Linq;
-    using SolneDex.GameReal;
 
     public class MediationAdAdapter
     {

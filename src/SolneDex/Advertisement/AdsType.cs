@@ -1,0 +1,9 @@
+namespace SolneDex.Advertisement
+{
+    public enum AdsType
+    {
+        Banner,
+        Interstitial,
+        CustomBanner,
+    }
+}
