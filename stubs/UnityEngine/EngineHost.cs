@@ -218,7 +218,10 @@ namespace UnityEngine
                 if (!mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
                 {
                     mb.m_started = true;
-                    mb.Invoke("Start");
+                    if (mb.Invoke("Start") is System.Collections.IEnumerator routine)
+                    {
+                        mb.StartCoroutine(routine);
+                    }
                 }
             }
             s_fixedAccumulator += FrameTime;
