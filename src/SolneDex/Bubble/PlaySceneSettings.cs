@@ -14,7 +14,7 @@ namespace SolneDex.Bubble
         public Color realColor;
     }
 
-    public class PlaySceneSettings : MonoBehaviour
+    public class PlaySceneSettings : CachedMonoBehavior<PlaySceneSettings>
     {
         [SerializeField] List<BackgroundDefinition> BackgroundList;
 

@@ -17,7 +17,7 @@ namespace SolneDex.Bubble.Play.BubbleCtrl
         {
             // Only a regular bubble with a real colour can pass its colour on.
             if (nbBubble.m_bubbleType != BubbleType.Type.RegularBubble ||
-                nbBubble.m_bubbleColor == BubbleColor.Type.None)
+                nbBubble.m_bubbleColor == BubbleColor.Color.None)
             {
                 return;
             }
