@@ -19,6 +19,7 @@ namespace Example
             Application.persistentDataPath = dataDir;
             UnityEngine.Random.InitState(seed);
             Audio.Register();
+            Popups.RegisterIcons();
             foreach (var scene in Scenes)
             {
                 EngineHost.RegisterScene(scene.Key, scene.Value);

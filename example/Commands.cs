@@ -2,14 +2,18 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Collections.Generic;
 using System.Text;
+using SolneDex.UI;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
     public static class Commands
     {
-        public const string Help = "commands: wait SECONDS | show | quit";
+        public const string Help = "commands: wait SECONDS | click NAME | key Escape | show | quit";
 
         /// <summary>Runs one command; returns what it prints, or null for quit.</summary>
         public static string Run(string line)
@@ -33,6 +37,18 @@ namespace Example
                     return Show();
                 case "show":
                     return Show();
+                case "click":
+                    return words.Length < 2 ? "click needs NAME" : Click(string.Join(" ", words.Skip(1)));
+                case "key":
+                    KeyCode key;
+                    if (words.Length < 2 || !Enum.TryParse(words[1], out key))
+                    {
+                        return "key needs KEY (Escape)";
+                    }
+                    // Down in the next frame, up in the one after.
+                    Input.TapKey(key);
+                    EngineHost.RunFrames(2);
+                    return Show();
                 default:
                     return "unknown command: " + words[0] + "\n" + Help;
             }
@@ -47,7 +63,76 @@ namespace Example
             {
                 sb.AppendLine("  " + go.name);
             }
+            foreach (var panel in Panels())
+            {
+                sb.AppendLine("  [" + panel.name + "]");
+                foreach (var c in panel.GetComponentsInChildren<Component>().Where(c => TextOf(c) != null && c.GetComponentInParent<Button>() == null))
+                {
+                    sb.AppendLine("    " + c.name + ": " + TextOf(c));
+                }
+                if (Clickables(panel).Any())
+                {
+                    sb.AppendLine("    buttons: " + string.Join(", ", Clickables(panel).Select(Describe)));
+                }
+            }
+            var others = Clickables(null).Where(c => c.GetComponentInParent<UIPopup>() == null && c.GetComponentInParent<UITopBar>() == null).ToList();
+            if (others.Count > 0)
+            {
+                sb.AppendLine("  buttons: " + string.Join(", ", others.Select(Describe)));
+            }
             return sb.ToString().TrimEnd();
+        }
+
+        /// <summary>Clicks the button (or flips the toggle) named NAME or labelled so; the top popup's come first.</summary>
+        public static string Click(string name)
+        {
+            var target = Panels().SelectMany(Clickables).Concat(Clickables(null))
+                .FirstOrDefault(c => c.name == name || c.GetComponentsInChildren<Component>().Any(l => TextOf(l) == name));
+            if (target == null)
+            {
+                return "no button " + name + " to click\n" + Show();
+            }
+            if (target is Toggle toggle)
+            {
+                toggle.isOn = !toggle.isOn;
+            }
+            else if (!((Button)target).interactable)
+            {
+                return name + " is disabled";
+            }
+            else
+            {
+                ((Button)target).onClick.Invoke();
+            }
+            EngineHost.Frame();
+            return Show();
+        }
+
+        // The open popups, top first, then the top bar while it shows.
+        private static IEnumerable<GameObject> Panels()
+        {
+            return UnityEngine.Object.FindObjectsOfType<UIPopup>().OrderByDescending(p => p.transform.GetSiblingIndex()).Select(p => p.gameObject)
+                .Concat(UnityEngine.Object.FindObjectsOfType<UITopBar>().Where(b => b.GetComponentsInChildren<TMP_Text>().Length > 0).Select(b => b.gameObject));
+        }
+
+        private static IEnumerable<Behaviour> Clickables(GameObject panel)
+        {
+            return panel == null ? UnityEngine.Object.FindObjectsOfType<Behaviour>().Where(b => b is Button || b is Toggle)
+                : panel.GetComponentsInChildren<Behaviour>().Where(b => b is Button || b is Toggle);
+        }
+
+        private static string Describe(Behaviour c)
+        {
+            if (c is Toggle toggle)
+            {
+                return c.name + (toggle.isOn ? " [x]" : " [ ]");
+            }
+            return c.name + (((Button)c).interactable ? "" : " (disabled)");
+        }
+
+        private static string TextOf(Component c)
+        {
+            return c is TMP_Text tmp ? tmp.text : c is Text text ? text.text : null;
         }
     }
 }

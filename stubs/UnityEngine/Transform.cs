@@ -232,5 +232,11 @@ namespace UnityEngine
                 localPosition = new Vector3(v.x, v.y, localPosition.z);
             }
         }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
+            set { anchoredPosition = value; localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
+        }
     }
 }

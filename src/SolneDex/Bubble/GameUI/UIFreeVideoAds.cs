@@ -138,7 +138,7 @@ namespace SolneDex.Bubble.GameUI
          
         private void ShowAwardCoinDialog()
         {
-            UIManager.Instance.ShowPopup(UIPopupNameType.HintAwardCoin);
+            UIManager.Instance.ShowPopup(UIPopupNameType.HintAwardCoin).GetComponent<HintRewardCoinPopup>().UpdateUI(100);
         }
         #endregion
     }

@@ -1,0 +1,24 @@
+using SolneDex.Advertisement;
+using UnityEngine;
+
+namespace SolneDex.UI
+{
+    /// <summary>The main menu scene; it shows the developer's icon ad at m_iconAdTr when there is one.</summary>
+    public class MenuScene : CachedMonoBehavior<MenuScene>
+    {
+        [SerializeField]
+        private RectTransform m_iconAdTr;
+
+        public void UpdateDevIconAdsVisible(bool visible)
+        {
+            AdvertisementManager ads = Singleton<AdvertisementManager>.Instance;
+            if (!visible || !ads.HaveIconAd())
+            {
+                ads.HideDevIconAd();
+                return;
+            }
+            Vector3 screen = Singleton<UIManager>.Instance.m_UICamera.WorldToScreenPoint(m_iconAdTr.position);
+            ads.ShowDevIconAd(screen.x, screen.y);
+        }
+    }
+}
