@@ -12,6 +12,11 @@ namespace Example
 
         public const string FirstScene = "LevelMap";
 
+        static Boot()
+        {
+            Scenes["GamePlay"] = PlayScene.Build;
+        }
+
         /// <summary>Clears the world, points saved progress at dataDir, registers the audio, the scenes and prefabs, and loads the first scene if there is one.</summary>
         public static void Start(string dataDir, int seed = 1)
         {

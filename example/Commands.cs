@@ -3,6 +3,9 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using SolneDex.Bubble;
+using SolneDex.Bubble.Data;
+using SolneDex.Bubble.Play;
 using UnityEngine;
 
 namespace Example
@@ -47,7 +50,56 @@ namespace Example
             {
                 sb.AppendLine("  " + go.name);
             }
+            if (GamePlayScene.Instance != null)
+            {
+                sb.Append(Board());
+            }
             return sb.ToString().TrimEnd();
+        }
+
+        /// <summary>The board, a line a row from the roof down, a cell as the level file writes it ('.' empty).</summary>
+        public static string Board()
+        {
+            var level = GamePlayScene.Instance.m_gameLevel;
+            var grid = level.m_levelData.gridList;
+            var sb = new StringBuilder("board:\n");
+            for (int y = 0; grid.RowCount > 0 && y >= grid.LastRowHeight; --y)
+            {
+                var row = grid.GetRowAt(y);
+                int width = PlaySceneSettings.Instance.levelDefinition.m_grid[0].Length;
+                sb.AppendLine(string.Join(" ", Enumerable.Range(0, width).Select(x => CellCode(row != null && row.Y == y ? row[x] : null))));
+            }
+            return sb.ToString();
+        }
+
+        private static string CellCode(GridSpaceDef space)
+        {
+            var bubble = space.GetBubbleEntity();
+            if (bubble == null || !space.IsGroupHead && space.m_groupType == BubbleGroupType.Group_Pattern)
+            {
+                return ".";
+            }
+            var code = new StringBuilder();
+            if (bubble.m_bubbleType != BubbleType.Type.RegularBubble)
+            {
+                code.Append(LevelItemFullDefinition.TypeCodes[(int)bubble.m_bubbleType]);
+            }
+            if (bubble.m_bubbleColor != BubbleColor.Color.None)
+            {
+                code.Append(LevelItemFullDefinition.ColorCodes[(int)bubble.m_bubbleColor]);
+            }
+            for (int i = 0; i < LevelItemFullDefinition.AttrCodes.Length; ++i)
+            {
+                if (bubble.HasAttrFlag(1u << i))
+                {
+                    code.Append(LevelItemFullDefinition.AttrCodes[i]);
+                }
+            }
+            if (bubble.m_hitCount != bubble.m_bubbleCtrl.m_defaultHitCount)
+            {
+                code.Append(bubble.m_hitCount);
+            }
+            return code.ToString();
         }
     }
 }

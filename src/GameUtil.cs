@@ -1,3 +1,4 @@
+using SolneDex.Bubble;
 using UnityEngine;
 
 public static class GameUtil
@@ -31,5 +32,37 @@ public static class GameUtil
         Vector2 min = camera.WorldToScreenPoint(worldRect.min);
         Vector2 max = camera.WorldToScreenPoint(worldRect.max);
         return new Rect(min, max - min);
+    }
+
+    /// <summary>
+    /// Hex to the level file's cell: x from the left, y the row from the top (y = -hexY); odd rows
+    /// sit half a cell to the right.
+    /// </summary>
+    public static void HexPointToOffsetPoint(int hexX, int hexY, out int x, out int y)
+    {
+        y = -hexY;
+        x = hexX + (y - (y & 1)) / 2;
+    }
+
+    public static HexPoint OffsetPointToHexPoint(int x, int y)
+    {
+        return new HexPoint(x - (y - (y & 1)) / 2, -y);
+    }
+
+    /// <summary>Puts go and everything under it on the layer.</summary>
+    public static void SetGameObjectLayer(GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform child in go.transform)
+        {
+            SetGameObjectLayer(child.gameObject, layer);
+        }
+    }
+
+    public static void SetLocalZ(this Transform tr, float z)
+    {
+        var pos = tr.localPosition;
+        pos.z = z;
+        tr.localPosition = pos;
     }
 }

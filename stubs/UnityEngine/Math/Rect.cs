@@ -70,5 +70,10 @@ namespace UnityEngine
             get { return m_YMin + m_Height; }
             set { m_Height = value - m_YMin; }
         }
+
+        public bool Contains(Vector2 point)
+        {
+            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+        }
     }
 }

@@ -14,6 +14,8 @@ namespace SolneDex.Bubble.Data
     ///   items  Type ...     the GameItem.Type items the gift box offers (may be left out)
     ///   pivot  X Y          the wheel's centre cell, x from the left and y from the top row, both
     ///                       from 0, as m_grid[y][x] (required by SaveGhost levels)
+    ///   chain  X Y X Y ...  cells (x, y as for pivot) whose bubbles are chained, the first at the
+    ///                       head; a chain falls as one (a line a chain, as many as wanted)
     /// A cell code is "." (no bubble) or, in this order, [type][colour][attributes][hit points]:
     ///   type: a capital from TypeCodes, whose index is the BubbleType.Type value; none is a regular bubble
     ///   colour: a small letter from ColorCodes (r y b g p o k), whose index is the BubbleColor.Color
@@ -45,6 +47,7 @@ namespace SolneDex.Bubble.Data
         public int[] starLevel;
         public GameItem.Type[] m_gameItems = new GameItem.Type[0];
         public Vector2Int pivotPoint;
+        public List<Vector2Int[]> m_chains = new List<Vector2Int[]>();
         /// <summary>The layout as m_grid[y][x], top row first; a cell of type None holds no bubble.</summary>
         public Cell[][] m_grid;
 
@@ -61,7 +64,7 @@ namespace SolneDex.Bubble.Data
                     rows.Add(Array.ConvertAll(row, ParseCell));
                     continue;
                 }
-                if (!keys.Add(row[0]))
+                if (!keys.Add(row[0]) && row[0] != "chain")
                 {
                     throw new FormatException("'" + row[0] + "' is given twice");
                 }
@@ -83,6 +86,14 @@ namespace SolneDex.Bubble.Data
                         int[] p = Array.ConvertAll(DataText.Args(row, 2), DataText.Int);
                         def.pivotPoint = new Vector2Int(p[0], p[1]);
                         break;
+                    case "chain":
+                        int[] c = Array.ConvertAll(row[1..], DataText.Int);
+                        if (c.Length < 4 || c.Length % 2 != 0)
+                        {
+                            throw new FormatException("a chain takes two cells or more, X Y each");
+                        }
+                        def.m_chains.Add(Enumerable.Range(0, c.Length / 2).Select(i => new Vector2Int(c[2 * i], c[2 * i + 1])).ToArray());
+                        break;
                     case "grid":
                         DataText.Args(row, 0);
                         break;
@@ -103,6 +114,10 @@ namespace SolneDex.Bubble.Data
             if (keys.Contains("pivot") ? !pivotInGrid : def.m_targetType == TargetType.SaveGhost)
             {
                 throw new FormatException("the pivot is missing or outside the grid");
+            }
+            if (def.m_chains.Any(chain => chain.Any(p => p.x < 0 || p.y < 0 || p.y >= rows.Count || p.x >= rows[0].Length || rows[p.y][p.x].m_type == BubbleType.Type.None)))
+            {
+                throw new FormatException("a chain names a cell without a bubble");
             }
             def.m_grid = rows.ToArray();
             return def;

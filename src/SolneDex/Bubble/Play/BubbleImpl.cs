@@ -1,6 +1,5 @@
 using UnityEngine;
 using SolneDex.Bubble.Play;
-using SolneDex.Bubble.Play.Logic;
 
 namespace SolneDex.Bubble.Play
 {
