@@ -63,6 +63,8 @@ namespace Game.Tests
         [InlineData("target Win\nqueue 5\nstars 1 2 3\ngrid\nr", "'Win' is not a TargetType")]
         [InlineData("target SaveGhost\nqueue 5\nstars 1 2\ngrid\nr", "'stars' takes 3 value(s)")]
         [InlineData("target SaveGhost\nqueue 5\nstars 1 2 3\ngrid\nr", "the pivot is missing")]
+        [InlineData("target Collection\nqueue 5\nstars 1 2 3\nchain 0 0\ngrid\nr", "a chain takes two cells or more")]
+        [InlineData("target Collection\nqueue 5\nstars 1 2 3\nchain 0 0 1 0\ngrid\nr .", "a chain names a cell without a bubble")]
         public void AMalformedLevelFileIsRefusedAndReported(string text, string reason)
         {
             EngineHost.RegisterResource("Levels/Level90", new TextAsset(text));

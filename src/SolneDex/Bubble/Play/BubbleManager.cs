@@ -176,13 +176,19 @@ namespace SolneDex.Bubble.Play
             var space = m_spacePool.Get();
             space.Init();
             space.m_hexPoint = point;
-            m_gameLevel.m_levelData.gridList.SetCell(space.m_offsetPoint.x, point.Y, space);
+            if (!m_gameLevel.m_levelData.gridList.SetCell(space.m_offsetPoint.x, point.Y, space))
+            {
+                Debug.LogError("Cell " + point + " is taken or off the board");
+            }
             return space;
         }
 
         private void ReleaseSpace(GridSpaceDef space)
         {
-            m_gameLevel.m_levelData.gridList.RemoveCell(space.m_offsetPoint.x, space.m_hexPoint.Y);
+            if (m_gameLevel.m_levelData.GetItem(space.m_hexPoint) == space)
+            {
+                m_gameLevel.m_levelData.gridList.RemoveCell(space.m_offsetPoint.x, space.m_hexPoint.Y);
+            }
             m_spacePool.Release(space);
         }
 
