@@ -86,8 +86,9 @@ namespace Game.Tests
             var tracker = GamePlayScene.Instance.bubbleTracker;
             Assert.Equal(cells.Count(c => c.m_type == BubbleType.Type.RegularBubble), tracker.GetCount(BubbleType.Type.RegularBubble));
             Assert.Equal(cells.Count(c => c.m_type == BubbleType.Type.RegularBubble && c.m_color == BubbleColor.Color.Purple), tracker.GetStockCount(BubbleColor.Color.Purple));
-            Assert.Equal(2, tracker.m_iceBubbleList.Count);
+            Assert.Equal(2, level.m_bubbleLists.Count(b => b.m_iceListNode.List != null));
             Assert.Equal(1, tracker.GetCount(BubbleType.Type.LightBubble));
+            Assert.Contains("board:\nr r y B y b b S g g\nr y~ y b b g~ g r r .\n", Example.Commands.Show());
 
             // Only the cells in view have graphics: here the top four rows.
             GridSpaceVisibilityManager.Instance.m_visibleRect = new Rect(-3f, 2.5f, 6f, 3f);
@@ -242,7 +243,7 @@ namespace Game.Tests
                 Assert.Equal(0u, covered.m_attr);
                 Assert.True(covered.m_bubbleGraphic.m_spriteRender.enabled);
             }
-            Assert.DoesNotContain(At(1, 3), GamePlayScene.Instance.bubbleTracker.m_iceBubbleList);
+            Assert.Null(At(1, 3).m_iceListNode.List);
         }
 
         [Fact]

@@ -14,13 +14,13 @@ namespace SolneDex.Bubble.Play
         private readonly int[] m_typeCounts = new int[Enum.GetValues(typeof(BubbleType.Type)).Length];
         private readonly int[] m_stockCounts = new int[Enum.GetValues(typeof(BubbleColor.Color)).Length];
 
+        private readonly LinkedList<BubbleEntity> m_iceBubbleList = new LinkedList<BubbleEntity>();
+
         public int m_stockBubbleCount { get; private set; }
-        public LinkedList<BubbleEntity> m_iceBubbleList { get; private set; }
         public LinkedList<BubbleEntity> m_animalBubbleList { get; private set; }
 
         private void Awake()
         {
-            m_iceBubbleList = new LinkedList<BubbleEntity>();
             m_animalBubbleList = new LinkedList<BubbleEntity>();
         }
 

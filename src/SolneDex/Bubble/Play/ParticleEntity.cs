@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 namespace SolneDex.Bubble.Play
@@ -7,16 +6,5 @@ namespace SolneDex.Bubble.Play
     public class ParticleEntity : EntityBase
     {
         public ParticleSystem[] m_particles;
-
-        public void DespawnWithDelay(float delay)
-        {
-            StartCoroutine(DespawnAfter(delay));
-        }
-
-        private IEnumerator DespawnAfter(float delay)
-        {
-            yield return new WaitForSeconds(delay);
-            this.Despawn();
-        }
     }
 }
