@@ -285,20 +285,18 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Ends the game's world: every object, coroutine and library state goes, and time starts again.</summary>
+        /// <summary>Ends the game's world as quitting does: every object, coroutine and library state goes, and time starts again.</summary>
         public static void Clear()
         {
+            // As on quitting, every object gets OnDisable and OnDestroy, and PlayerPrefs are written.
+            foreach (var go in LiveObjects().Where(g => g.transform.parent == null))
+            {
+                DestroyNow(go);
+            }
             PlayerPrefs.Save();
             PlayerPrefs.Unload();
-            foreach (var go in s_objects)
-            {
-                foreach (var c in go.m_components)
-                {
-                    c.m_destroyed = true;
-                }
-                go.m_destroyed = true;
-            }
             s_objects.Clear();
+            Debug.Messages.Clear();
             s_destroyQueue.Clear();
             s_resources.Clear();
             s_sceneToLoad = null;

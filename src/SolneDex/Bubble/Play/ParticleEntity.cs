@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace SolneDex.Bubble.Play
+{
+    /// <summary>A pooled particle effect.</summary>
+    public class ParticleEntity : EntityBase
+    {
+        public ParticleSystem[] m_particles;
+    }
+}
