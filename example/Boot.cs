@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Example
 {
@@ -10,7 +11,7 @@ namespace Example
         /// <summary>The scenes by name, each built in code as Unity would load it.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
-        public const string FirstScene = "LevelMap";
+        public const string FirstScene = "Level";
 
         static Boot()
         {
@@ -25,6 +26,8 @@ namespace Example
             UnityEngine.Random.InitState(seed);
             Audio.Register();
             Popups.RegisterIcons();
+            // The game's scene manager lives from the start and survives every scene load.
+            Object.DontDestroyOnLoad(new GameObject("SceneManager", typeof(SolneDex.UI.SceneManager)));
             foreach (var scene in Scenes)
             {
                 EngineHost.RegisterScene(scene.Key, scene.Value);
