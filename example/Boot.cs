@@ -16,6 +16,8 @@ namespace Example
         static Boot()
         {
             Scenes["GamePlay"] = PlayScene.Build;
+            Scenes["Level"] = MapScene.Build;
+            Scenes["MainMenu"] = MapScene.BuildMenu;
         }
 
         /// <summary>Clears the world, points saved progress at dataDir, registers the audio, the scenes and prefabs, and loads the first scene if there is one.</summary>

@@ -8,6 +8,8 @@ using SolneDex.UI;
 using TMPro;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Data;
+using SolneDex.Bubble.LevelSceneNS;
+using SolneDex.Bubble.LevelSceneNS.Map;
 using SolneDex.Bubble.Play;
 using UnityEngine;
 using UnityEngine.UI;
@@ -78,7 +80,8 @@ namespace Example
                     sb.AppendLine("    buttons: " + string.Join(", ", Clickables(panel).Select(Describe)));
                 }
             }
-            var others = Clickables(null).Where(c => c.GetComponentInParent<UIPopup>() == null && c.GetComponentInParent<UITopBar>() == null).ToList();
+            var others = Clickables(null).Where(c => c.GetComponentInParent<UIPopup>() == null && c.GetComponentInParent<UITopBar>() == null
+                && c.GetComponentInParent<LevelItemViewCtrl>() == null && c.GetComponentInParent<MapLevelItem>() == null).ToList();
             if (others.Count > 0)
             {
                 sb.AppendLine("  buttons: " + string.Join(", ", others.Select(Describe)));
@@ -87,6 +90,7 @@ namespace Example
             {
                 sb.Append(Board());
             }
+            sb.Append(Map());
             return sb.ToString().TrimEnd();
         }
 
@@ -115,10 +119,11 @@ namespace Example
             return Show();
         }
 
-        // The open popups, top first, then the top bar while it shows.
+        // The open popups, top first, then the open level list, then the top bar while it shows.
         private static IEnumerable<GameObject> Panels()
         {
             return UnityEngine.Object.FindObjectsOfType<UIPopup>().OrderByDescending(p => p.transform.GetSiblingIndex()).Select(p => p.gameObject)
+                .Concat(UnityEngine.Object.FindObjectsOfType<LevelItemViewCtrl>().Where(l => l.m_panelState == PanelState.Openned).Select(l => l.gameObject))
                 .Concat(UnityEngine.Object.FindObjectsOfType<UITopBar>().Where(b => b.GetComponentsInChildren<TMP_Text>().Length > 0).Select(b => b.gameObject));
         }
 
@@ -140,6 +145,21 @@ namespace Example
         private static string TextOf(Component c)
         {
             return c is TMP_Text tmp ? tmp.text : c is Text text ? text.text : null;
+        }
+
+        /// <summary>The map's levels, a line each: open or locked, and the best stars of an open one; and the level the character stands on.</summary>
+        public static string Map()
+        {
+            var items = UnityEngine.Object.FindObjectsOfType<MapLevelItem>().Where(i => i.m_levelItemInfo != null).OrderBy(i => i.m_levelName).ToList();
+            var character = UnityEngine.Object.FindObjectOfType<UIMapCharacter>();
+            var at = items.FirstOrDefault(i => character != null && Vector2.Distance(i.transform.localPosition, character.transform.localPosition) < 0.01f);
+            var sb = new StringBuilder(items.Count == 0 ? "" : "  map" + (at != null ? " (the character is at " + at.name + ")" : "") + ":\n");
+            foreach (var item in items)
+            {
+                var status = item.m_levelItemInfo.m_status;
+                sb.AppendLine("    " + item.name + ": " + (status.m_isUnlocked ? "open, " + status.m_highestStars + " stars" : "locked"));
+            }
+            return sb.ToString();
         }
 
         /// <summary>The board, a line a row from the roof down, a cell as the level file writes it ('.' empty).</summary>

@@ -218,7 +218,7 @@ namespace Example
             return item;
         }
 
-        private static GameObject Node(GameObject parent, string name, params Type[] components)
+        internal static GameObject Node(GameObject parent, string name, params Type[] components)
         {
             var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
             go.transform.SetParent(parent.transform, false);
@@ -233,7 +233,7 @@ namespace Example
         }
 
         // A button named as a person would click it, with that label; a closing one also has UIButton.
-        private static Button Button(GameObject parent, string name, bool closes = false)
+        internal static Button Button(GameObject parent, string name, bool closes = false)
         {
             var button = Node(parent, name, typeof(Button)).GetComponent<Button>();
             Label(button.gameObject, "Label", name);

@@ -23,6 +23,8 @@ namespace Example
                 }
             }
             Boot.Start(dataDir);
+            // The first scene opens over its first second.
+            EngineHost.RunFor(1f);
             Console.WriteLine(Commands.Help);
             Console.WriteLine(Commands.Show());
             string line;

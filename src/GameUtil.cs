@@ -1,3 +1,4 @@
+using System.IO;
 using SolneDex.Bubble;
 using UnityEngine;
 
@@ -64,5 +65,11 @@ public static class GameUtil
         var pos = tr.localPosition;
         pos.z = z;
         tr.localPosition = pos;
+    }
+
+    /// <summary>A file shipped under StreamingAssets/folder, as a URL WWW can read.</summary>
+    public static string GetStreamAssetFullPath(string folder, string fileName)
+    {
+        return "file://" + Path.Combine(Application.streamingAssetsPath, folder, fileName);
     }
 }

@@ -318,7 +318,8 @@ namespace Game.Tests
             Assert.Empty(UnityEngine.Social.ReportedScores);
             EngineHost.Frame();
             Assert.True(UnityEngine.Social.localUser.authenticated);
-            Assert.Equal(new[] { "setResumeAdOffNextTime()" }, Sent());
+            // This one's sign-in and the level map's.
+            Assert.Equal(new[] { "setResumeAdOffNextTime()", "setResumeAdOffNextTime()" }, Sent());
             LeaderboardsProxy.pushTotalLevel(12);
             rank.PushAchievementProcess("ach_combo", 50f);
             rank.ShowLeaderboardsRequested();

@@ -105,7 +105,7 @@ namespace Game.Tests
             AndroidJavaClass.Answers["getVideoAdAvailable"] = true;
             EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr));
             EngineHost.Frame();
-            Assert.Contains("buttons: FreeVideo", Commands.Show());
+            Assert.Contains("buttons: Levels, FreeVideo", Commands.Show());
             Commands.Run("click FreeVideo");
             Assert.Contains("playVideoAds()", SdkCalls());
             Assert.DoesNotContain("FreeVideo", Commands.Show());
@@ -228,7 +228,7 @@ namespace Game.Tests
         public void HintRewardPopupShowsTheCoinsAndHidesTheMenusIconAdWhileOpen()
         {
             AndroidJavaClass.Answers["getDevAdSwtich"] = true;
-            EngineHost.Build(() => new GameObject("Menu", typeof(MenuScene)).GetComponent<MenuScene>().Set("m_iconAdTr", m_ui.m_UIContainerTr));
+            EngineHost.LoadScene("MainMenu");
             Open<HintRewardCoinPopup>(UIPopupNameType.HintAwardCoin, p => p.UpdateUI(100));
             Assert.Contains("Coins: 100", Commands.Show());
             Assert.Contains("hideDevAds()", SdkCalls());

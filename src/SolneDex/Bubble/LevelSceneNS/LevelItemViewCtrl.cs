@@ -238,7 +238,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        {
 	            Transform child = m_paginationRectTransform.GetChild(i);
 	            child.gameObject.SetActive(child.GetSiblingIndex() < paginationCount?true:false);
-	            child.GetComponentInChildren<Toggle>().isOn = false;
+	            child.GetComponentInChildren<Toggle>(true).isOn = false;
 	        }
 	        
 	    }
@@ -253,7 +253,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        for (int i = 0; i < m_paginationRectTransform.childCount; i++)
 	        {
 	            Transform child = m_paginationRectTransform.GetChild(i);
-	            child.GetComponentInChildren<Toggle>().isOn = false;
+	            child.GetComponentInChildren<Toggle>(true).isOn = false;
 	        }
 
 	        m_paginationRectTransform.GetChild(curretPage.m_pageIndex).GetComponent<Toggle>().isOn = true;
