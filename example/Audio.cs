@@ -8,7 +8,7 @@ namespace Example
 {
     public static class Audio
     {
-        /// <summary>Registers the music switch and the two sound-effect groups, and makes the main listener (kept across scenes).</summary>
+        /// <summary>Registers the music switch and the two sound-effect groups, and makes the main listener and the audio manager (kept across scenes).</summary>
         public static void Register()
         {
             FabricManager.Register(new SwitchComponent("Audio_Music", new Fabric.Component(AudioManager.MusicTypeToName(MusicType.Level)),
@@ -18,6 +18,7 @@ namespace Example
             FabricManager.Register(Group("Audio_DialogSfx", SfxSoundType.Sfx_Game_Win, SfxSoundType.Sfx_Generic_Button_1, SfxSoundType.Sfx_Generic_Button_2,
                 SfxSoundType.Sfx_Show_Dialog, SfxSoundType.Sfx_Win_Star_Down));
             Object.DontDestroyOnLoad(new GameObject("MainAudioListener", typeof(MainAudioListener)));
+            Object.DontDestroyOnLoad(new GameObject("AudioManager", typeof(AudioManager)));
         }
 
         private static GroupComponent Group(string name, params SfxSoundType[] sounds)

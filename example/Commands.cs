@@ -8,6 +8,7 @@ using SolneDex.UI;
 using TMPro;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Data;
+using SolneDex.Bubble.GameUI;
 using SolneDex.Bubble.Play;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,7 +17,7 @@ namespace Example
 {
     public static class Commands
     {
-        public const string Help = "commands: wait SECONDS | click NAME | key Escape | show | quit";
+        public const string Help = "commands: shoot X Y | swap | wait SECONDS | click NAME | key Escape | show | quit";
 
         /// <summary>Runs one command; returns what it prints, or null for quit.</summary>
         public static string Run(string line)
@@ -40,6 +41,22 @@ namespace Example
                     return Show();
                 case "show":
                     return Show();
+                case "shoot":
+                    float x, y;
+                    if (words.Length < 3 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                        || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                    {
+                        return "shoot needs X Y (a cell of the board as show prints it: column X, row Y from the top)";
+                    }
+                    return GamePlayScene.Instance == null ? "no game to shoot in" : Shoot(x, y);
+                case "swap":
+                    if (GamePlayScene.Instance == null)
+                    {
+                        return "no game to swap in";
+                    }
+                    Tap(GamePlayScene.Instance.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.Second).transform.position);
+                    EngineHost.RunFor(0.3f);
+                    return Show();
                 case "click":
                     return words.Length < 2 ? "click needs NAME" : Click(string.Join(" ", words.Skip(1)));
                 case "key":
@@ -55,6 +72,28 @@ namespace Example
                 default:
                     return "unknown command: " + words[0] + "\n" + Help;
             }
+        }
+
+        /// <summary>
+        /// Taps at the centre of the board's cell in column x of row y (row 0 the top, as show prints
+        /// the board; fractions lie between cells, columns beyond the board aim at a wall), lets the
+        /// shot fly and the board settle, and shows the scene.
+        /// </summary>
+        public static string Shoot(float x, float y)
+        {
+            var level = GamePlayScene.Instance.m_gameLevel;
+            float r = level.m_bubbleCellRadius;
+            var local = new Vector3(r * (2f * x + 1f + (Mathf.RoundToInt(y) & 1)), -r * (1.7320508f * y + 1f), 0f);
+            Tap(GamePlayScene.Instance.m_gameEnv.bubblesObjectTr.TransformPoint(local));
+            EngineHost.RunFrames(3);
+            EngineHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SolneDex.Bubble.Play.Movement.BubbleAmmoMovement>().Length == 0, 5f);
+            EngineHost.RunFor(1f);
+            return Show();
+        }
+
+        private static void Tap(Vector3 world)
+        {
+            Input.Tap(GamePlayScene.Instance.mainCamera.WorldToScreenPoint(world));
         }
 
         /// <summary>The scene and its active objects, as text.</summary>
@@ -78,7 +117,7 @@ namespace Example
                     sb.AppendLine("    buttons: " + string.Join(", ", Clickables(panel).Select(Describe)));
                 }
             }
-            var others = Clickables(null).Where(c => c.GetComponentInParent<UIPopup>() == null && c.GetComponentInParent<UITopBar>() == null).ToList();
+            var others = Clickables(null).Where(c => c.GetComponentInParent<UIPopup>() == null && c.GetComponentInParent<UITopBar>() == null && c.GetComponentInParent<UIInGameTopBar>() == null).ToList();
             if (others.Count > 0)
             {
                 sb.AppendLine("  buttons: " + string.Join(", ", others.Select(Describe)));
@@ -115,11 +154,12 @@ namespace Example
             return Show();
         }
 
-        // The open popups, top first, then the top bar while it shows.
+        // The open popups, top first, then the top bar while it shows, and the play scene's.
         private static IEnumerable<GameObject> Panels()
         {
             return UnityEngine.Object.FindObjectsOfType<UIPopup>().OrderByDescending(p => p.transform.GetSiblingIndex()).Select(p => p.gameObject)
-                .Concat(UnityEngine.Object.FindObjectsOfType<UITopBar>().Where(b => b.GetComponentsInChildren<TMP_Text>().Length > 0).Select(b => b.gameObject));
+                .Concat(UnityEngine.Object.FindObjectsOfType<UITopBar>().Where(b => b.GetComponentsInChildren<TMP_Text>().Length > 0).Select(b => b.gameObject))
+                .Concat(UnityEngine.Object.FindObjectsOfType<UIInGameTopBar>().Select(b => b.gameObject));
         }
 
         private static IEnumerable<Behaviour> Clickables(GameObject panel)
@@ -147,7 +187,7 @@ namespace Example
         {
             var level = GamePlayScene.Instance.m_gameLevel;
             var grid = level.m_levelData.gridList;
-            var sb = new StringBuilder("board:\n");
+            var sb = new StringBuilder(Ammo() + "\nboard:\n");
             for (int y = 0; grid.RowCount > 0 && y >= grid.LastRowHeight; --y)
             {
                 var row = grid.GetRowAt(y);
@@ -157,6 +197,23 @@ namespace Example
             return sb.ToString();
         }
 
+        /// <summary>The score, the target, the shooter's bubble and the next one, and the bubbles left.</summary>
+        private static string Ammo()
+        {
+            var scene = GamePlayScene.Instance;
+            var shooter = scene.bubbleShooter;
+            var target = scene.m_gameMode == null ? null : scene.m_gameMode.m_gamePlayTarget;
+            return "score: " + UnityEngine.Object.FindObjectOfType<BubbleScoreManager>().m_score
+                + (target == null ? "" : "  target: " + target.m_curCollectionCount + "/" + target.m_maxCollectionCount)
+                + "  ammo: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble) + "  next: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.Second).m_bubble)
+                + "  bubbles left: " + shooter.GetBubbleQueueCount();
+        }
+
+        private static string AmmoCode(BubbleEntity bubble)
+        {
+            return bubble == null ? "-" : CellCode(bubble);
+        }
+
         private static string CellCode(GridSpaceDef space)
         {
             var bubble = space.GetBubbleEntity();
@@ -164,6 +221,11 @@ namespace Example
             {
                 return ".";
             }
+            return CellCode(bubble);
+        }
+
+        private static string CellCode(BubbleEntity bubble)
+        {
             var code = new StringBuilder();
             if (bubble.m_bubbleType != BubbleType.Type.RegularBubble)
             {

@@ -1,15 +1,24 @@
-// The play scene as Unity loads it: the camera, the scene's managers, the board's roots, and one bubble controller per bubble type with its parts and graphic.
+// The play scene as Unity loads it: the cameras, the scene's managers, the game mode the level's target calls for, the board's roots,
+// the shooter, walls and buckets, the handlers and logic, the in-game UI, the pooled prefabs, and one bubble controller per bubble type.
 using System;
 using System.Collections.Generic;
 using SolneDex.Bubble;
+using SolneDex.Bubble.GameUI;
 using SolneDex.Bubble.Play;
 using SolneDex.Bubble.Play.BubbleCtrl;
+using SolneDex.Bubble.Play.Handler;
+using SolneDex.Bubble.Play.Logic;
+using SolneDex.Bubble.Widget;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using SceneManager = SolneDex.UI.SceneManager;
 
 namespace Example
 {
     public static class PlayScene
     {
+        /// <summary>Builds the scene for the level SceneManager hands on; without one, only the board (no game mode starts).</summary>
         public static void Build()
         {
             // The project's layer matrix: falling bubbles (layer 9) pass the board's (layer 10).
@@ -17,10 +26,20 @@ namespace Example
             var camera = new GameObject("GameCamera", typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
-            new GameObject("GamePlayScene", typeof(GamePlayScene), typeof(PlaySceneSettings), typeof(GameApp));
+            Popups.AddUI();
+            var scene = new GameObject("GamePlayScene", typeof(GamePlayScene), typeof(PlaySceneSettings), typeof(GameApp), typeof(GameState),
+                typeof(ComboTracker), typeof(BubbleScoreManager), typeof(BubbleFountain), typeof(GamePlayDebug));
+            var settings = SceneManager.Instance.m_sceneSettings as GamPlaySettings;
+            if (settings != null)
+            {
+                var target = settings.m_levelDefinition.m_targetType;
+                new GameObject("GameMode", target == TargetType.Hit ? typeof(HitGameMode) : target == TargetType.SaveGhost ? typeof(WheelGameMode) : typeof(ClassicGameMode));
+            }
 
             var env = new GameObject("GameEnv", typeof(GameEnv)).GetComponent<GameEnv>();
-            env.m_rotationObjectTr = Child(env.transform, "Rotation").transform;
+            env.m_rotationObjectTr = Child(env.transform, "Rotation", typeof(Rigidbody2D)).transform;
+            env.m_rotationRigidBody = env.m_rotationObjectTr.GetComponent<Rigidbody2D>();
+            env.m_rotationRigidBody.isKinematic = true;
             env.bubblesObjectTr = Child(env.m_rotationObjectTr, "Bubbles").transform;
             env.m_hangRootTr = Child(env.transform, "Hang").transform;
             env.m_effectRootTr = Child(env.transform, "Effects").transform;
@@ -31,10 +50,39 @@ namespace Example
             var level = new GameObject("GameLevel", typeof(GameLevel)).GetComponent<GameLevel>();
             level.Set("m_bubbleEntityDataList", new List<BubbleEntityData> { Footprint(BubbleType.Type.Grid3AnimalBubble, 3), Footprint(BubbleType.Type.Grid7AnimalBubble, 7) });
             foreach (var manager in new[] { typeof(GridSpaceVisibilityManager), typeof(BubbleTracker), typeof(BubbleManager), typeof(BubbleFinder), typeof(LevelModifyManager),
-                typeof(LevelScroll), typeof(BubbleShooterManager), typeof(BubbleAnimationManager), typeof(GamePlayUIManager) })
+                typeof(LevelScroll), typeof(BubbleAnimationManager), typeof(ShooterIndicator) })
             {
                 new GameObject(manager.Name, manager);
             }
+            var logic = new GameObject("Logic", typeof(LogicManager)).transform;
+            foreach (var part in new[] { typeof(GameLogicStart), typeof(GameLogicWin), typeof(GameLogicLose) })
+            {
+                Child(logic, part.Name, part);
+            }
+            var handlers = new GameObject("Handlers");
+            handlers.tag = "Handlers";
+            foreach (var handler in new[] { typeof(PlayerBubbleHandler), typeof(BubbleEffectHandler), typeof(LevelUpdateHandler) })
+            {
+                Child(handlers.transform, handler.Name, handler);
+            }
+            Shooter();
+            Walls();
+            Buckets();
+            Background();
+            InGameUI();
+            Pooled(PrefabName.PointForce, typeof(PointForceEntity));
+            var score = Pooled(PrefabName.BubbleScore, typeof(BubbleScoreEntity));
+            score.GetComponent<BubbleScoreEntity>().m_label = Text(score.transform);
+            score = Pooled(PrefabName.BucketScore, typeof(BucketScoreEntity));
+            score.GetComponent<BucketScoreEntity>().m_label = Text(score.transform);
+            Pooled(PrefabName.Particle_Bubble_Burst, typeof(ParticleEntity));
+            var collection = Pooled(PrefabName.Particle_Bucket_Collection, typeof(ParticleEntity), typeof(ParticleSystem));
+            collection.GetComponent<ParticleEntity>().m_particles = new[] { collection.GetComponent<ParticleSystem>() };
+            Pooled(PrefabName.VisualEffect_Award, typeof(Award10BubbleVisualEffect));
+            Pooled(PrefabName.VisualEffect_Award10, typeof(Award10BubbleVisualEffect));
+            Pooled(PrefabName.VisualEffect_Lightning, typeof(LightningVisualEffect));
+            Pooled(PrefabName.AlphaPlane, typeof(AlphaPlane));
+            Pooled(PrefabName.AwardEffect, typeof(SolneDex.EntityBase));
 
             var factory = new GameObject("BubbleFactory", typeof(BubbleFactory), typeof(GamePlayResource));
             var art = factory.GetComponent<GamePlayResource>();
@@ -53,7 +101,10 @@ namespace Example
                     art.m_colorSpriteList.Add(Art(color.ToString()));
                 }
             }
-            factory.GetComponent<BubbleFactory>().m_attachedAnimalEntityPrefab = EngineHost.Prefab("AttachedAnimal", typeof(AttachedAnimalEntity)).GetComponent<AttachedAnimalEntity>();
+            // A freed animal falls into the buckets.
+            var animal = EngineHost.Prefab("AttachedAnimal", typeof(AttachedAnimalEntity), typeof(Rigidbody2D), typeof(DespawnOnCollect));
+            Child(animal.transform, "Collider", typeof(CircleCollider2D)).layer = 9;
+            factory.GetComponent<BubbleFactory>().m_attachedAnimalEntityPrefab = animal.GetComponent<AttachedAnimalEntity>();
             foreach (var spine in new[] { PrefabName.SpineMouse, PrefabName.SpineRabbit, PrefabName.SpineOwl })
             {
                 EngineHost.RegisterResource("PrefabRoot/" + spine, EngineHost.Prefab(spine.ToString(), typeof(SpineEntity)));
@@ -99,10 +150,114 @@ namespace Example
                 typeof(BubbleCtrl_ReduceHitPointOnRemoveNeighbour)).GetComponent<BubbleCtrl_StateListPaint>().m_states = new[] { art.m_goldenStoneSprite1, art.m_goldenStoneSprite2, art.m_goldenStoneSprite3 };
         }
 
-        /// <summary>A blank 1x1 image, named after what it stands for.</summary>
-        private static Sprite Art(string name)
+        /// <summary>A blank image, named after what it stands for, a unit square unless sized.</summary>
+        private static Sprite Art(string name, float width = 1f, float height = 1f)
         {
-            return Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f), 64f);
+            return Sprite.Create(new Texture2D(64, 64) { name = name }, new Rect(0f, 0f, 64f * width, 64f * height), new Vector2(0.5f, 0.5f), 64f);
+        }
+
+        /// <summary>The shooter: the turret with the queue's count and the two ammo slots (the second beside it, where a tap swaps).</summary>
+        private static void Shooter()
+        {
+            var shooter = new GameObject("Shooter", typeof(BubbleShooterManager)).GetComponent<BubbleShooterManager>();
+            var turret = Child(shooter.transform, "Turret", typeof(BubbleTurret), typeof(SpriteRenderer));
+            turret.GetComponent<SpriteRenderer>().sprite = Art("Turret", 0.9f, 0.8f);
+            shooter.m_bubbleTurret = turret.GetComponent<BubbleTurret>();
+            shooter.m_bubbleTurret.m_spriteRenderer = turret.GetComponent<SpriteRenderer>();
+            shooter.m_queueCountLabel = Text(turret.transform);
+            shooter.m_slots = Array.ConvertAll(new[] { "Slot1", "Slot2" }, slot => Child(turret.transform, slot, typeof(BubbleAmmoSlot)).GetComponent<BubbleAmmoSlot>());
+            shooter.m_slots[1].transform.localPosition = new Vector3(-0.8f, -0.25f, 0f);
+        }
+
+        /// <summary>The side walls bounce shots; the top one stands for the roof.</summary>
+        private static void Walls()
+        {
+            var walls = new GameObject("EnvCollider", typeof(EnvColliderManager)).GetComponent<EnvColliderManager>();
+            walls.leftWall = Wall(walls.transform, "LeftWall", true, new Vector2(0f, -6f), new Vector2(0f, 6f));
+            walls.rightWall = Wall(walls.transform, "RightWall", true, new Vector2(0f, -6f), new Vector2(0f, 6f));
+            walls.topWall = Wall(walls.transform, "TopWall", false, new Vector2(-3f, 0f), new Vector2(3f, 0f));
+        }
+
+        private static WallEntity Wall(Transform parent, string name, bool canBounce, Vector2 from, Vector2 to)
+        {
+            var wall = Child(parent, name, typeof(WallEntity), typeof(EdgeCollider2D), typeof(WallColliderProxy));
+            wall.GetComponent<EdgeCollider2D>().points = new[] { from, to };
+            return wall.GetComponent<WallEntity>().Set("_canBounce", canBounce).Set("_edgeCollider2D", wall.GetComponent<EdgeCollider2D>());
+        }
+
+        /// <summary>Five buckets across the bottom, worth 10 times 1, 3, 5, 3 and 1.</summary>
+        private static void Buckets()
+        {
+            var manager = new GameObject("Buckets", typeof(BucketCollectorManager)).GetComponent<BucketCollectorManager>();
+            manager.transform.position = new Vector3(0f, -4.5f, 0f);
+            manager.m_scoreIndicatorMaxTimeout = 3;
+            var indicator = Child(manager.transform, "ScoreIndicator");
+            indicator.SetActive(false);
+            manager.Set("m_scoreIndicatorGO", indicator);
+            int[] multiply = { 1, 3, 5, 3, 1 };
+            for (int i = 0; i < multiply.Length; ++i)
+            {
+                var bucket = Child(manager.transform, "Bucket" + (i + 1), typeof(BubbleCollector), typeof(BoxCollider2D));
+                bucket.transform.localPosition = new Vector3((i - 2) * 1.125f, 0f, 0f);
+                Child(bucket.transform, "bucket", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art("Bucket", 1.125f, 0.6f);
+                var trigger = bucket.GetComponent<BoxCollider2D>();
+                trigger.isTrigger = true;
+                trigger.size = new Vector2(1.125f, 0.6f);
+                var spawn = Child(bucket.transform, "ScoreSpawn");
+                spawn.transform.localPosition = new Vector3(0f, 0.6f, 0f);
+                bucket.GetComponent<BubbleCollector>().Set("_scoreSpawnPoint", spawn).Set("_baseScore", 10).Set("_multiply", multiply[i])
+                    .Set("_indicatorScore", Text(bucket.transform));
+            }
+        }
+
+        private static void Background()
+        {
+            var background = new GameObject("Background", typeof(SpriteRenderer), typeof(FX_Fire), typeof(GamePlayBackground));
+            var left = Child(background.transform, "LeftTrans", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            var right = Child(background.transform, "RightTrans", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            left.sprite = right.sprite = Art("Trans", 1f, 10f);
+            background.GetComponent<GamePlayBackground>().Set("m_episodeFileName", new[] { "bg.png", "bg.png" }).Set("_leftTransRender", left).Set("_rightTransRender", right);
+        }
+
+        /// <summary>The in-game UI: the top bar (score, progress with three stars, target, pause) and the bottom bar with the boosters.</summary>
+        private static void InGameUI()
+        {
+            var canvas = new GameObject("GameCanvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
+            var up = Popups.Node(canvas, "BarUp", typeof(UIInGameTopBar));
+            up.tag = "barUp";
+            var bar = up.GetComponent<UIInGameTopBar>();
+            bar.m_labelScore = Popups.Node(up, "Score", typeof(UIScore)).GetComponent<UIScore>();
+            bar.m_labelScore.Set("m_scoreText", Popups.Label(bar.m_labelScore.gameObject, "Score"));
+            bar.m_progressBar = Popups.Node(up, "Progress", typeof(UIProgressBar)).GetComponent<UIProgressBar>();
+            bar.m_progressBar.Set("m_fill", Popups.Node(bar.m_progressBar.gameObject, "Fill").transform);
+            for (int i = 1; i <= 3; ++i)
+            {
+                var star = Popups.Node(bar.m_progressBar.gameObject, "Star" + i, typeof(StarProgressBarStar), typeof(Image)).GetComponent<StarProgressBarStar>();
+                star.m_starImage = star.GetComponent<Image>();
+                bar.m_progressBar.starsList.Add(star);
+            }
+            bar.m_UItarget = Popups.Node(up, "Target", typeof(UIGameTarget)).GetComponent<UIGameTarget>();
+            var icon = Popups.Node(bar.m_UItarget.gameObject, "Icon");
+            icon.transform.localPosition = new Vector3(-250f, 590f, 0f);
+            bar.m_UItarget.Set("m_iconTr", icon.transform).Set("m_countText", Popups.Label(bar.m_UItarget.gameObject, "Target"));
+            bar.m_pauseButton = Popups.Button(up, "Pause");
+            var down = Popups.Node(canvas, "BarDown", typeof(BoosterBarManager));
+            down.tag = "barDown";
+            down.GetComponent<BoosterBarManager>().m_barRoot = Popups.Node(down, "Boosters");
+            new GameObject("GamePlayUIManager", typeof(GamePlayUIManager)).GetComponent<GamePlayUIManager>().Set("_topBar", bar).Set("_canvas", canvas.GetComponent<Canvas>());
+        }
+
+        /// <summary>A pooled prefab, as Resources/PrefabRoot/ holds it.</summary>
+        private static GameObject Pooled(PrefabName name, params Type[] components)
+        {
+            var prefab = EngineHost.Prefab(name.ToString(), components);
+            EngineHost.RegisterResource("PrefabRoot/" + name, prefab);
+            return prefab;
+        }
+
+        private static TextMeshPro Text(Transform parent)
+        {
+            return Child(parent, "Label", typeof(TextMeshPro)).GetComponent<TextMeshPro>();
         }
 
         private static GameObject Child(Transform parent, string name, params Type[] components)
@@ -120,7 +275,7 @@ namespace Example
         /// <summary>A bubble graphic prefab: the sprite and its overlay (ice, cloud, ...) under a root that layout scales, and the collider.</summary>
         private static T Graphic<T>(string name) where T : BubbleGraphic
         {
-            var graphic = EngineHost.Prefab(name, typeof(T), typeof(Animator)).GetComponent<T>();
+            var graphic = EngineHost.Prefab(name, typeof(T), typeof(Animator), typeof(CollectableBubble)).GetComponent<T>();
             graphic.m_animator = graphic.GetComponent<Animator>();
             graphic.m_animator.enabled = false;
             graphic.m_rootObjectTr = Child(graphic.transform, "Root").transform;

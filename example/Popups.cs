@@ -218,14 +218,14 @@ namespace Example
             return item;
         }
 
-        private static GameObject Node(GameObject parent, string name, params Type[] components)
+        internal static GameObject Node(GameObject parent, string name, params Type[] components)
         {
             var go = new GameObject(name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
             go.transform.SetParent(parent.transform, false);
             return go;
         }
 
-        private static TextMeshProUGUI Label(GameObject parent, string name, string text = "")
+        internal static TextMeshProUGUI Label(GameObject parent, string name, string text = "")
         {
             var label = Node(parent, name, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             label.text = text;
@@ -233,7 +233,7 @@ namespace Example
         }
 
         // A button named as a person would click it, with that label; a closing one also has UIButton.
-        private static Button Button(GameObject parent, string name, bool closes = false)
+        internal static Button Button(GameObject parent, string name, bool closes = false)
         {
             var button = Node(parent, name, typeof(Button)).GetComponent<Button>();
             Label(button.gameObject, "Label", name);

@@ -65,4 +65,9 @@ public static class GameUtil
         pos.z = z;
         tr.localPosition = pos;
     }
+
+    /// <summary>Outlines the rect in the editor's scene view; nothing is drawn without the editor.</summary>
+    public static void DrawGizmosRect(Rect rect)
+    {
+    }
 }

@@ -35,7 +35,10 @@ namespace SolneDex
             pool.m_maxCount = maxCount;
             while (pool.m_free.Count < prewarmCount)
             {
-                Despawn(SpawnFromPool(prefab.gameObject, null, false));
+                var go = Object.Instantiate(prefab.gameObject);
+                s_prefabOf[go] = prefab.gameObject;
+                go.SetActive(false);
+                pool.m_free.Push(go);
             }
         }
 

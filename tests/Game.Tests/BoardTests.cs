@@ -42,7 +42,9 @@ namespace Game.Tests
 
         private static BubbleEntity Shot(BubbleColor.Color color, BubbleType.Type type = BubbleType.Type.RegularBubble)
         {
-            return Object.FindObjectOfType<BubbleFactory>().CreateBubbleAmmo(type, color, 0);
+            var shot = Object.FindObjectOfType<BubbleFactory>().CreateBubbleAmmo(type, color, 0);
+            shot.m_bubbleGraphic.m_cachedTr.SetParent(GamePlayScene.Instance.m_gameEnv.m_objectRootTr, true);
+            return shot;
         }
 
         private static Sprite SpriteOf(BubbleEntity bubble)

@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using Object = UnityEngine.Object;
+using SolneDex.Bubble;
+using SolneDex.Bubble.Level;
+using SolneDex.Bubble.Play;
+using SolneDex.UI;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +20,29 @@ namespace Game.Tests
         protected TestWorld()
         {
             Example.Boot.Start(m_dataDir);
+        }
+
+        /// <summary>Opens the play scene at the level, as the map does, and plays on until the player may shoot (the start's one-time hint closed).</summary>
+        protected static GamePlayScene Play(int levelName, Action<SolneDex.Bubble.Data.LevelItemFullDefinition> edit = null)
+        {
+            var settings = new GamPlaySettings { m_levelName = levelName, m_levelDefinition = LevelManager.Instance.LoadLevel(levelName) };
+            edit?.Invoke(settings.m_levelDefinition);
+            SceneManager.Instance.LoadScene(SceneInfo.Type.GamePlay, settings, 0);
+            EngineHost.RunFrames(2);
+            EngineHost.RunUntil(() => CanShoot() || Object.FindObjectOfType<UIPopup>() != null, 20f);
+            if (!CanShoot())
+            {
+                Example.Commands.Run("click OK");
+            }
+            Assert.True(EngineHost.RunUntil(CanShoot, 5f));
+            return GamePlayScene.Instance;
+        }
+
+        protected static bool CanShoot()
+        {
+            var scene = GamePlayScene.Instance;
+            return scene != null && scene.m_gameMode.m_logicManager != null && scene.m_gameMode.m_logicManager.m_shootLogic.m_blockReason == 0
+                && scene.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble != null && !scene.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).IsBusy;
         }
 
         public void Dispose()

@@ -44,5 +44,10 @@ namespace UnityEngine
         {
             return (int)Math.Ceiling(f);
         }
+
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f);
+        }
     }
 }

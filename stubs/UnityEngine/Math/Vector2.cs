@@ -19,6 +19,7 @@ namespace UnityEngine
         public static Vector2 up { get { return new Vector2(0f, 1f); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
+        public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 
         public Vector2 normalized
         {
@@ -57,6 +58,11 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
+        }
+
+        public static Vector2 operator /(Vector2 a, float d)
+        {
+            return new Vector2(a.x / d, a.y / d);
         }
 
         public static bool operator ==(Vector2 a, Vector2 b)

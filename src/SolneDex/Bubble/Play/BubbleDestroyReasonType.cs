@@ -5,5 +5,6 @@ namespace SolneDex.Bubble.Play
     {
         None,
         ColorMatch,
+        Effect,
     }
 }

@@ -9,8 +9,11 @@ namespace SolneDex.Bubble.Play
     {
         private int m_searchId;
 
+        /// <summary>The rows below the top that hold as the roof does (hit mode holds its top rows).</summary>
+        public int m_searchTopOffset;
+
         /// <summary>
-        /// Every live bubble joined to the roof (the top row, or the wheel's pivot) through
+        /// Every live bubble joined to the roof (the top row and m_searchTopOffset rows below it, or the wheel's pivot) through
         /// neighbours, chains and multi-cell bubbles stays; every other one hangs, and falls unless
         /// it is a ghost or an animal set free. Tells whether any hung.
         /// </summary>
@@ -26,10 +29,13 @@ namespace SolneDex.Bubble.Play
             }
             else
             {
-                var roof = levelData.gridList.GetRowAt(0);
-                for (int x = 0; roof != null && roof.Y == 0 && x < roof.BufferEnd; ++x)
+                for (int y = 0; y >= -m_searchTopOffset; --y)
                 {
-                    Join(roof[x], searchId, open);
+                    var roof = levelData.gridList.GetRowAt(y);
+                    for (int x = 0; roof != null && roof.Y == y && x < roof.BufferEnd; ++x)
+                    {
+                        Join(roof[x], searchId, open);
+                    }
                 }
             }
             while (open.Count > 0)

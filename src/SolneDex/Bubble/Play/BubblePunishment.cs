@@ -52,7 +52,7 @@ namespace SolneDex.Bubble.Play
             m_spawnPointList = new List<Vector2>(11);
             for(int i = 0;i < 11;i++)
             {
-                var x = i * level.m_cellRadius * 2f + level.m_playArea.min.x + level.m_cellRadius;
+                var x = i * level.m_bubbleCellRadius * 2f + level.m_playArea.min.x + level.m_bubbleCellRadius;
                 m_spawnPointList.Add(new Vector2(x, y));
             }
         }
@@ -101,7 +101,7 @@ namespace SolneDex.Bubble.Play
 
                 // The run is dropped if the game has ended. The list is not released and shooting
                 // is not unblocked on this path.
-                if(gameState.m_resultType != GameState.ResultType.NoResult)
+                if(gameState.m_resultType != GameResultType.None)
                 {
                     //攻略可能导致游戏结束
                     m_curPunishmentCount = 0;

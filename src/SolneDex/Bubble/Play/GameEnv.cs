@@ -15,5 +15,10 @@ namespace SolneDex.Bubble.Play
         public Transform m_particleRootTr;
         public Transform m_objectRootTr;
         public Transform m_targetObjectTr;
+        /// <summary>The body that turns the rotation root in wheel mode.</summary>
+        public Rigidbody2D m_rotationRigidBody;
+
+        /// <summary>Whether shots meet the board's bubbles; off while the level comes in.</summary>
+        public bool EnableCollision { get; set; }
     }
 }

@@ -10,12 +10,37 @@ namespace SolneDex.Bubble.Play
         public static event Action<bool, bool, int> m_onSuperModeEvent;
         public static event Action<int> m_onTurretQueueCountChangeEvent;
         public static event Action<BaseGameTarget> m_onGameTargetSetupEvent;
+        public static event Action<BubbleEntity, PlayerBubbleMatchResult> m_onPlayerBubbleMatchWithResultEvent;
 
         public static void OnPlayerBubbleAttached(BubbleEntity bubble)
         {
             if (m_onPlayerBubbleAttachedEvent != null)
             {
                 m_onPlayerBubbleAttachedEvent(bubble);
+            }
+        }
+
+        public static void OnPlayerBubbleMatchResult(BubbleEntity bubble, PlayerBubbleMatchResult result)
+        {
+            if (m_onPlayerBubbleMatchWithResultEvent != null)
+            {
+                m_onPlayerBubbleMatchWithResultEvent(bubble, result);
+            }
+        }
+
+        public static void OnSuperMode(bool isSuperMode, bool lastIsSuperMode, int count)
+        {
+            if (m_onSuperModeEvent != null)
+            {
+                m_onSuperModeEvent(isSuperMode, lastIsSuperMode, count);
+            }
+        }
+
+        public static void OnTurretQueueCountChange(int count)
+        {
+            if (m_onTurretQueueCountChangeEvent != null)
+            {
+                m_onTurretQueueCountChangeEvent(count);
             }
         }
 

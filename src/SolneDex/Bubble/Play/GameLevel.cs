@@ -52,6 +52,23 @@ namespace SolneDex.Bubble.Play
             return new Vector3(r * (2 * point.X - point.Y + 1), r * (Sqrt3 * point.Y - 1), 0f);
         }
 
+        /// <summary>The cell whose centre is nearest to a point on the board (GameEnv.bubblesObjectTr).</summary>
+        public HexPoint LocalToHexPoint(Vector3 local)
+        {
+            float r = m_bubbleCellRadius;
+            int y = Mathf.RoundToInt((local.y / r + 1f) / Sqrt3);
+            var guess = new HexPoint(Mathf.RoundToInt((local.x / r - 1f + y) / 2f), y);
+            var best = guess;
+            foreach (var offset in HexPoint.Neighbours)
+            {
+                if (Vector2.Distance(HexPointToLocal(guess + offset), local) < Vector2.Distance(HexPointToLocal(best), local))
+                {
+                    best = guess + offset;
+                }
+            }
+            return best;
+        }
+
         /// <summary>The world height of the roof row's centres.</summary>
         public float RoofBubbleHeightWorld
         {

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace SolneDex.Bubble.Play
@@ -6,5 +7,16 @@ namespace SolneDex.Bubble.Play
     public class ParticleEntity : EntityBase
     {
         public ParticleSystem[] m_particles;
+
+        public void DespawnWithDelay(float delay)
+        {
+            StartCoroutine(DespawnCoroutine(delay));
+        }
+
+        private IEnumerator DespawnCoroutine(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+            this.Despawn();
+        }
     }
 }

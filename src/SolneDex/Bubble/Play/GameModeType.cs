@@ -1,0 +1,9 @@
+namespace SolneDex.Bubble.Play
+{
+    public enum GameModeType
+    {
+        CLASSIC,
+        HIT,
+        WHEEL,
+    }
+}
