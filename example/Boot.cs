@@ -26,8 +26,9 @@ namespace Example
             UnityEngine.Random.InitState(seed);
             Audio.Register();
             Popups.RegisterIcons();
-            // The game's scene manager lives from the start and survives every scene load.
+            // The game's scene manager and analytics live from the start and survive every scene load.
             Object.DontDestroyOnLoad(new GameObject("SceneManager", typeof(SolneDex.UI.SceneManager)));
+            Object.DontDestroyOnLoad(new GameObject("GameAnalyticsManager", typeof(SolneDex.Analytics.GameAnalyticsManager)));
             foreach (var scene in Scenes)
             {
                 EngineHost.RegisterScene(scene.Key, scene.Value);

@@ -19,8 +19,7 @@ namespace Game.Tests
         /// <summary>Plays a level of these rows (10 cells wide, the top first), with 10 bubbles to shoot.</summary>
         private void Board(params string[] rows)
         {
-            EngineHost.RegisterResource("Levels/Level90", new TextAsset("target Collection\nqueue 10\nstars 0 4 8\ngrid\n" + string.Join("\n", rows)));
-            m_scene = Play(90);
+            m_scene = PlayBoard("target Collection\nqueue 10\nstars 0 4 8", rows);
         }
 
         /// <summary>Rows of one colour each, green, blue, red, yellow and again.</summary>
@@ -37,12 +36,6 @@ namespace Game.Tests
         private BubbleEntity Ammo(BubbleSlotName slot = BubbleSlotName.First)
         {
             return m_scene.bubbleShooter.GetBubbleAmmoSlot(slot).m_bubble;
-        }
-
-        private void Shoot(Color color, float x, float y)
-        {
-            Ammo().ChangeColor(color, false);
-            Commands.Shoot(x, y);
         }
 
         [Fact]

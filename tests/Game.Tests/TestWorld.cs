@@ -38,6 +38,20 @@ namespace Game.Tests
             return GamePlayScene.Instance;
         }
 
+        /// <summary>Plays a level of these keys (target, queue, stars...) and rows (10 cells wide, the top first).</summary>
+        protected static GamePlayScene PlayBoard(string keys, params string[] rows)
+        {
+            EngineHost.RegisterResource("Levels/Level90", new TextAsset(keys + "\ngrid\n" + string.Join("\n", rows)));
+            return Play(90);
+        }
+
+        /// <summary>Shoots a bubble of that colour at the cell, as `shoot X Y` does.</summary>
+        protected static void Shoot(BubbleColor.Color color, float x, float y)
+        {
+            GamePlayScene.Instance.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble.ChangeColor(color, false);
+            Example.Commands.Shoot(x, y);
+        }
+
         protected static bool CanShoot()
         {
             var scene = GamePlayScene.Instance;

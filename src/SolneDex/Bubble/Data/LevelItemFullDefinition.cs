@@ -10,7 +10,8 @@ namespace SolneDex.Bubble.Data
     ///   rows of the layout, top row first, one code per cell, words apart, every row as long.
     ///   target SaveAnimal | Collection | Hit | SaveGhost     the TargetType (required)
     ///   queue  N            the bubbles the shooter holds (required)
-    ///   stars  A B C        the scores of the first, second and third star (required)
+    ///   stars  A B C        the bubbles left in the queue at or above which the first, second and
+    ///                       third star stay lit (required)
     ///   items  Type ...     the GameItem.Type items the gift box offers (may be left out)
     ///   pivot  X Y          the wheel's centre cell, x from the left and y from the top row, both
     ///                       from 0, as m_grid[y][x] (required by SaveGhost levels)
