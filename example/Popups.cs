@@ -225,7 +225,7 @@ namespace Example
             return go;
         }
 
-        private static TextMeshProUGUI Label(GameObject parent, string name, string text = "")
+        internal static TextMeshProUGUI Label(GameObject parent, string name, string text = "")
         {
             var label = Node(parent, name, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             label.text = text;

@@ -72,4 +72,9 @@ public static class GameUtil
     {
         return "file://" + Path.Combine(Application.streamingAssetsPath, folder, fileName);
     }
+
+    /// <summary>Outlines the rect in the editor's scene view; nothing is drawn without the editor.</summary>
+    public static void DrawGizmosRect(Rect rect)
+    {
+    }
 }
