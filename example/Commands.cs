@@ -98,15 +98,11 @@ namespace Example
             Input.Tap(GamePlayScene.Instance.mainCamera.WorldToScreenPoint(world));
         }
 
-        /// <summary>The scene and its active objects, as text.</summary>
+        /// <summary>The scene, its open panels with their labels and buttons, the map or the board, as text.</summary>
         public static string Show()
         {
             var sb = new StringBuilder();
             sb.AppendLine("scene: " + (EngineHost.ActiveScene ?? "(none)") + "  time: " + Time.time.ToString("F2", CultureInfo.InvariantCulture));
-            foreach (var go in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
-            {
-                sb.AppendLine("  " + go.name);
-            }
             foreach (var panel in Panels())
             {
                 sb.AppendLine("  [" + panel.name + "]");
