@@ -309,7 +309,8 @@ namespace Game.Tests
         [Fact]
         public void LevelModifyActionsChangeTheBoardAndMergeTheirHangRequests()
         {
-            Load(1);
+            RegisterBoard("target Collection\nqueue 30\nstars 0 10 20", EightRows);
+            Load(90);
             var modify = Object.FindObjectOfType<LevelModifyManager>();
             var assimilate = LMAssimilateAction.Create();
             assimilate.m_targetColor = BubbleColor.Color.Purple;

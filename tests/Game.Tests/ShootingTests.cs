@@ -41,7 +41,7 @@ namespace Game.Tests
         [Fact]
         public void ATapSendsTheAmmoTowardItAndItLandsBesideTheBubbleItHits()
         {
-            m_scene = Play(1);
+            m_scene = PlayBoard("target Collection\nqueue 30\nstars 0 10 20", EightRows);
             var color = Ammo().m_bubbleColor;
             Assert.Contains("ammo: " + LevelItemFullDefinition.ColorCodes[(int)color], Commands.Show());
             Commands.Shoot(2, 7);

@@ -41,9 +41,22 @@ namespace Game.Tests
         /// <summary>Plays a level of these keys (target, queue, stars...) and rows (10 cells wide, the top first).</summary>
         protected static GamePlayScene PlayBoard(string keys, params string[] rows)
         {
-            EngineHost.RegisterResource("Levels/Level90", new TextAsset(keys + "\ngrid\n" + string.Join("\n", rows)));
+            RegisterBoard(keys, rows);
             return Play(90);
         }
+
+        /// <summary>Makes those keys and rows level 90.</summary>
+        protected static void RegisterBoard(string keys, params string[] rows)
+        {
+            EngineHost.RegisterResource("Levels/Level90", new TextAsset(keys + "\ngrid\n" + string.Join("\n", rows)));
+        }
+
+        /// <summary>Eight rows of plain bubbles in four colours, in pairs.</summary>
+        protected static readonly string[] EightRows =
+        {
+            "r r y y b b g g r r", "r y y b b g g r r .", "b b r r y y b b g g", "b r r y y b b g g .",
+            "g g b b r r y y b b", "g b b r r y y b b .", "y y g g b b r r y y", "y g g b b r r y y .",
+        };
 
         /// <summary>Shoots a bubble of that colour at the cell, as `shoot X Y` does.</summary>
         protected static void Shoot(BubbleColor.Color color, float x, float y)
