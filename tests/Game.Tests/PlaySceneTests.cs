@@ -54,7 +54,7 @@ namespace Game.Tests
             Assert.True(Shows("Reach the level's target to win"));
             Commands.Run("click OK");
             Assert.True(EngineHost.RunUntil(CanShoot, 5f));
-            Assert.Equal(35, GamePlayScene.Instance.bubbleShooter.GetBubbleQueueCount());
+            Assert.Equal(15, GamePlayScene.Instance.bubbleShooter.GetBubbleQueueCount());
             Assert.True(Object.FindObjectOfType<ShooterIndicator>().m_longerIndicator);
         }
 
