@@ -226,7 +226,8 @@ namespace Example
             return "score: " + UnityEngine.Object.FindObjectOfType<BubbleScoreManager>().m_score
                 + (target == null ? "" : "  target: " + target.m_curCollectionCount + "/" + target.m_maxCollectionCount)
                 + "  ammo: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble) + "  next: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.Second).m_bubble)
-                + "  bubbles left: " + shooter.GetBubbleQueueCount();
+                + "  bubbles left: " + shooter.GetBubbleQueueCount() + "  boosters: "
+                + string.Join(", ", UnityEngine.Object.FindObjectOfType<BoosterBarManager>().m_boosterButtons.Select(b => b.name + " " + b.GetComponentInChildren<TMP_Text>(true).text));
         }
 
         private static string AmmoCode(BubbleEntity bubble)

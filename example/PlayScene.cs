@@ -9,6 +9,7 @@ using SolneDex.Bubble.Play.BubbleCtrl;
 using SolneDex.Bubble.Play.Handler;
 using SolneDex.Bubble.Play.Logic;
 using SolneDex.Bubble.Widget;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,11 +29,11 @@ namespace Example
             camera.transform.position = new Vector3(0f, 0f, -10f);
             Popups.AddUI();
             var scene = new GameObject("GamePlayScene", typeof(GamePlayScene), typeof(PlaySceneSettings), typeof(GameApp), typeof(GameState),
-                typeof(ComboTracker), typeof(BubbleScoreManager), typeof(BubbleFountain), typeof(GamePlayDebug));
+                typeof(ComboTracker), typeof(BubbleScoreManager), typeof(BubbleFountain), typeof(BubblePunishment), typeof(GamePlayDebug));
             var settings = SceneManager.Instance.m_sceneSettings as GamPlaySettings;
+            var target = settings != null ? settings.m_levelDefinition.m_targetType : TargetType.Collection;
             if (settings != null)
             {
-                var target = settings.m_levelDefinition.m_targetType;
                 new GameObject("GameMode", target == TargetType.Hit ? typeof(HitGameMode) : target == TargetType.SaveGhost ? typeof(WheelGameMode) : typeof(ClassicGameMode));
             }
 
@@ -61,13 +62,22 @@ namespace Example
             }
             var handlers = new GameObject("Handlers");
             handlers.tag = "Handlers";
-            foreach (var handler in new[] { typeof(PlayerBubbleHandler), typeof(BubbleEffectHandler), typeof(LevelUpdateHandler) })
+            foreach (var handler in new[] { typeof(PlayerBubbleHandler), typeof(BubbleEffectHandler), typeof(PunishmentHandler), typeof(WindMillHandler), typeof(LevelUpdateHandler) })
             {
                 Child(handlers.transform, handler.Name, handler);
             }
             Shooter();
             Walls();
-            Buckets();
+            if (target == TargetType.SaveGhost)
+            {
+                Floor();
+            }
+            else
+            {
+                Buckets();
+            }
+            Gadgets(env.transform);
+            EngineHost.RegisterResource("PrefabRoot/MagicBottle", EngineHost.Prefab("MagicBottle", typeof(MagicBottleDaemon)));
             Background();
             InGameUI();
             Pooled(PrefabName.PointForce, typeof(PointForceEntity));
@@ -167,6 +177,31 @@ namespace Example
             shooter.m_queueCountLabel = Text(turret.transform);
             shooter.m_slots = Array.ConvertAll(new[] { "Slot1", "Slot2" }, slot => Child(turret.transform, slot, typeof(BubbleAmmoSlot)).GetComponent<BubbleAmmoSlot>());
             shooter.m_slots[1].transform.localPosition = new Vector3(-0.8f, -0.25f, 0f);
+            var hint = Child(shooter.m_slots[1].transform, "SwapHint", typeof(SwapHintAnim), typeof(Animation));
+            shooter.m_swapHint = hint.GetComponent<SwapHintAnim>().Set("m_animation", hint.GetComponent<Animation>());
+            // The squirrel beside the turret: its skins are the bubbles' colours ("default" holds none).
+            var squirrel = Child(shooter.transform, "Squirrel", typeof(SquirrelCharacter), typeof(SkeletonAnimation)).GetComponent<SquirrelCharacter>();
+            squirrel.transform.position = new Vector3(-1.6f, -4f, 0f);
+            squirrel.m_animation = squirrel.GetComponent<SkeletonAnimation>();
+            squirrel.m_defaultSkinName = "default";
+            squirrel.m_idleAnimationName = "idle";
+            squirrel.m_shootAnimationName = "shoot";
+            squirrel.m_happyAnimationName = "happy";
+            squirrel.m_winAnimationName = "win";
+            squirrel.m_failedAnimationName = "lost";
+            squirrel.m_bubbleBone = squirrel.m_bubbleSlotName = "bubble";
+            shooter.m_character = squirrel;
+        }
+
+        /// <summary>The dragonflies that fly in beside the turret; falling bubbles bounce off them.</summary>
+        private static void Gadgets(Transform env)
+        {
+            Child(env, "Gadgets", typeof(BubbleGadgetManager)).GetComponent<BubbleGadgetManager>().Set("m_gadagePrefabName", PrefabName.DragonFly);
+            var fly = Pooled(PrefabName.DragonFly, typeof(DragonFlyEntity), typeof(SkeletonAnimation), typeof(Rigidbody2D), typeof(CircleCollider2D));
+            fly.GetComponent<Rigidbody2D>().isKinematic = true;
+            fly.GetComponent<CircleCollider2D>().radius = 0.3f;
+            fly.GetComponent<DragonFlyEntity>().Set("skeletonAnimation", fly.GetComponent<SkeletonAnimation>()).Set("_rigidBody", fly.GetComponent<Rigidbody2D>())
+                .Set("flyAnimation", "fly").Set("idleAnimation", "blink").Set("collisionAnimation", "hit");
         }
 
         /// <summary>The side walls bounce shots; the top one stands for the roof.</summary>
@@ -210,6 +245,16 @@ namespace Example
             }
         }
 
+        /// <summary>The wheel's levels catch the falling bubbles on a floor across the bottom instead of buckets, each for a flat score.</summary>
+        private static void Floor()
+        {
+            var floor = new GameObject("Floor", typeof(SimpleBubbleCollectorManager), typeof(BoxCollider2D));
+            floor.transform.position = new Vector3(0f, -5f, 0f);
+            var trigger = floor.GetComponent<BoxCollider2D>();
+            trigger.isTrigger = true;
+            trigger.size = new Vector2(20f, 1f);
+        }
+
         private static void Background()
         {
             var background = new GameObject("Background", typeof(SpriteRenderer), typeof(FX_Fire), typeof(GamePlayBackground));
@@ -243,7 +288,9 @@ namespace Example
             bar.m_pauseButton = Popups.Button(up, "Pause");
             var down = Popups.Node(canvas, "BarDown", typeof(BoosterBarManager));
             down.tag = "barDown";
-            down.GetComponent<BoosterBarManager>().m_barRoot = Popups.Node(down, "Boosters");
+            var boosters = down.GetComponent<BoosterBarManager>();
+            boosters.m_barRoot = Popups.Node(down, "Boosters");
+            boosters.m_boosterButtons = new[] { Popups.Button(boosters.m_barRoot, GameItem.Type.MagicBottle.ToString()) };
             new GameObject("GamePlayUIManager", typeof(GamePlayUIManager)).GetComponent<GamePlayUIManager>().Set("_topBar", bar).Set("_canvas", canvas.GetComponent<Canvas>());
         }
 

@@ -11,5 +11,10 @@ namespace SolneDex.Bubble
         {
             m_isKernelLoaded = Singleton<Player>.Instance != null && Singleton<LevelManager>.Instance != null;
         }
+
+        public static T FindObjectOfTypeInCache<T>() where T : UnityEngine.Object
+        {
+            return CachedMonoBehavior<T>.Instance;
+        }
     }
 }

@@ -16,6 +16,9 @@ namespace SolneDex.Bubble.Play
     {
         public BubbleTurret m_bubbleTurret;
         public BubbleAmmoSlot[] m_slots;
+        /// <summary>Throws the player's shots and holds the next bubble (the second slot's).</summary>
+        public MainCharacter m_character;
+        public SwapHintAnim m_swapHint;
         public TMP_Text m_queueCountLabel;
         public float m_shootSpeed = 15f;
         /// <summary>The turret's height above the bottom of the game's frame.</summary>
@@ -32,6 +35,7 @@ namespace SolneDex.Bubble.Play
         private void Start()
         {
             CurrentEventManager.SubscribePost<OnGameStartEvent>(OnGameStart);
+            m_character.m_onShootCompleteEvent += WearNextColor;
         }
 
         private void OnDestroy()
@@ -142,6 +146,7 @@ namespace SolneDex.Bubble.Play
             if (m_bubbleTurret.gameObject.activeSelf)
             {
                 LoadSlots();
+                WearNextColor();
             }
             UpdateQueueCountLabel();
         }
@@ -158,6 +163,13 @@ namespace SolneDex.Bubble.Play
             m_bubbleTurret.gameObject.SetActive(true);
             LoadSlots();
             UpdateQueueCountLabel();
+            WearNextColor();
+        }
+
+        private void WearNextColor()
+        {
+            var next = m_slots[1].m_bubble;
+            m_character.SetBubbleSkine(next != null ? next.m_bubbleColor : BubbleColor.Color.None);
         }
 
         /// <summary>The second bubble moves up into an empty first slot and new ones fill the rest; a loaded colour gone from the board is changed.</summary>
@@ -188,7 +200,7 @@ namespace SolneDex.Bubble.Play
             ListPool<BubbleColor.Color>.Release(colors);
         }
 
-        /// <summary>Shoots the bubble from position; byPlayer tells the player's own shot from one the game fires. The slots fill again.</summary>
+        /// <summary>Shoots the bubble from position; byPlayer tells the player's own shot (the character throws it) from one the game fires. The slots fill again.</summary>
         public void ShootBubble(BubbleEntity bubble, Vector2 dir, float magnitude, Vector3 position, bool byPlayer)
         {
             var tr = bubble.m_bubbleGraphic.m_cachedTr;
@@ -197,6 +209,15 @@ namespace SolneDex.Bubble.Play
             bubble.Shoot(dir, magnitude);
             LoadSlots();
             UpdateQueueCountLabel();
+            // The player's throw shows the next bubble when it ends.
+            if (byPlayer)
+            {
+                m_character.PlayShooterAnim();
+            }
+            else
+            {
+                WearNextColor();
+            }
             if (GetBubbleQueueCount() == 0)
             {
                 GamePlayScene.Instance.m_gameMode.OnOutOfBubbleAmmo();
@@ -214,6 +235,8 @@ namespace SolneDex.Bubble.Play
             var bubble = first.ConsumeAmmo();
             first.Load(second.ConsumeAmmo());
             second.Load(bubble);
+            WearNextColor();
+            m_swapHint.ShowHintClickSwapAnim(false);
         }
 
         private bool CanShoot()

@@ -20,6 +20,14 @@ namespace SolneDex.Bubble.Play
             }
         }
 
+        public static void OnPlayerClickBoosterItem(GameItem.Type item, BubbleType.Type bubbleType, bool fromTutorial)
+        {
+            if (m_onPlayerClickBoosterItem != null)
+            {
+                m_onPlayerClickBoosterItem(item, bubbleType, fromTutorial);
+            }
+        }
+
         public static void OnPlayerBubbleMatchResult(BubbleEntity bubble, PlayerBubbleMatchResult result)
         {
             if (m_onPlayerBubbleMatchWithResultEvent != null)

@@ -8,6 +8,7 @@ namespace SolneDex.Bubble.Play
         AwardEffect,
         BubbleScore,
         BucketScore,
+        DragonFly,
         Particle_Bubble_Burst,
         Particle_Bucket_Collection,
         PointForce,

@@ -1,0 +1,124 @@
+using System.Linq;
+using Example;
+using SolneDex.Bubble;
+using SolneDex.Bubble.Play;
+using SolneDex.Bubble.Play.Logic;
+using UnityEngine;
+using Xunit;
+using Color = SolneDex.Bubble.BubbleColor.Color;
+
+namespace Game.Tests
+{
+    public class PlayHelpersTests : TestWorld
+    {
+        private const string Keys = "target Collection\nqueue 10\nstars 0 5 8";
+        private const string Roof = "y y y y y y y y y y";
+
+        private static BubbleScoreManager Score
+        {
+            get { return Object.FindObjectOfType<BubbleScoreManager>(); }
+        }
+
+        private static BubbleEntity At(int x, int y)
+        {
+            return GamePlayScene.Instance.m_gameLevel.m_levelData.GetItem(GameUtil.OffsetPointToHexPoint(x, y)).GetBubbleEntity();
+        }
+
+        private static BubbleEntity Ammo(BubbleSlotName slot = BubbleSlotName.First)
+        {
+            return GamePlayScene.Instance.bubbleShooter.GetBubbleAmmoSlot(slot).m_bubble;
+        }
+
+        /// <summary>A bubble from the queue let fall from the point, as the win's fountain lets them.</summary>
+        private static BubbleEntity Drop(Vector3 at)
+        {
+            var bubble = GamePlayScene.Instance.bubbleShooter.InstanceTopAmmoInQueue();
+            bubble.m_bubbleGraphic.m_cachedTr.position = at;
+            bubble.OnBubbleHang();
+            return bubble;
+        }
+
+        [Fact]
+        public void AMagicBottleTurnsPlainBubblesIntoBonusOnesThreeTimesAsTheBoardRisesThenEnds()
+        {
+            Player.Instance.m_inventory.AddItem(GameItem.Type.MagicBottle, 2);
+            var column = Enumerable.Range(1, 19).Select(y => ". . . . " + "rb"[y % 2] + " . . . . .").ToArray();
+            PlayBoard(Keys, new[] { Roof }.Concat(column).ToArray());
+            Assert.Contains("boosters: MagicBottle 2", Commands.Show());
+            Commands.Run("click MagicBottle");
+            Commands.Run("click MagicBottle");
+            EngineHost.RunFor(1.1f);
+            System.Func<int> replaced = () => Debug.Messages.Count(m => m.Contains("Replace bubble"));
+            Assert.Equal(1, replaced());
+            Assert.Contains("boosters: MagicBottle 1", Commands.Show());
+            foreach (var y in new[] { 13, 6 })
+            {
+                At(4, y).DestroyBubble();
+                GamePlayScene.Instance.m_gameLevel.m_gameContext.m_levelIsDirty = true;
+                EngineHost.RunFor(3f);
+            }
+            Assert.Equal(3, replaced());
+            Assert.Null(Object.FindObjectOfType<MagicBottleDaemon>());
+            Commands.Run("click MagicBottle");
+            Assert.NotNull(Object.FindObjectOfType<MagicBottleDaemon>());
+            Assert.Contains("boosters: MagicBottle 0", Commands.Show());
+        }
+
+        [Fact]
+        public void BubblesFallingIntoABucketScoreItsValueTwiceInSuperModeAndItsPopupAddsUp()
+        {
+            PlayBoard(Keys, "r r y y y y y y y y");
+            var bucket = Object.FindObjectsOfType<BubbleCollector>().First(c => c.m_baseScore == 50);
+            var drops = new[] { Drop(bucket.transform.position + Vector3.up), Drop(bucket.transform.position + Vector3.up * 1.5f) };
+            EngineHost.RunFor(1.5f);
+            Assert.Equal((100, 100), (Score.m_score, bucket.m_scoreEntity.Score));
+            Assert.All(drops, d => Assert.True(d.m_isDestroyed));
+            Object.FindObjectOfType<ComboTracker>().m_superModeCombo = 1;
+            Shoot(Color.Red, 1, 1);
+            int score = Score.m_score;
+            Assert.Equal("100", bucket.IndicatorScore.text);
+            Drop(bucket.transform.position + Vector3.up);
+            EngineHost.RunFor(1f);
+            Assert.Equal(score + 100, Score.m_score);
+        }
+
+        [Fact]
+        public void TheWheelsFloorScoresAFlatThreeHundredABubble()
+        {
+            PlayBoard("target SaveGhost\nqueue 10\nstars 0 5 8\npivot 4 1", ". . . . r r . . . .", ". . . r G . . . . .");
+            Drop(new Vector3(0f, -3.5f, 0f));
+            Assert.True(EngineHost.RunUntil(() => Score.m_score == 300, 2f));
+            Assert.Equal(300, Object.FindObjectOfType<BucketScoreEntity>().Score);
+        }
+
+        [Fact]
+        public void ARestartClearsTheDragonfliesAMatchBringsOneBesideTheTurretAFallingBubbleBouncesOffItAndAMissSendsTwoAway()
+        {
+            var scene = PlayBoard(Keys, "r r y y y y y y y y");
+            var gadgets = Object.FindObjectOfType<BubbleGadgetManager>();
+            foreach (var button in new[] { "Pause", "Retry", "Play" })
+            {
+                EngineHost.RunUntil(() => Commands.Show().Contains(button), 5f);
+                EngineHost.RunFor(0.5f);
+                Commands.Run("click " + button);
+            }
+            Assert.True(EngineHost.RunUntil(CanShoot, 10f));
+            Assert.Equal(2, gadgets.m_gadgetCount);
+            Shoot(Color.Red, 1, 1);
+            var flies = Object.FindObjectsOfType<DragonFlyEntity>();
+            Assert.True(EngineHost.RunUntil(() => flies.All(f => f.GetComponent<Rigidbody2D>().simulated), 5f));
+            var turret = scene.bubbleShooter.m_bubbleTurret.GetWorldBounds();
+            Assert.Equal(3, flies.Select(f => f.transform.position).Distinct().Count());
+            Assert.All(flies, f => Assert.True(Mathf.Abs(f.transform.position.x - turret.center.x) > turret.size.x / 2f && Mathf.Abs(f.transform.position.y - turret.center.y) < 1.5f));
+
+            int score = Score.m_score;
+            var body = Drop(flies[0].transform.position + Vector3.up).m_bubbleGraphic.m_rigidbody2D;
+            body.velocity = Vector2.zero;
+            Assert.True(EngineHost.RunUntil(() => Score.m_score > score, 2f));
+            Assert.Equal(score + 100, Score.m_score);
+            Assert.True(EngineHost.RunUntil(() => body.velocity.y > 0f, 1f));
+            Shoot(Color.Green, 5, 1);
+            Assert.Equal(1, gadgets.m_gadgetCount);
+        }
+    }
+}
