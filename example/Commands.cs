@@ -83,17 +83,23 @@ namespace Example
         /// </summary>
         public static string Shoot(float x, float y)
         {
-            var level = GamePlayScene.Instance.m_gameLevel;
-            float r = level.m_bubbleCellRadius;
-            var local = new Vector3(r * (2f * x + 1f + (Mathf.RoundToInt(y) & 1)), -r * (1.7320508f * y + 1f), 0f);
-            Tap(GamePlayScene.Instance.m_gameEnv.bubblesObjectTr.TransformPoint(local));
+            Tap(Cell(x, y));
             EngineHost.RunFrames(3);
             EngineHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<SolneDex.Bubble.Play.Movement.BubbleAmmoMovement>().Length == 0, 5f);
             EngineHost.RunFor(1f);
             return Show();
         }
 
-        private static void Tap(Vector3 world)
+        /// <summary>The centre of the board's cell in column x of row y (row 0 the top), in the world.</summary>
+        public static Vector3 Cell(float x, float y)
+        {
+            float r = GamePlayScene.Instance.m_gameLevel.m_bubbleCellRadius;
+            var local = new Vector3(r * (2f * x + 1f + (Mathf.RoundToInt(y) & 1)), -r * (1.7320508f * y + 1f), 0f);
+            return GamePlayScene.Instance.m_gameEnv.bubblesObjectTr.TransformPoint(local);
+        }
+
+        /// <summary>Taps the game's camera's view at the point (the shooter reads it on the next frames).</summary>
+        public static void Tap(Vector3 world)
         {
             Input.Tap(GamePlayScene.Instance.mainCamera.WorldToScreenPoint(world));
         }

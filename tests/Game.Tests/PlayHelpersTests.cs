@@ -62,6 +62,11 @@ namespace Game.Tests
             Commands.Run("click MagicBottle");
             Assert.NotNull(Object.FindObjectOfType<MagicBottleDaemon>());
             Assert.Contains("boosters: MagicBottle 0", Commands.Show());
+            Player.Instance.m_inventory.AddItem(GameItem.Type.Coin, 150);
+            Commands.Run("click MagicBottle");
+            EngineHost.RunFor(0.5f);
+            Commands.Run("click Buy");
+            Assert.Contains("boosters: MagicBottle 1", Commands.Show());
         }
 
         [Fact]
@@ -83,12 +88,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheWheelsFloorScoresAFlatThreeHundredABubble()
+        public void OnTheWheelTheFloorScoresAFlatThreeHundredABubbleAndAMagicBottleTurnsThreeBubblesAtOnce()
         {
             PlayBoard("target SaveGhost\nqueue 10\nstars 0 5 8\npivot 4 1", ". . . . r r . . . .", ". . . r G . . . . .");
             Drop(new Vector3(0f, -3.5f, 0f));
             Assert.True(EngineHost.RunUntil(() => Score.m_score == 300, 2f));
             Assert.Equal(300, Object.FindObjectOfType<BucketScoreEntity>().Score);
+
+            Player.Instance.m_inventory.AddItem(GameItem.Type.MagicBottle, 1);
+            Commands.Run("click MagicBottle");
+            EngineHost.RunFor(1.1f);
+            Assert.Null(Object.FindObjectOfType<MagicBottleDaemon>());
+            Assert.Equal(3, GamePlayScene.Instance.m_gameLevel.m_bubbleLists.Count(b => b.m_bubbleType == BubbleType.Type.SmallBombBubble || b.m_bubbleType == BubbleType.Type.Award3Bubble));
         }
 
         [Fact]
@@ -119,6 +130,93 @@ namespace Game.Tests
             Assert.True(EngineHost.RunUntil(() => body.velocity.y > 0f, 1f));
             Shoot(Color.Green, 5, 1);
             Assert.Equal(1, gadgets.m_gadgetCount);
+        }
+
+        [Fact]
+        public void ALandingShotPushesTheBubblesAheadOfItWhichSpringBack()
+        {
+            PlayBoard(Keys, Roof, "y y y y y y y y y .");
+            var anchor = At(4, 1).m_gridSpaceUI.m_bubbleAnchor;
+            System.Func<float> offset = () => (anchor.m_targetTr.localPosition - anchor.m_targetPosition).sqrMagnitude;
+            Ammo().ChangeColor(Color.Red, false);
+            Commands.Tap(Commands.Cell(4, 2));
+            Assert.True(EngineHost.RunUntil(() => offset() > 1e-4f, 3f));
+            Assert.True(EngineHost.RunUntil(() => offset() < 1e-6f, 3f));
+        }
+
+        [Fact]
+        public void BurstingAPunishmentBubbleFiresThreeBubblesUpFromTheBottomWhileShootingWaits()
+        {
+            var scene = PlayBoard(Keys, "r r! y y y y y y y y");
+            var logic = scene.m_gameMode.m_logicManager.m_shootLogic;
+            Ammo().ChangeColor(Color.Red, false);
+            Commands.Tap(Commands.Cell(1, 1));
+            Assert.True(EngineHost.RunUntil(() => (logic.m_blockReason & ShootLogic.BlockReasonType.BubblePunishment) != 0, 3f));
+            Assert.True(EngineHost.RunUntil(CanShoot, 5f));
+            EngineHost.RunFor(1f);
+            Assert.Equal(10 - 1 - 3, scene.bubbleShooter.GetBubbleQueueCount());
+            Assert.Equal(8 + 3, scene.m_gameLevel.m_bubbleLists.Count(b => b.m_isAlive));
+        }
+
+        [Fact]
+        public void EachTurnMovesTheVisibleWindmills()
+        {
+            PlayBoard(Keys, Roof, "y y y g W p y y y .", ". . . . o k . . . .");
+            Shoot(Color.Red, 8, 2);
+            Shoot(Color.Red, 0, 2);
+            Assert.Equal(2, At(4, 1).m_windmillMoveCount);
+        }
+
+        [Fact]
+        public void TheSquirrelHoldsTheNextColourThrowsEachShotAndCheersOrMournsTheEndAndTheSwapHintGoesOnceUsed()
+        {
+            PlayBoard(Keys, "r r . . . . . . . .");
+            var squirrel = Object.FindObjectOfType<SquirrelCharacter>().m_animation;
+            var hint = Object.FindObjectOfType<SwapHintAnim>().gameObject;
+            Ammo().ChangeColor(Color.Blue, false);
+            Commands.Run("swap");
+            Assert.Equal("blue", squirrel.Skeleton.SkinName);
+            Assert.False(hint.activeSelf);
+            Ammo().ChangeColor(Color.Red, false);
+            Commands.Tap(Commands.Cell(2, 0));
+            EngineHost.RunFrames(3);
+            Assert.Equal("shoot", squirrel.state.GetCurrent(0).animation.name);
+            Assert.True(EngineHost.RunUntil(() => squirrel.state.GetCurrent(0).animation.name == "win", 5f));
+
+            PlayBoard("target Collection\nqueue 2\nstars 0 1 1", Roof);
+            squirrel = Object.FindObjectOfType<SquirrelCharacter>().m_animation;
+            Assert.NotEqual("default", squirrel.Skeleton.SkinName);
+            Assert.Null(Object.FindObjectOfType<SwapHintAnim>());
+            Shoot(Color.Red, 4, 1);
+            Assert.Equal("default", squirrel.Skeleton.SkinName);
+            Shoot(Color.Red, 5, 1);
+            Assert.True(EngineHost.RunUntil(() => squirrel.state.GetCurrent(0).animation.name == "lost", 5f));
+        }
+
+        [Fact]
+        public void BubblesBurstWithTheirPointsAreCollectedInABucketAndSpiralIntoABlackHole()
+        {
+            PlayBoard(Keys, Roof, "r r . . . H3 . . . .");
+            var particles = GamePlayScene.Instance.m_gameEnv.m_particleRootTr;
+            Ammo().ChangeColor(Color.Red, false);
+            Commands.Tap(Commands.Cell(2, 1));
+            Assert.True(EngineHost.RunUntil(() => Object.FindObjectsOfType<BubbleScoreEntity>().Length == 3, 3f));
+            Assert.All(Object.FindObjectsOfType<BubbleScoreEntity>(), s => Assert.Equal(10, s.Score));
+            Assert.True(EngineHost.RunUntil(() => particles.childCount == 3, 1f));
+
+            var dropped = Drop(Object.FindObjectOfType<BubbleCollector>().transform.position + Vector3.up);
+            Assert.True(EngineHost.RunUntil(() => dropped.m_isMarkToDestroy, 2f));
+            Assert.True(dropped.m_bubbleGraphic.m_rigidbody2D.isKinematic);
+            Assert.True(EngineHost.RunUntil(() => dropped.m_isDestroyed, 1f));
+            Assert.Contains(GamePlayScene.Instance.m_gameEnv.m_hangRootTr.Cast<Transform>(), t => t.name.StartsWith("Particle_Bubble_Burst") && t.gameObject.activeSelf);
+
+            Assert.True(EngineHost.RunUntil(CanShoot, 3f));
+            var shot = Ammo();
+            var tr = shot.m_bubbleGraphic.m_cachedTr;
+            Commands.Tap(Commands.Cell(5, 1));
+            Assert.True(EngineHost.RunUntil(() => tr.localScale.x < 0.5f, 3f));
+            Assert.True(EngineHost.RunUntil(() => shot.m_isDestroyed, 2f));
+            Assert.Equal(2, At(5, 1).m_hitCount);
         }
     }
 }

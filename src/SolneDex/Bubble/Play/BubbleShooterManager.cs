@@ -205,6 +205,9 @@ namespace SolneDex.Bubble.Play
         {
             var tr = bubble.m_bubbleGraphic.m_cachedTr;
             tr.SetParent(this.FindObjectOfTypeInCache<GameEnv>().m_objectRootTr, true);
+            // A shot starts between the walls (the punishment's eleventh point lies past our ten columns).
+            var level = this.FindObjectOfTypeInCache<GameLevel>();
+            position.x = Mathf.Clamp(position.x, level.m_playArea.xMin + level.m_bubbleCellRadius, level.m_playArea.xMax - level.m_bubbleCellRadius);
             tr.position = position;
             bubble.Shoot(dir, magnitude);
             LoadSlots();
