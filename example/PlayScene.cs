@@ -196,7 +196,9 @@ namespace Example
         /// <summary>The dragonflies that fly in beside the turret; falling bubbles bounce off them.</summary>
         private static void Gadgets(Transform env)
         {
-            Child(env, "Gadgets", typeof(BubbleGadgetManager)).GetComponent<BubbleGadgetManager>().Set("m_gadagePrefabName", PrefabName.DragonFly);
+            // The side padding leaves a falling bubble room to pass between a dragonfly and the wall.
+            Child(env, "Gadgets", typeof(BubbleGadgetManager)).GetComponent<BubbleGadgetManager>().Set("m_gadagePrefabName", PrefabName.DragonFly)
+                .rightLeftPadding = 0.9f;
             var fly = Pooled(PrefabName.DragonFly, typeof(DragonFlyEntity), typeof(SkeletonAnimation), typeof(Rigidbody2D), typeof(CircleCollider2D));
             fly.GetComponent<Rigidbody2D>().isKinematic = true;
             fly.GetComponent<CircleCollider2D>().radius = 0.3f;
