@@ -14,7 +14,7 @@ namespace UnityEngine
         private static readonly List<KeyCode> s_nextDown = new List<KeyCode>();
         private static readonly List<KeyCode> s_down = new List<KeyCode>();
         private static readonly List<KeyCode> s_up = new List<KeyCode>();
-        private static bool s_nextMouseDown, s_nextMouseUp, s_mouseDown, s_mouseUp, s_mouseHeld;
+        private static bool s_nextMouseDown, s_nextMouseUp, s_mouseDown, s_mouseUp;
 
         public static Vector3 mousePosition { get; set; }
 
@@ -40,16 +40,8 @@ namespace UnityEngine
             s_nextDown.Clear();
             s_mouseUp = s_nextMouseUp;
             s_nextMouseUp = s_mouseDown;
-            if (s_mouseUp)
-            {
-                s_mouseHeld = false;
-            }
             s_mouseDown = s_nextMouseDown;
             s_nextMouseDown = false;
-            if (s_mouseDown)
-            {
-                s_mouseHeld = true;
-            }
         }
 
         internal static void Reset()
@@ -57,22 +49,12 @@ namespace UnityEngine
             s_nextDown.Clear();
             s_down.Clear();
             s_up.Clear();
-            s_nextMouseDown = s_nextMouseUp = s_mouseDown = s_mouseUp = s_mouseHeld = false;
+            s_nextMouseDown = s_nextMouseUp = s_mouseDown = s_mouseUp = false;
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
             return s_up.Contains(key);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && s_mouseDown;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_mouseHeld;
         }
 
         public static bool GetMouseButtonUp(int button)

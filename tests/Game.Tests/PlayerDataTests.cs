@@ -22,7 +22,7 @@ namespace Game.Tests
             Assert.Equal(0, player.GetHealthCount());
             player.RestoreHealth();
             Assert.Equal(1, player.GetHealthCount());
-            player.m_playerUnlimitedLife.StartUnlimitedHealth(TimeSpan.FromHours(1));
+            PlayerPrefs.SetString(PlayerUnlimitedLife.EndKey, (DateTime.UtcNow + TimeSpan.FromHours(1)).Ticks.ToString());
             Assert.True(player.m_playerUnlimitedLife.IsUnlimitedHealthMode);
             Assert.True(player.ConsumeHealth(3));
             Assert.Equal(1, player.GetHealthCount());

@@ -7,16 +7,11 @@ namespace SolneDex.Bubble
     [Serializable]
     public class PlayerUnlimitedLife
     {
-        private const string EndKey = "Player.UnlimitedLifeEnd";
+        public const string EndKey = "Player.UnlimitedLifeEnd";
 
         public bool IsUnlimitedHealthMode
         {
             get { return DateTime.UtcNow.Ticks < long.Parse(PlayerPrefs.GetString(EndKey, "0")); }
-        }
-
-        public void StartUnlimitedHealth(TimeSpan duration)
-        {
-            PlayerPrefs.SetString(EndKey, (DateTime.UtcNow + duration).Ticks.ToString());
         }
     }
 }
