@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using SolneDex.Bubble;
+using SolneDex.Bubble.Audio;
 using SolneDex.Bubble.GameUI;
 using SolneDex.Bubble.Play;
 using SolneDex.Bubble.Play.BubbleCtrl;
@@ -24,6 +25,8 @@ namespace Example
         {
             // The project's layer matrix: falling bubbles (layer 9) pass the board's (layer 10).
             Physics2D.IgnoreLayerCollision(9, 10);
+            // The roof (layer 11) is for shots, which meet it in their own flight: falling bubbles pass it, as those above a scrolled view must.
+            Physics2D.IgnoreLayerCollision(9, 11);
             var camera = new GameObject("GameCamera", typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
@@ -113,7 +116,9 @@ namespace Example
             }
             // A freed animal falls into the buckets.
             var animal = EngineHost.Prefab("AttachedAnimal", typeof(AttachedAnimalEntity), typeof(Rigidbody2D), typeof(DespawnOnCollect));
-            Child(animal.transform, "Collider", typeof(CircleCollider2D)).layer = 9;
+            var animalCollider = Child(animal.transform, "Collider", typeof(CircleCollider2D));
+            animalCollider.layer = 9;
+            animalCollider.GetComponent<CircleCollider2D>().radius = 0.25f;
             factory.GetComponent<BubbleFactory>().m_attachedAnimalEntityPrefab = animal.GetComponent<AttachedAnimalEntity>();
             foreach (var spine in new[] { PrefabName.SpineMouse, PrefabName.SpineRabbit, PrefabName.SpineOwl })
             {
@@ -213,16 +218,18 @@ namespace Example
             walls.leftWall = Wall(walls.transform, "LeftWall", true, new Vector2(0f, -6f), new Vector2(0f, 6f));
             walls.rightWall = Wall(walls.transform, "RightWall", true, new Vector2(0f, -6f), new Vector2(0f, 6f));
             walls.topWall = Wall(walls.transform, "TopWall", false, new Vector2(-3f, 0f), new Vector2(3f, 0f));
+            walls.topWall.gameObject.layer = 11;
         }
 
         private static WallEntity Wall(Transform parent, string name, bool canBounce, Vector2 from, Vector2 to)
         {
             var wall = Child(parent, name, typeof(WallEntity), typeof(EdgeCollider2D), typeof(WallColliderProxy));
             wall.GetComponent<EdgeCollider2D>().points = new[] { from, to };
-            return wall.GetComponent<WallEntity>().Set("_canBounce", canBounce).Set("_edgeCollider2D", wall.GetComponent<EdgeCollider2D>());
+            return wall.GetComponent<WallEntity>().Set("_canBounce", canBounce).Set("_edgeCollider2D", wall.GetComponent<EdgeCollider2D>())
+                .Set("_bounceSoundType", SfxSoundType.Sfx_Bubble_Hit);
         }
 
-        /// <summary>Five buckets across the bottom, worth 10 times 1, 3, 5, 3 and 1.</summary>
+        /// <summary>Five buckets across the bottom, worth 10 times 1, 3, 5, 3 and 1; their solid rims part them, so a bubble falls into one.</summary>
         private static void Buckets()
         {
             var manager = new GameObject("Buckets", typeof(BucketCollectorManager)).GetComponent<BucketCollectorManager>();
@@ -234,7 +241,8 @@ namespace Example
             int[] multiply = { 1, 3, 5, 3, 1 };
             for (int i = 0; i < multiply.Length; ++i)
             {
-                var bucket = Child(manager.transform, "Bucket" + (i + 1), typeof(BubbleCollector), typeof(BoxCollider2D));
+                var bucket = Child(manager.transform, "Bucket" + (i + 1), typeof(BubbleCollector), typeof(BoxCollider2D), typeof(EdgeCollider2D));
+                bucket.GetComponent<EdgeCollider2D>().points = new[] { new Vector2(-0.5625f, 0.3f), new Vector2(-0.5625f, -0.3f), new Vector2(0.5625f, -0.3f), new Vector2(0.5625f, 0.3f) };
                 bucket.transform.localPosition = new Vector3((i - 2) * 1.125f, 0f, 0f);
                 Child(bucket.transform, "bucket", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art("Bucket", 1.125f, 0.6f);
                 var trigger = bucket.GetComponent<BoxCollider2D>();
@@ -243,7 +251,7 @@ namespace Example
                 var spawn = Child(bucket.transform, "ScoreSpawn");
                 spawn.transform.localPosition = new Vector3(0f, 0.6f, 0f);
                 bucket.GetComponent<BubbleCollector>().Set("_scoreSpawnPoint", spawn).Set("_baseScore", 10).Set("_multiply", multiply[i])
-                    .Set("_indicatorScore", Text(bucket.transform));
+                    .Set("_indicatorScore", Text(bucket.transform)).Set("_bounceSoundType", SfxSoundType.Sfx_Bubble_Hit).Set("_plopSoundType", SfxSoundType.Sfx_Bubble_Hit);
             }
         }
 

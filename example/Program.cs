@@ -22,6 +22,9 @@ namespace Example
                     input = new StreamReader(args[i]);
                 }
             }
+            // Unity's player log: every message and exception goes to Player.log in the data folder.
+            Directory.CreateDirectory(dataDir);
+            Debug.Output = new StreamWriter(Path.Combine(dataDir, "Player.log")) { AutoFlush = true };
             Boot.Start(dataDir);
             // The first scene opens over its first second.
             EngineHost.RunFor(1f);

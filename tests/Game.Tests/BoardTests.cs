@@ -98,6 +98,17 @@ namespace Game.Tests
             Assert.NotNull(At(0, 3).m_bubbleGraphic);
             Assert.Null(At(0, 4).m_bubbleGraphic);
             Assert.Equal(38, GridSpaceVisibilityManager.Instance.m_visibleGridSpaceUIList.Count);
+            // A bubble whose cell leaves the view while it waits to burst keeps its graphic, and bursts.
+            var bursting = At(0, 3);
+            bursting.m_destroyReason = BubbleDestroyReasonType.ColorMatch;
+            Object.FindObjectOfType<BubbleAnimationManager>().ShowMatchAnimation(bursting, 0.2f);
+            GridSpaceVisibilityManager.Instance.m_visibleRect = new Rect(-3f, 3f, 6f, 3f);
+            GridSpaceVisibilityManager.Instance.UpdateVisibility();
+            Assert.False(GridSpaceVisibilityManager.Instance.IsPointVisible(GameUtil.OffsetPointToHexPoint(0, 3)));
+            Assert.NotNull(bursting.m_bubbleGraphic);
+            EngineHost.RunFor(0.5f);
+            Assert.True(bursting.m_isDestroyed);
+            Assert.Empty(EngineHost.Exceptions);
 
             level.DestroyAllBubbles();
             Assert.Empty(level.m_bubbleLists);

@@ -70,6 +70,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMagicBottleWorksOnABoardOfOneRow()
+        {
+            Player.Instance.m_inventory.AddItem(GameItem.Type.MagicBottle, 1);
+            PlayBoard(Keys, Roof);
+            Commands.Run("click MagicBottle");
+            EngineHost.RunFor(1.1f);
+            Assert.Contains(Debug.Messages, m => m.Contains("Replace bubble"));
+        }
+
+        [Fact]
         public void BubblesFallingIntoABucketScoreItsValueTwiceInSuperModeAndItsPopupAddsUp()
         {
             PlayBoard(Keys, "r r y y y y y y y y");
@@ -82,9 +92,35 @@ namespace Game.Tests
             Shoot(Color.Red, 1, 1);
             int score = Score.m_score;
             Assert.Equal("100", bucket.IndicatorScore.text);
+            // The dragonflies the match brought are sent off, so that only the buckets score.
+            foreach (var fly in Object.FindObjectsOfType<DragonFlyEntity>())
+            {
+                fly.gameObject.SetActive(false);
+            }
             Drop(bucket.transform.position + Vector3.up);
             EngineHost.RunFor(1f);
             Assert.Equal(score + 100, Score.m_score);
+            // A bubble let fall on the rim between two buckets lands in one of them.
+            Drop(bucket.transform.position + new Vector3(0.5625f, 1f, 0f)).m_bubbleGraphic.m_rigidbody2D.velocity = new Vector2(0.1f, 0f);
+            EngineHost.RunFor(1.5f);
+            Assert.Contains(Score.m_score - score, new[] { 160, 200 });
+            // Its bounce on the rim and its plop are sounds with a name.
+            Assert.DoesNotContain(Fabric.EventManager.Instance.PostedEvents, e => e.Name == null);
+        }
+
+        [Fact]
+        public void AFreedAnimalFallsThroughTheGapADragonflyLeavesAtTheWallIntoABucket()
+        {
+            PlayBoard("target SaveAnimal\nqueue 10\nstars 0 5 8", "r@ r . y y y y y y y");
+            // A dragonfly where the gadgets may keep one, 0.9 from the wall, under the animal's column.
+            var fly = new GameObject("DragonFly", typeof(Rigidbody2D), typeof(CircleCollider2D));
+            fly.GetComponent<Rigidbody2D>().isKinematic = true;
+            fly.GetComponent<CircleCollider2D>().radius = 0.3f;
+            fly.transform.position = new Vector3(EnvColliderManager.Instance.leftWall.transform.position.x + 0.9f, -1.4f, 0f);
+            Shoot(Color.Red, 1, 1);
+            var hang = GamePlayScene.Instance.m_gameEnv.m_hangRootTr;
+            Assert.True(EngineHost.RunUntil(() => hang.childCount == 0, 10f));
+            Assert.Equal(1, Object.FindObjectOfType<BaseGameTarget>().m_curCollectionCount);
         }
 
         [Fact]

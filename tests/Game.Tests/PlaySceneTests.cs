@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Example;
 using SolneDex;
 using SolneDex.Bubble;
@@ -78,6 +80,18 @@ namespace Game.Tests
             Shoot(Color.Red, 3, 1);
             Assert.True(Won());
             Assert.NotEqual(0f, scene.m_gameEnv.m_rotationRigidBody.rotation);
+        }
+
+        [Fact]
+        public void AHitModeWinDropsTheRowsAboveTheScrolledViewOutOfTheBoard()
+        {
+            var rows = new List<string>(EightRows);
+            rows.AddRange(EightRows.Take(4));
+            rows.Add(". . . . Dr . . . . .");
+            PlayBoard("target Hit\nqueue 10\nstars 0 5 8", rows.ToArray());
+            Assert.False(Object.FindObjectOfType<GridSpaceVisibilityManager>().IsPointVisible(HexPoint.Zero));
+            Shoot(Color.Red, 4, 12);
+            Assert.True(Shows("You win!", 20f));
         }
 
         [Fact]

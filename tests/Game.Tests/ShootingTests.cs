@@ -58,6 +58,7 @@ namespace Game.Tests
             var shot = Object.FindObjectOfType<BubbleAmmoMovement>();
             Assert.True(shot.m_velocity.x < 0f);
             Assert.True(EngineHost.RunUntil(() => shot.m_velocity.x > 0f, 2f));
+            Assert.Contains(Fabric.EventManager.Instance.PostedEvents, e => e.Name == "Sfx_Bubble_Hit");
             Assert.True(EngineHost.RunUntil(() => !shot.enabled, 5f));
             Assert.Equal(11, m_scene.m_gameLevel.m_bubbleLists.Count);
         }
@@ -148,17 +149,43 @@ namespace Game.Tests
             Board(Stripes(12));
             var top = m_scene.m_gameEnv.bubblesObjectTr.position.y;
             Shoot(Color.Yellow, 4, 11);
+            System.Console.WriteLine("DBG s1 " + Object.FindObjectOfType<BubbleScoreManager>().m_score);
             Shoot(Color.Red, 4, 10);
+            System.Console.WriteLine("DBG s2 " + Object.FindObjectOfType<BubbleScoreManager>().m_score);
             Assert.False(m_scene.comboTracker.m_isSuperMode);
             Shoot(Color.Blue, 4, 9);
             Assert.True(super && m_scene.comboTracker.m_isSuperMode);
             var score = Object.FindObjectOfType<BubbleScoreManager>().m_score;
-            Assert.Equal(10 * (10 + 9 + 1) + 20 * (9 + 1), score);
+            // The shot that starts super mode scores each bubble of its match at the doubled rate, its own too.
+            Assert.Equal(10 * ((9 + 1) + (10 + 1)) + 20 * (9 + 1), score);
             Assert.Contains("Score: " + score, Commands.Show());
             // The board scrolled down as its bottom rows went.
             Assert.True(m_scene.m_gameEnv.bubblesObjectTr.position.y < top - 1f);
             Shoot(Color.Yellow, 4, 8);
             Assert.False(m_scene.comboTracker.m_isSuperMode);
+        }
+
+        [Fact]
+        public void AMatchAboveTheScrolledViewBurstsAndTheNextShotStillMatches()
+        {
+            // A channel up the two left columns leads to a red pair in the top row, above the view.
+            var rows = new[] { "r r y y y y y y y y" }.Concat(Enumerable.Range(1, 12).Select(y => ". . y y y y y y y " + (y % 2 == 0 ? "y" : "."))).ToArray();
+            Board(rows);
+            Assert.False(Object.FindObjectOfType<GridSpaceVisibilityManager>().IsPointVisible(GameUtil.OffsetPointToHexPoint(0, 1)));
+            var shooter = m_scene.bubbleShooter;
+            BubbleEntity landed = null;
+            System.Action<BubbleEntity> onLanded = b => landed = b;
+            GameEvent.m_onPlayerBubbleAttachedEvent += onLanded;
+            Ammo().ChangeColor(Color.Red, false);
+            shooter.ShootBubble(shooter.GetBubbleAmmoSlot(BubbleSlotName.First).ConsumeAmmo(), Vector2.up, shooter.m_shootSpeed, new Vector3(-2.3f, -2f, 0f), true);
+            Assert.True(EngineHost.RunUntil(() => At(0, 0) == null, 5f));
+            GameEvent.m_onPlayerBubbleAttachedEvent -= onLanded;
+            // The landed bubble went at once, with no graphic to burst, and gave back the list of the bubbles its match reached.
+            Assert.True(landed.m_isDestroyed && landed.m_effectedBubbleList == null);
+            Assert.True(EngineHost.RunUntil(CanShoot, 5f));
+            Shoot(Color.Yellow, 4, 12);
+            Assert.Null(At(4, 12));
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]

@@ -63,7 +63,8 @@ namespace SolneDex.Bubble.Play
         {
             var bubble = container.m_bubbleEntity;
             bool visible = bubble.m_isAttachingPlayerBubble || IsPointVisible(container.m_gridSpace.m_hexPoint);
-            if (visible == container.m_isVisible)
+            // A bubble marked to destroy keeps its graphic (or its lack of one) until it is gone.
+            if (visible == container.m_isVisible || bubble.m_isMarkToDestroy)
             {
                 return;
             }

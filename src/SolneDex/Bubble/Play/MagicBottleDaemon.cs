@@ -151,7 +151,7 @@ namespace SolneDex.Bubble.Play
             var currentRowHeight = scene.m_gameLevel.m_levelData.m_bottomRowHeight;
             // For example, with the last row at 10, row 16 triggers but row 15 does not; the new
             // row becomes the baseline only on a trigger.
-            if (currentRowHeight - _lastRowHeight > 5)
+            if ((long)currentRowHeight - _lastRowHeight > 5)
             {
                 _lastRowHeight = currentRowHeight;
                 return true;

@@ -45,6 +45,7 @@ namespace SolneDex.Bubble.Play.Handler
             }
             bubble.m_effectTriggerSourceType = BubbleEffectTriggerSourceType.Shooting;
             var result = PlayerBubbleMatchResult.NoMatch;
+            List<BubbleEntity> group = null;
             if (bubble.m_bubbleType != BubbleType.Type.RegularBubble)
             {
                 bubble.m_isMarkToDestroy = true;
@@ -53,19 +54,24 @@ namespace SolneDex.Bubble.Play.Handler
             }
             else
             {
-                var group = FindColorGroup(bubble);
+                group = FindColorGroup(bubble);
                 if (group.Count >= m_matchCount)
                 {
-                    Burst(bubble, group);
                     result = PlayerBubbleMatchResult.Match;
-                }
-                else
-                {
-                    ListPool<BubbleEntity>.Release(group);
                 }
             }
             m_gameContext.m_levelIsDirty = true;
+            // The result is raised while the bubble is still on the board: its listeners read its
+            // cell, and a match that starts super mode scores every bubble of the group alike.
             GameEvent.OnPlayerBubbleMatchResult(bubble, result);
+            if (result == PlayerBubbleMatchResult.Match)
+            {
+                Burst(bubble, group);
+            }
+            else if (group != null)
+            {
+                ListPool<BubbleEntity>.Release(group);
+            }
         }
 
         private static bool IsMatchable(BubbleEntity bubble, BubbleColor.Color color)
@@ -120,11 +126,15 @@ namespace SolneDex.Bubble.Play.Handler
                     }
                 }
                 member.m_destroyReason = BubbleDestroyReasonType.ColorMatch;
+            }
+            // The list is the bubble's before it bursts: one with no graphic goes at once, and takes its list back.
+            bubble.m_effectedBubbleList = effected;
+            foreach (var member in group)
+            {
                 animation.ShowMatchAnimation(member, member.m_matchDepth * m_burstDelayStep);
             }
             m_gameContext.TriggerOnMatchBubbles(bubble, group);
             ListPool<BubbleEntity>.Release(group);
-            bubble.m_effectedBubbleList = effected;
         }
     }
 }
