@@ -1,4 +1,4 @@
-// The play scene as Unity loads it: the cameras, the scene's managers, the game mode the level's target calls for, the board's roots,
+// The play scene as Unity loads it: the cameras, the scene's managers, the board's roots,
 // the shooter, walls and buckets, the handlers and logic, the in-game UI, the pooled prefabs, and one bubble controller per bubble type.
 using System;
 using System.Collections.Generic;
@@ -35,10 +35,6 @@ namespace Example
                 typeof(ComboTracker), typeof(BubbleScoreManager), typeof(BubbleFountain), typeof(BubblePunishment), typeof(GamePlayDebug));
             var settings = SceneManager.Instance.m_sceneSettings as GamPlaySettings;
             var target = settings != null ? settings.m_levelDefinition.m_targetType : TargetType.Collection;
-            if (settings != null)
-            {
-                new GameObject("GameMode", target == TargetType.Hit ? typeof(HitGameMode) : target == TargetType.SaveGhost ? typeof(WheelGameMode) : typeof(ClassicGameMode));
-            }
 
             var env = new GameObject("GameEnv", typeof(GameEnv)).GetComponent<GameEnv>();
             env.m_rotationObjectTr = Child(env.transform, "Rotation", typeof(Rigidbody2D)).transform;

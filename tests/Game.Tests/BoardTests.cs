@@ -160,6 +160,10 @@ namespace Game.Tests
             Assert.Equal(fit, rabbit.m_bubbleGraphic.m_rootObjectTr.localScale.x, 3);
             // The graphic stands at the middle of the three cells, below the head's.
             Assert.True(rabbit.m_bubbleGraphic.m_cachedTr.localPosition.y < 0f);
+
+            // A windmill plays its idle animation from the moment its graphic is made.
+            Load(6);
+            Assert.True(m_level.m_bubbleLists.First(b => b.m_bubbleType == BubbleType.Type.WindMillBubble).m_bubbleGraphic.m_animator.enabled);
         }
 
         [Fact]

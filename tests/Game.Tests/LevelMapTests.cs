@@ -5,6 +5,7 @@ using SolneDex.Bubble;
 using SolneDex.Bubble.Level;
 using SolneDex.Bubble.LevelSceneNS;
 using SolneDex.Bubble.LevelSceneNS.Map;
+using SolneDex.Bubble.Play;
 using SolneDex.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -57,6 +58,7 @@ namespace Game.Tests
             string shown = Commands.Show();
             Assert.Contains("map (the character is at Level 3):\n    Level 1: open, 2 stars\n    Level 2: open, 0 stars\n    Level 3: open, 0 stars\n    Level 4: locked", shown);
             Assert.Contains("Level 8: locked", shown);
+            Assert.Contains("World: World 1", shown);
             Assert.Same(Item(1).m_spriteUnlock, Item(1).m_spriteRenderer.sprite);
             Assert.True(Item(1).m_starContainer.activeSelf);
             Assert.False(Item(2).m_starContainer.activeSelf);
@@ -103,6 +105,23 @@ namespace Game.Tests
             Assert.DoesNotContain("Item:", Commands.Show());
             Assert.True(Singleton<Player>.Instance.IsItemUnlocked(GameItem.Type.BombBubble));
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void AWinIsKeptWhenTheGameIsQuitAtTheWinPopup()
+        {
+            Commands.Run("click Level 1");
+            Assert.True(EngineHost.RunUntil(() => GamePlayScene.Instance != null && Commands.Show().Contains("buttons: OK"), 5f));
+            Commands.Run("click OK");
+            EngineHost.RunFor(1f);
+            foreach (var (color, x) in new[] { (BubbleColor.Color.Red, 0), (BubbleColor.Color.Yellow, 2), (BubbleColor.Color.Blue, 4), (BubbleColor.Color.Green, 6), (BubbleColor.Color.Red, 8) })
+            {
+                GamePlayScene.Instance.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble.ChangeColor(color, false);
+                Commands.Shoot(x, 1);
+            }
+            Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("You win!"), 20f));
+            Boot.Start(m_dataDir);
+            Assert.True(EngineHost.RunUntil(() => Commands.Show().Contains("Level 2: open"), 5f));
         }
 
         [Fact]

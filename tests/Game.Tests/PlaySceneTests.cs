@@ -127,6 +127,8 @@ namespace Game.Tests
             Commands.Run("click Free");
             Assert.True(EngineHost.RunUntil(CanShoot, 3f));
             Assert.Equal(10, shooter.GetBubbleQueueCount());
+            Object.FindObjectOfType<BubbleScoreManager>().AddScore(3080);
+            int coins = Coins;
             for (int i = 0; i < 10; ++i)
             {
                 EngineHost.RunUntil(CanShoot, 3f);
@@ -134,6 +136,9 @@ namespace Game.Tests
             }
             Assert.True(Shows("Out of bubbles"));
             Assert.DoesNotContain("Watch a video", Commands.Show());
+            // The coins the lose popup shows (a thousandth of the score) are given.
+            Assert.Contains("Coins: " + (Coins - coins), Commands.Show());
+            Assert.True(Coins > coins);
             int lives = Player.Instance.GetHealthCount();
             Commands.Run("click Retry");
             Assert.True(Shows("Play the level with boosters"));

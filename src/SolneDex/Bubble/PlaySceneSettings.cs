@@ -53,6 +53,8 @@ namespace SolneDex.Bubble
         {
             if (settings != null)
             {
+                // Only the level map hands the play scene its settings.
+                m_isFromLevelScene = true;
                 m_levelName = settings.m_levelName;
                 levelDefinition = settings.m_levelDefinition;
                 //如果程序设置的预置道具不为空则设置为程序的，否者设置为玩家身上的

@@ -238,6 +238,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	    public void FocusLevelNameInMap(int levelName)
 	    {
 	        levelName = Mathf.Clamp(levelName, 1, Singleton<LevelManager>.Instance.GetLastLevelName());
+	        OnEpisodeSelectionChanged(Singleton<LevelManager>.Instance.GetlevelInfo(levelName).m_definition.m_episodeName);
 	        MapLevelItem levelItem = m_mapEpisodeManager.GetMapLevelItem(levelName);
 	        Vector3 worldPos = levelItem.m_cacheTr.position;
 	        Vector3 localPos = m_mapScroller.m_mapContent.m_cacheTr.InverseTransformPoint(worldPos);

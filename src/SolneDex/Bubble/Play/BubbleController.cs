@@ -649,6 +649,7 @@ namespace SolneDex.Bubble.Play
                 var layer = 10;
                 bubbleGraphic.m_colliderGameObject.layer = layer;
             }
+            bubble.PlayIdleAnimation();
         }
 
         public void RemoveBubbleGraphic(BubbleEntity bubble)

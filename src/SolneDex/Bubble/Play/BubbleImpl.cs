@@ -1,5 +1,6 @@
 using UnityEngine;
 using SolneDex.Bubble.Play;
+using SolneDex.Bubble.Play.Logic;
 
 namespace SolneDex.Bubble.Play
 {

@@ -7,8 +7,8 @@ namespace SolneDex.Bubble.Play
 {
     /// <summary>
     /// The play scene: the parts the scene's scripts reach through it, and its start, which takes
-    /// the level from the scene settings, lays out the UI and starts the game mode. A scene built
-    /// without a level (no game mode) holds only the board.
+    /// the level from the scene settings, adds the game mode its target calls for, lays out the UI
+    /// and starts the game. A scene built without a level (no game mode) holds only the board.
     /// </summary>
     public class GamePlayScene : MonoBehaviour
     {
@@ -31,6 +31,13 @@ namespace SolneDex.Bubble.Play
 
         private void Awake()
         {
+            // The level the scene is handed calls for its game mode.
+            var settings = SceneManager.Instance.m_sceneSettings as GamPlaySettings;
+            if (settings != null)
+            {
+                var target = settings.m_levelDefinition.m_targetType;
+                new GameObject("GameMode", target == TargetType.Hit ? typeof(HitGameMode) : target == TargetType.SaveGhost ? typeof(WheelGameMode) : typeof(ClassicGameMode));
+            }
             m_gameEnv = this.FindObjectOfTypeInCache<GameEnv>();
             m_gameLevel = this.FindObjectOfTypeInCache<GameLevel>();
             m_bubbleMananger = this.FindObjectOfTypeInCache<BubbleManager>();
@@ -45,7 +52,7 @@ namespace SolneDex.Bubble.Play
             bubbleFountain = this.FindObjectOfTypeInCache<BubbleFountain>();
             m_guiManager = this.FindObjectOfTypeInCache<GamePlayUIManager>();
             mainCamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>();
-            PlaySceneSettings.Instance.UpdateFromSceneSettings(SceneManager.Instance.m_sceneSettings as GamPlaySettings);
+            PlaySceneSettings.Instance.UpdateFromSceneSettings(settings);
         }
 
         // The game starts once every other part of the scene has started.

@@ -130,7 +130,9 @@ namespace SolneDex.Bubble.Play.Handler
                     m_gameContext.TriggerOnLightBubbles(bubble, effected);
                     break;
                 case BubbleType.Type.FireBubble:
-                    this.FindObjectOfTypeInCache<BubbleFinder>().FindBubbleCanbeLava(bubble, null, effected, m_fireCount, false);
+                    var lava = LMIceAction.Create(bubble, m_fireCount);
+                    lava.OnPreMatchEvent += () => effected.AddRange(lava.matchList);
+                    this.FindObjectOfTypeInCache<LevelModifyManager>().PerformAction(lava);
                     m_gameContext.TriggerLavaBubbleEvent(bubble, effected);
                     break;
                 case BubbleType.Type.Award3Bubble:

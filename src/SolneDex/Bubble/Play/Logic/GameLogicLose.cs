@@ -263,6 +263,7 @@ namespace SolneDex.Bubble.Play.Logic
 
             bool isDoubleReward = plsetting.HasPreGameBooster(GameItem.Type.DoubleCoins);
             int rewardCoins = DoubleCoinHelper.GetFailRewardCoins(score, isDoubleReward);
+            player.m_inventory.AddItem(GameItem.Type.Coin, rewardCoins);
 
 			UILosePopup losePopup = UIManager.Instance.ShowPopup(UIPopupNameType.Lose).GetComponent<UILosePopup>();
 			// Retry uses up any pre-game items the player had not used, before the start popup
