@@ -25,18 +25,18 @@ namespace Game.Tests
         public void UnlockingALevelOpensItAndThoseBeforeAndAnEpisodeOpensAtItsPrice()
         {
             var levels = LevelManager.Instance;
-            Assert.Equal(8, levels.GetLastLevelName());
-            Assert.False(levels.GetlevelInfo(5).m_status.m_isUnlocked);
+            Assert.Equal(22, levels.GetLastLevelName());
+            Assert.False(levels.GetlevelInfo(22).m_status.m_isUnlocked);
             Assert.False(levels.GetEpisodeInfo(2).m_episodeStatus.m_isUnlock);
             levels.GetEpisodeInfo(2).m_episodeDefinition.m_coinToUnlock = 50;
             Assert.False(levels.UnLockEpisode(2, 0f, 49));
             Assert.True(levels.UnLockEpisode(2, 0f, 50));
-            levels.UnLockLevel(5, 0);
+            levels.UnLockLevel(22, 0);
             Assert.True(levels.GetEpisodeInfo(2).m_episodeStatus.m_isUnlock);
-            Assert.True(levels.GetlevelInfo(5).m_status.m_isUnlocked);
+            Assert.True(levels.GetlevelInfo(22).m_status.m_isUnlocked);
             Assert.True(levels.GetLevelStatus(3).m_isUnlocked);
-            Assert.False(levels.GetLevelStatus(6).m_isUnlocked);
-            Assert.Null(levels.GetlevelInfo(9));
+            Assert.False(levels.GetLevelStatus(23).m_isUnlocked);
+            Assert.Null(levels.GetlevelInfo(23));
         }
 
         [Fact]
@@ -80,7 +80,7 @@ namespace Game.Tests
         {
             var levels = Enumerable.Range(1, LevelManager.Instance.GetLastLevelName()).Select(LevelManager.Instance.LoadLevel).ToList();
             Assert.All(levels, Assert.NotNull);
-            Assert.Equal(new[] { 1, 1, 1, 1, 2, 2, 2, 2 }, levels.Select(l => l.m_episodeName));
+            Assert.Equal(Enumerable.Repeat(1, 21).Append(2), levels.Select(l => l.m_episodeName));
             Assert.Equal(System.Enum.GetValues<TargetType>(), levels.Select(l => l.m_targetType).Distinct().OrderBy(t => t));
             var types = levels.SelectMany(l => l.m_grid.SelectMany(r => r)).Select(c => c.m_type).ToHashSet();
             Assert.Equal(System.Enum.GetValues<BubbleType.Type>().Skip(1), types.Where(t => t != BubbleType.Type.None).OrderBy(t => t));

@@ -108,33 +108,25 @@ namespace Game.Tests
         [Fact]
         public void AtAnEpisodesEndTheNextEpisodeOpensWhenItIsFreeAndStaysShutWhenItAsksForAWait()
         {
-            Levels.UnLockLevel(4, 0);
+            Levels.UnLockLevel(21, 0);
             Levels.GetEpisodeInfo(2).m_episodeDefinition.m_timeToUnlock = 60f;
-            OpenMap(4);
+            OpenMap(21);
             Assert.Contains("Error: Not Support", Debug.Messages);
             Assert.False(Levels.GetEpisodeInfo(2).m_episodeStatus.m_isUnlock);
-            Assert.False(Levels.GetLevelStatus(5).m_isUnlocked);
+            Assert.False(Levels.GetLevelStatus(22).m_isUnlocked);
             Assert.Empty(Social.ReportedScores);
 
             Levels.GetEpisodeInfo(2).m_episodeDefinition.m_timeToUnlock = 0f;
-            OpenMap(4);
+            OpenMap(21);
             Assert.True(Levels.GetEpisodeInfo(2).m_episodeStatus.m_isUnlock);
-            Assert.True(Levels.GetLevelStatus(5).m_isUnlocked);
-            Assert.Equal(5L, Social.ReportedScores.Last().Score);
+            Assert.True(Levels.GetLevelStatus(22).m_isUnlocked);
+            Assert.Equal(22L, Social.ReportedScores.Last().Score);
         }
 
         [Fact]
         public void TheLevelListShowsTwentyLevelsAPageSwitchesPagesAndPlaysAClickedLevel()
         {
-            // One episode of 21 levels, the ones past 8 copies of level 8.
-            EngineHost.RegisterResource("Levels/Episodes", new TextAsset("1 22 0 0"));
-            string level8 = Resources.Load<TextAsset>("Levels/Level8").text;
-            for (int levelName = 9; levelName <= 21; levelName++)
-            {
-                EngineHost.RegisterResource("Levels/Level" + levelName, new TextAsset(level8));
-            }
-            Object.Destroy(Levels.gameObject);
-            EngineHost.Frame();
+            // The shipped episode 1 holds 21 levels: a page of twenty and a page with Level 21.
             Levels.UnLockLevel(20, 0);
             Levels.UpdateLevelStatus(20, GameResultType.Win, 100, 3);
             OpenMap();

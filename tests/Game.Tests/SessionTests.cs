@@ -7,7 +7,10 @@ namespace Game.Tests
 {
     public class SessionTests : TestWorld
     {
-        /// <summary>The README's session, from the start: a win, the map with the next level open, a loss, a retry, a quit from the pause popup.</summary>
+        /// <summary>
+        /// The README's session, run by the start from a file: a win, the map with the next level open, a loss, a retry, a quit
+        /// from the pause popup; the game's log in the data folder's Player.log holds the win and the losses.
+        /// </summary>
         [Fact]
         public void TheReadmeSessionWinsLosesRetriesAndQuits()
         {
@@ -17,18 +20,25 @@ namespace Game.Tests
                 dir = dir.Parent;
             }
             string readme = File.ReadAllText(Path.Combine(dir.FullName, "README.md"));
-            var lines = readme.Substring(readme.IndexOf("```session") + 10).Split("```")[0].Split('\n', StringSplitOptions.RemoveEmptyEntries);
-            UnityEngine.EngineHost.RunFor(1f);
-            string shown = null;
-            foreach (var line in lines)
-            {
-                shown = Commands.Run(line) ?? shown;
-            }
+            Directory.CreateDirectory(m_dataDir);
+            string session = Path.Combine(m_dataDir, "session.txt");
+            File.WriteAllText(session, readme.Substring(readme.IndexOf("```session") + 10).Split("```")[0]);
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Program.Main(new[] { "--data", m_dataDir, session });
+            Console.SetOut(console);
+            UnityEngine.Debug.Output.Dispose();
+            UnityEngine.Debug.Output = null;
+            string shown = output.ToString().Substring(output.ToString().LastIndexOf("> show"));
             Assert.Contains("scene: Level", shown);
             Assert.Contains("Level 1: open, 3 stars\n    Level 2: open, 0 stars\n    Level 3: locked", shown);
             Assert.Contains("Lives: 4", shown);
-            Assert.Equal(1, SolneDex.Bubble.Level.LevelManager.Instance.GetlevelInfo(1).m_status.m_winCount);
-            Assert.Empty(UnityEngine.EngineHost.Exceptions);
+            string[] log = File.ReadAllLines(Path.Combine(m_dataDir, "Player.log"));
+            Assert.Contains("Log: Analytics: pass level 1", log);
+            Assert.Contains("Log: Analytics: player max level 2", log);
+            Assert.Contains("Log: Analytics: fail level 2", log);
+            Assert.DoesNotContain(log, line => line.StartsWith("Error:"));
         }
     }
 }
