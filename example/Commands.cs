@@ -127,6 +127,13 @@ namespace Example
             {
                 sb.AppendLine("  buttons: " + string.Join(", ", others.Select(Describe)));
             }
+            // What OnGUI drew in the last frame: its labels and buttons, over everything else.
+            if (GUILayout.Labels.Count + GUILayout.Buttons.Count > 0)
+            {
+                sb.AppendLine("  [OnGUI]");
+                GUILayout.Labels.ForEach(l => sb.AppendLine("    " + l));
+                sb.AppendLine("    buttons: " + string.Join(", ", GUILayout.Buttons));
+            }
             if (GamePlayScene.Instance != null)
             {
                 sb.Append(Board());
@@ -135,14 +142,26 @@ namespace Example
             return sb.ToString().TrimEnd();
         }
 
-        /// <summary>Clicks the button (or flips the toggle) named NAME or labelled so; the top popup's come first.</summary>
+        /// <summary>
+        /// Clicks the button (or flips the toggle) named NAME or labelled so; an OnGUI button comes first, as OnGUI draws
+        /// over everything, then the top popup's. An open popup's full-screen blocker keeps the click from what lies beneath.
+        /// </summary>
         public static string Click(string name)
         {
-            var target = Panels().SelectMany(Clickables).Concat(Clickables(null))
-                .FirstOrDefault(c => c.name == name || c.GetComponentsInChildren<Component>().Any(l => TextOf(l) == name));
+            if (GUILayout.Buttons.Contains(name))
+            {
+                // GUILayout.Button returns true in the next OnGUI pass; the pass after draws what the press did, as Unity's repaint does.
+                GUILayout.ClickNext(name);
+                EngineHost.RunFrames(2);
+                return Show();
+            }
+            var panels = Panels().ToList();
+            int blocker = panels.FindIndex(p => p.transform.Find("Blocker") != null);
+            var reachable = blocker < 0 ? panels.SelectMany(Clickables).Concat(Clickables(null)) : panels.Take(blocker + 1).SelectMany(Clickables);
+            var target = reachable.FirstOrDefault(c => c.name == name || c.GetComponentsInChildren<Component>().Any(l => TextOf(l) == name));
             if (target == null)
             {
-                return "no button " + name + " to click\n" + Show();
+                return "no button " + name + " to click" + (blocker < 0 ? "" : " on the popup " + panels[blocker].name) + "\n" + Show();
             }
             if (target is Toggle toggle)
             {
@@ -154,7 +173,15 @@ namespace Example
             }
             else
             {
-                ((Button)target).onClick.Invoke();
+                try
+                {
+                    ((Button)target).onClick.Invoke();
+                }
+                catch (Exception e)
+                {
+                    // Unity's event system logs an exception thrown by a click handler, and the game goes on.
+                    EngineHost.ReportException(e);
+                }
             }
             EngineHost.Frame();
             return Show();

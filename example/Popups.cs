@@ -183,6 +183,8 @@ namespace Example
             var popup = go.GetComponent<UIPopup>();
             popup.m_type = type;
             popup.m_mainAnimation = go.GetComponent<InOut.UIInOutAnimation>();
+            // Its full-screen blocker (an image behind its content): it takes the clicks that miss the popup's buttons, so nothing beneath is reached.
+            Node(go, "Blocker", typeof(Image));
             Label(go, "Title", title);
             return go;
         }

@@ -19,7 +19,7 @@ namespace UnityEngine
         public static event Action FixedStepping;
         public static event Action Clearing;
 
-        /// <summary>Exceptions thrown by the game's messages and coroutines; Unity logs them and goes on.</summary>
+        /// <summary>Exceptions thrown by the game's messages, coroutines and click handlers; Unity logs them and goes on.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
         public static float FrameTime { get; set; } = 1f / 60f;
@@ -35,7 +35,8 @@ namespace UnityEngine
             return s_objects.Where(g => !g.m_destroyed).ToList();
         }
 
-        internal static void ReportException(Exception e)
+        /// <summary>Logs an exception as Unity does when a message, coroutine or event handler throws; the game goes on.</summary>
+        public static void ReportException(Exception e)
         {
             Exceptions.Add(e);
             Debug.LogError(e.ToString());

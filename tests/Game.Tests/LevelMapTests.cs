@@ -43,6 +43,16 @@ namespace Game.Tests
             EngineHost.RunFor(1f);
         }
 
+        // Closes the popups of the items that the open levels unlock, one after another as the map shows them.
+        private static void CloseItemPopups()
+        {
+            for (int i = 0; i < 20 && Object.FindObjectOfType<SolneDex.Bubble.GameUI.UIUnlockItemPopup>() != null; ++i)
+            {
+                Commands.Run("click OK");
+                EngineHost.RunFor(0.5f);
+            }
+        }
+
         private static GamPlaySettings Played
         {
             get { return SceneManager.Instance.m_sceneSettings as GamPlaySettings; }
@@ -54,6 +64,7 @@ namespace Game.Tests
             Levels.UnLockLevel(3, 0);
             Levels.UpdateLevelStatus(1, GameResultType.Win, 3000, 2);
             OpenMap();
+            CloseItemPopups();
             string shown = Commands.Show();
             Assert.Contains("map (the character is at Level 3):\n    Level 1: open, 2 stars\n    Level 2: open, 0 stars\n    Level 3: open, 0 stars\n    Level 4: locked", shown);
             Assert.Contains("Level 8: locked", shown);
@@ -138,6 +149,7 @@ namespace Game.Tests
             Levels.UnLockLevel(20, 0);
             Levels.UpdateLevelStatus(20, GameResultType.Win, 100, 3);
             OpenMap();
+            CloseItemPopups();
 
             Commands.Run("click Levels");
             EngineHost.RunFor(1f);

@@ -109,6 +109,7 @@ namespace Game.Tests
             Assert.Equal(coins + 30, Coins);
             Assert.True(Shows("Having fun? Rate the game"));
             Commands.Run("click Later");
+            EngineHost.RunFor(0.5f);
             Commands.Run("click Next");
             Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "Level", 3f));
             var settings = (LevelSceneSettings)SceneManager.Instance.m_sceneSettings;
@@ -182,11 +183,9 @@ namespace Game.Tests
         public void TheDebugPanelsButtonsSetTheQualityAndUnlockEveryItem()
         {
             PlayBoard(Keys, "y y y y y y y y y y");
-            Assert.Contains("QualityLevel is 5", GUILayout.Labels);
-            GUILayout.ClickNext("Low");
-            GUILayout.ClickNext("Unlock All GameItem");
-            EngineHost.Frame();
-            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.Contains("[OnGUI]\n    isStarted = True\n    stockcount = 10\n", Commands.Show());
+            Assert.Contains("QualityLevel is 1", Commands.Run("click Low"));
+            Commands.Run("click Unlock All GameItem");
             Assert.True(Player.Instance.IsItemUnlocked(GameItem.Type.FireBubble));
             QualitySettings.SetQualityLevel(5);
         }

@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Contains("Description: A bomb that bursts the bubbles around where it lands", shown);
             Assert.Contains("Price: 90", shown);
             Assert.Contains("Coins: 100", shown);
-            Assert.Equal("BombBubble", popup.GetComponentInChildren<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal("BombBubble", popup.transform.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Commands.Run("click Buy");
             Assert.Equal(10, Inventory.GetItemCount(Type.Coin));
             Assert.Equal(1, Inventory.GetItemCount(Type.BombBubble));
@@ -235,6 +235,31 @@ namespace Game.Tests
             Commands.Run("click OK");
             EngineHost.RunFor(0.5f);
             Assert.Contains("showDevAds(312,592,96,96)", SdkCalls());
+        }
+
+        [Fact]
+        public void AnOpenPopupsBlockerKeepsClicksFromWhatLiesBeneathUntilItHasGone()
+        {
+            EngineHost.RunFor(1f);
+            Open<UIUnlockItemPopup>(UIPopupNameType.UnlockItem, p => p.SetItemType(Type.AimingLine));
+            Assert.StartsWith("no button Level 1 to click on the popup UnlockItem", Commands.Run("click Level 1"));
+            Commands.Run("click OK");
+            Assert.StartsWith("no button Level 1", Commands.Run("click Level 1"));
+            EngineHost.RunFor(0.5f);
+            Commands.Run("click Level 1");
+            Assert.True(EngineHost.RunUntil(() => EngineHost.ActiveScene == "GamePlay", 5f));
+        }
+
+        [Fact]
+        public void AClickHandlersExceptionIsLoggedAndTheGameGoesOn()
+        {
+            var popup = Open<UIPopup>(UIPopupNameType.TaskHint);
+            popup.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(() => throw new System.InvalidOperationException("handler failed"));
+            Commands.Run("click OK");
+            Assert.Equal("handler failed", Assert.Single(EngineHost.Exceptions).Message);
+            Assert.Contains(Debug.Messages, m => m.StartsWith("Error: System.InvalidOperationException: handler failed"));
+            EngineHost.RunFor(0.5f);
+            Assert.False(popup.gameObject.activeSelf);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ namespace UnityEngine
         private static readonly List<string> s_clicks = new List<string>();
 
         public static readonly List<string> Labels = new List<string>();
+        public static readonly List<string> Buttons = new List<string>();
 
         // OnGUI runs after EngineHost.Updating in a frame, so after a frame the lists hold that frame's pass.
         static GUILayout()
@@ -19,6 +20,7 @@ namespace UnityEngine
         private static void Reset()
         {
             Labels.Clear();
+            Buttons.Clear();
         }
 
         public static void ClickNext(string label)
@@ -49,6 +51,7 @@ namespace UnityEngine
 
         public static bool Button(string text)
         {
+            Buttons.Add(text);
             return s_clicks.Remove(text);
         }
     }
