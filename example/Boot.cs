@@ -20,12 +20,18 @@ namespace Example
             Scenes["MainMenu"] = MapScene.BuildMenu;
         }
 
-        /// <summary>Clears the world, points saved progress at dataDir, registers the audio, the scenes and prefabs, and loads the first scene if there is one.</summary>
+        /// <summary>Clears the world, points saved progress at dataDir, sets the phone's ad SDK answers, registers the audio, the scenes and prefabs, and loads the first scene if there is one.</summary>
         public static void Start(string dataDir, int seed = 1)
         {
             EngineHost.Clear();
             Application.persistentDataPath = dataDir;
             UnityEngine.Random.InitState(seed);
+            // The phone's ad SDK has loaded its ads (a video, the native ads, the gift box); a video started reports its end a frame later.
+            AndroidJavaClass.Answers.Clear();
+            AndroidJavaClass.Answers["getVideoAdAvailable"] = true;
+            AndroidJavaClass.Answers["getNativeLoaded"] = true;
+            AndroidJavaClass.Answers["isGiftboxAdsAvailabled"] = true;
+            AndroidJavaClass.Replies["playVideoAds"] = ("AdvertisementManager", "AdsVideoPlayCompletedCallback", "");
             Audio.Register();
             Popups.RegisterIcons();
             // The game's scene manager and analytics live from the start and survive every scene load.

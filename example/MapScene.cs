@@ -1,4 +1,4 @@
-// The level map and the main menu as Unity loads them: the map's scroller with the level items and the character, the map's UI (the slider with the paged level list), and the menu's Play button.
+// The level map and the main menu as Unity loads them: the map's scroller with the level items and the character, the map's UI (the slider with the paged level list), and the menu's Play button and free video button.
 using System.Linq;
 using SolneDex;
 using SolneDex.Bubble.LevelSceneNS;
@@ -73,6 +73,7 @@ namespace Example
             AddUI();
             var menu = new GameObject("MainMenu", typeof(RectTransform), typeof(MenuScene));
             menu.GetComponent<MenuScene>().Set("m_iconAdTr", Node(menu, "IconAd").transform).Set("m_buttonPlay", Button(menu, "Play"));
+            AddFreeVideoButton(menu.transform);
         }
 
         // A level on the map: its icon, its number and three stars; the object is named "Level N" when placed, and clicking it plays the level.

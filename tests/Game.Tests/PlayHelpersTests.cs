@@ -14,6 +14,11 @@ namespace Game.Tests
         private const string Keys = "target Collection\nqueue 10\nstars 0 5 8";
         private const string Roof = "y y y y y y y y y y";
 
+        public PlayHelpersTests()
+        {
+            AndroidJavaClass.Answers.Clear();
+        }
+
         private static BubbleScoreManager Score
         {
             get { return Object.FindObjectOfType<BubbleScoreManager>(); }

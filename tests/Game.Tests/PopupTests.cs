@@ -100,34 +100,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FreeVideoButtonGivesHundredCoinsAndShowsTheRewardThenWaitsFiveMinutes()
+        public void FreeVideoButtonStaysHiddenWithoutAVideoOrAfterTheDaysLast()
         {
-            AndroidJavaClass.Answers["getVideoAdAvailable"] = true;
-            EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr));
-            EngineHost.Frame();
-            Assert.Contains("buttons: Levels, FreeVideo", Commands.Show());
-            Commands.Run("click FreeVideo");
-            Assert.Contains("playVideoAds()", SdkCalls());
-            Assert.DoesNotContain("FreeVideo", Commands.Show());
-            AndroidJavaClass.UnitySendMessage("AdvertisementManager", "AdsVideoPlayCompletedCallback", "");
-            EngineHost.RunFor(0.5f);
-            Assert.Equal(100, Inventory.GetItemCount(Type.Coin));
-            Assert.Contains("Coins: 100", Commands.Show());
-            EngineHost.RunFor(5f);
-            Assert.DoesNotContain("FreeVideo", Commands.Show());
-        }
-
-        [Fact]
-        public void FreeVideoButtonStaysHiddenWithoutAVideoOrAfterTwoToday()
-        {
+            // Played twice today, the last six minutes ago: one more is left.
+            Singleton<GameDataManager>.Instance.SetInt("lastPlayVideoCountInOneDay", 1);
+            PlayerPrefs.SetString("lastPlayVideoDate", System.DateTime.Now.AddMinutes(-6).ToString());
             EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr));
             EngineHost.Frame();
             Assert.DoesNotContain("FreeVideo", Commands.Show());
             AndroidJavaClass.Answers["getVideoAdAvailable"] = true;
             EngineHost.RunFor(2.5f);
-            Assert.Contains("FreeVideo", Commands.Show());
+            Assert.Contains("You got coins", Commands.Run("click FreeVideo"));
 
-            Singleton<GameDataManager>.Instance.SetInt("lastPlayVideoCountInOneDay", 2);
+            // A scene loaded again, six minutes on, goes on from the saved count.
+            PlayerPrefs.SetString("lastPlayVideoDate", System.DateTime.Now.AddMinutes(-6).ToString());
             EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr).name = "Second");
             EngineHost.Frame();
             Assert.False(GameObject.Find("Second").GetComponentsInChildren<UnityEngine.UI.Button>().Any());

@@ -16,6 +16,11 @@ namespace Game.Tests
     {
         private GamePlayScene m_scene;
 
+        public ShootingTests()
+        {
+            AndroidJavaClass.Answers.Clear();
+        }
+
         /// <summary>Plays a level of these rows (10 cells wide, the top first), with 10 bubbles to shoot.</summary>
         private void Board(params string[] rows)
         {

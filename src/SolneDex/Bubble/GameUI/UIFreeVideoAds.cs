@@ -45,6 +45,8 @@ namespace SolneDex.Bubble.GameUI
         private void InitUI()
         {
             int lastDayPlayCount = Singleton<GameDataManager>.Instance.GetInt(ONE_DAY_PLAY_COUNT, 0);
+            // The day's count goes on from the saved one, so a reloaded scene cannot start it again.
+            m_lastPlayTimesOneDay = lastDayPlayCount;
             string lastPlayDate = PlayerPrefs.GetString(LAST_PLAY_DATE_TIME, string.Empty);
             DateTime curDateTime = DateTime.Now;
             DateTime tempTime = curDateTime;
