@@ -243,7 +243,8 @@ namespace Example
                 Child(bucket.transform, "bucket", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art("Bucket", 1.125f, 0.6f);
                 var trigger = bucket.GetComponent<BoxCollider2D>();
                 trigger.isTrigger = true;
-                trigger.size = new Vector2(1.125f, 0.6f);
+                // The trigger keeps a bubble's width inside the rims, so a bubble pressed onto a rim by others never reaches two.
+                trigger.size = new Vector2(0.625f, 0.6f);
                 var spawn = Child(bucket.transform, "ScoreSpawn");
                 spawn.transform.localPosition = new Vector3(0f, 0.6f, 0f);
                 bucket.GetComponent<BubbleCollector>().Set("_scoreSpawnPoint", spawn).Set("_baseScore", 10).Set("_multiply", multiply[i])

@@ -121,6 +121,7 @@ namespace Game.Tests
         [Fact]
         public void AWinIsKeptWhenTheGameIsQuitAtTheWinPopup()
         {
+            AndroidJavaClass.Answers.Clear();
             Commands.Run("click Level 1");
             Assert.True(EngineHost.RunUntil(() => GamePlayScene.Instance != null && Commands.Show().Contains("buttons: OK"), 5f));
             Commands.Run("click OK");
