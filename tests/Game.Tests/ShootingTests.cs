@@ -154,9 +154,7 @@ namespace Game.Tests
             Board(Stripes(12));
             var top = m_scene.m_gameEnv.bubblesObjectTr.position.y;
             Shoot(Color.Yellow, 4, 11);
-            System.Console.WriteLine("DBG s1 " + Object.FindObjectOfType<BubbleScoreManager>().m_score);
             Shoot(Color.Red, 4, 10);
-            System.Console.WriteLine("DBG s2 " + Object.FindObjectOfType<BubbleScoreManager>().m_score);
             Assert.False(m_scene.comboTracker.m_isSuperMode);
             Shoot(Color.Blue, 4, 9);
             Assert.True(super && m_scene.comboTracker.m_isSuperMode);
