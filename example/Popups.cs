@@ -123,7 +123,8 @@ namespace Example
                     var box = Node(gift, "Giftbox", typeof(UIGiftboxAnimControler));
                     box.GetComponent<UIGiftboxAnimControler>().Set("m_giftButton", Button(box, "Gift")).Set("m_firstTimeHint", Label(box, "Hint", "Tap the gift!").gameObject);
                     var props = Node(gift, "Props", typeof(UIStartGame_AwardProp));
-                    props.GetComponent<UIStartGame_AwardProp>().m_propItems = Enumerable.Range(1, 3).Select(i => Item(props, "Prop" + i, GameItem.Type.None)).ToArray();
+                    // A slot for each prop of the level that lists the most (levels 3 and 8: four).
+                    props.GetComponent<UIStartGame_AwardProp>().m_propItems = Enumerable.Range(1, 4).Select(i => Item(props, "Prop" + i, GameItem.Type.None)).ToArray();
                     gift.GetComponent<UIGiftboxPopup>().Set("m_giftboxAnimCtr", box.GetComponent<UIGiftboxAnimControler>())
                         .Set("m_awardProp", props.GetComponent<UIStartGame_AwardProp>()).Set("m_startGameBtn", Button(gift, "Start"));
                     return gift;

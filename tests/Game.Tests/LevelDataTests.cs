@@ -85,6 +85,8 @@ namespace Game.Tests
             var types = levels.SelectMany(l => l.m_grid.SelectMany(r => r)).Select(c => c.m_type).ToHashSet();
             Assert.Equal(System.Enum.GetValues<BubbleType.Type>().Skip(1), types.Where(t => t != BubbleType.Type.None).OrderBy(t => t));
             Assert.All(System.Enum.GetValues<BubbleAttrFlagType>(), a => Assert.Contains(levels, l => l.m_grid.Any(r => r.Any(c => c.m_attr.HasFlag(a)))));
+            // A row of odd index is offset by half a cell and holds nine: its tenth cell would sit on the right wall.
+            Assert.All(levels, l => Assert.All(l.m_grid.Where((r, y) => y % 2 == 1), r => Assert.Equal(BubbleType.Type.None, r.Last().m_type)));
         }
     }
 }

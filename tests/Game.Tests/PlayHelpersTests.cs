@@ -129,6 +129,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABubbleDroppedOntoAnotherRestingOnTwoDragonfliesDoesNotShoveItThroughTheNarrowGapBetweenThem()
+        {
+            PlayBoard(Keys, "r r y y y y y y y y");
+            foreach (var x in new[] { -0.4f, 0.4f })
+            {
+                var fly = new GameObject("DragonFly", typeof(Rigidbody2D), typeof(CircleCollider2D));
+                fly.GetComponent<Rigidbody2D>().isKinematic = true;
+                fly.GetComponent<CircleCollider2D>().radius = 0.3f;
+                fly.transform.position = new Vector3(x, -1f, 0f);
+            }
+            var resting = Drop(new Vector3(0f, -0.5f, 0f)).m_bubbleGraphic.m_cachedTr;
+            EngineHost.RunFor(1f);
+            Drop(resting.position + new Vector3(0f, 0.05f, 0f));
+            EngineHost.RunFor(0.5f);
+            Assert.True(resting.position.y > -1f, resting.position.ToString());
+        }
+
+        [Fact]
         public void OnTheWheelTheFloorScoresAFlatThreeHundredABubbleAndAMagicBottleTurnsThreeBubblesAtOnce()
         {
             PlayBoard("target SaveGhost\nqueue 10\nstars 0 5 8\npivot 4 1", ". . . . r r . . . .", ". . . r G . . . . .");

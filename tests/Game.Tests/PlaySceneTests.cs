@@ -83,6 +83,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShotAtAShieldOfAnotherColourWithNoPlainBubbleLeftTurnsTheShieldToAColourTheShooterGives()
+        {
+            var scene = PlayBoard("target Hit\nqueue 10\nstars 0 5 8", ". . . . Db . . . . .");
+            Shoot(Color.Yellow, 4, 1);
+            Assert.Equal(Color.Red, scene.m_gameLevel.m_levelData.GetItem(GameUtil.OffsetPointToHexPoint(4, 0)).GetBubbleEntity().m_bubbleColor);
+        }
+
+        [Fact]
         public void AHitModeWinDropsTheRowsAboveTheScrolledViewOutOfTheBoard()
         {
             var rows = new List<string>(EightRows);

@@ -46,20 +46,21 @@ namespace Game.Tests
         {
             AndroidJavaClass.Answers["isGiftboxAdsAvailabled"] = true;
             int started = 0;
-            var popup = Open<UIGiftboxPopup>(UIPopupNameType.GiftboxProp, p => { p.Init(2); p.m_onPlayButtonClickEvent += () => started++; });
+            var popup = Open<UIGiftboxPopup>(UIPopupNameType.GiftboxProp, p => { p.Init(3); p.m_onPlayButtonClickEvent += () => started++; });
             Assert.Contains("Hint: Tap the gift!", Commands.Show());
             Commands.Run("click Gift");
             EngineHost.RunFor(1f);
             string shown = Commands.Show();
-            Assert.Contains("Prop1: Award8", shown);
+            Assert.Contains("Prop1: Award10", shown);
             Assert.Contains("Prop2: AimingLine", shown);
             Assert.Contains("Prop3: BombBubble", shown);
+            Assert.Contains("Prop4: FireBubble", shown);
             Assert.Equal("Start is disabled", Commands.Run("click Start"));
             EngineHost.RunFor(1f);
             Commands.Run("click Start");
             Assert.Equal(1, started);
-            Assert.Equal(new[] { Type.Award8, Type.AimingLine }, popup.m_gamePlaySettings.m_preGameBooster.Select(b => b.m_name));
-            Assert.Equal(1, Inventory.GetItemCount(Type.BombBubble));
+            Assert.Equal(new[] { Type.Award10, Type.AimingLine }, popup.m_gamePlaySettings.m_preGameBooster.Select(b => b.m_name));
+            Assert.Equal((1, 1), (Inventory.GetItemCount(Type.BombBubble), Inventory.GetItemCount(Type.FireBubble)));
             EngineHost.RunFor(0.5f);
             Assert.False(popup.gameObject.activeSelf);
             Assert.False(Singleton<Player>.Instance.IsFirstOpenGiftbox());

@@ -151,6 +151,12 @@ namespace UnityEngine
                         float depth = Contact(a, b, out var n);
                         if (depth > 0f)
                         {
+                            // As in Unity's solver, two moving bodies share their overlap by mass: the other takes its part in its own move.
+                            var other = b.Body();
+                            if (IsDynamic(other))
+                            {
+                                depth *= other.mass / (body.mass + other.mass);
+                            }
                             tr.position = tr.position + (Vector3)(n * depth);
                             float vn = Vector2.Dot(body.velocity, n);
                             if (vn < 0f)

@@ -59,7 +59,7 @@ namespace SolneDex.Bubble.Play
             UpdateQueueCountLabel();
         }
 
-        /// <summary>The colours a new bubble may take: those of the regular bubbles still on the board.</summary>
+        /// <summary>The colours a new bubble may take: those of the regular bubbles still on the board, else those shot, else red.</summary>
         public void GetPossibleColor(List<BubbleColor.Color> outColors)
         {
             var tracker = this.FindObjectOfTypeInCache<BubbleTracker>();
@@ -69,6 +69,14 @@ namespace SolneDex.Bubble.Play
                 {
                     outColors.Add(color);
                 }
+            }
+            if (outColors.Count == 0)
+            {
+                outColors.AddRange(m_usedColors);
+            }
+            if (outColors.Count == 0)
+            {
+                outColors.Add(BubbleColor.Color.Red);
             }
         }
 
@@ -89,11 +97,7 @@ namespace SolneDex.Bubble.Play
         {
             var colors = ListPool<BubbleColor.Color>.Get();
             GetPossibleColor(colors);
-            if (colors.Count == 0)
-            {
-                colors.AddRange(m_usedColors);
-            }
-            var color = colors.Count == 0 ? BubbleColor.Color.Red : colors[UnityEngine.Random.Range(0, colors.Count)];
+            var color = colors[UnityEngine.Random.Range(0, colors.Count)];
             ListPool<BubbleColor.Color>.Release(colors);
             return color;
         }
