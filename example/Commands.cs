@@ -246,7 +246,7 @@ namespace Example
             return sb.ToString();
         }
 
-        /// <summary>The score, the target, the shooter's bubble and the next one, and the bubbles left.</summary>
+        /// <summary>The score, the target, the wheel's turn, the shooter's bubble and the next one, and the bubbles left.</summary>
         private static string Ammo()
         {
             var scene = GamePlayScene.Instance;
@@ -254,6 +254,7 @@ namespace Example
             var target = scene.m_gameMode == null ? null : scene.m_gameMode.m_gamePlayTarget;
             return "score: " + UnityEngine.Object.FindObjectOfType<BubbleScoreManager>().m_score
                 + (target == null ? "" : "  target: " + target.m_curCollectionCount + "/" + target.m_maxCollectionCount)
+                + (scene.m_gameMode != null && scene.m_gameMode.m_modeType == GameModeType.WHEEL ? "  wheel: " + Mathf.RoundToInt(scene.m_gameEnv.m_rotationRigidBody.rotation) + " degrees" : "")
                 + "  ammo: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble) + "  next: " + AmmoCode(shooter.GetBubbleAmmoSlot(BubbleSlotName.Second).m_bubble)
                 + "  bubbles left: " + shooter.GetBubbleQueueCount() + "  boosters: "
                 + string.Join(", ", UnityEngine.Object.FindObjectOfType<BoosterBarManager>().m_boosterButtons.Select(b => b.name + " " + b.GetComponentInChildren<TMP_Text>(true).text));

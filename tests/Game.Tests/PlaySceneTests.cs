@@ -76,10 +76,16 @@ namespace Game.Tests
             Shoot(Color.Red, 4, 1);
             Assert.True(Won());
 
-            scene = PlayBoard("target SaveGhost\nqueue 10\nstars 0 5 8\npivot 4 1", ". . . . r r . . . .", ". . . r G . . . . .");
+            scene = PlayBoard("target SaveGhost\nqueue 10\nstars 0 5 8\npivot 4 1", ". . . . r r y . . .", ". . . r G . . . . .");
+            var cutOff = scene.m_gameLevel.m_levelData.GetItem(GameUtil.OffsetPointToHexPoint(6, 0)).GetBubbleEntity();
             Shoot(Color.Red, 3, 1);
             Assert.True(Won());
             Assert.NotEqual(0f, scene.m_gameEnv.m_rotationRigidBody.rotation);
+            Assert.Contains("  wheel: " + Mathf.RoundToInt(scene.m_gameEnv.m_rotationRigidBody.rotation) + " degrees  ", Commands.Show());
+            // The yellow bubble the match cut off from the ghost falls before the win, to the floor.
+            Assert.False(cutOff.m_isAttachedToGrid);
+            Assert.True(Shows("You win!", 20f));
+            Assert.True(cutOff.m_isDestroyed);
         }
 
         [Fact]

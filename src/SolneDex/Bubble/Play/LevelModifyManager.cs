@@ -162,6 +162,12 @@ namespace SolneDex.Bubble.Play
             return false;
         }
 
+        /// <summary>Whether a hang check is still to come.</summary>
+        public bool IsHangPending
+        {
+            get { return updateHangRequestElapsedTimeSum != -1f; }
+        }
+
         public void UpdateHang()
         {
             DoHangRequest();

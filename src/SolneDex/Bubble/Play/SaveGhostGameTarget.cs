@@ -12,7 +12,8 @@ namespace SolneDex.Bubble.Play
 
         private void Update()
         {
-            if (!IsCounting)
+            // The bubbles that the freeing match cuts off fall first: the ghost waits for the hang check to come.
+            if (!IsCounting || m_playScene.m_gameLevel.m_gameContext.m_levelIsDirty || this.FindObjectOfTypeInCache<LevelModifyManager>().IsHangPending)
             {
                 return;
             }
