@@ -196,7 +196,7 @@ namespace SolneDex.Bubble.Play
                     }
                     slot.Load(bubble);
                 }
-                else if (colors.Count > 0 && slot.m_bubble.m_bubbleType == BubbleType.Type.RegularBubble && !colors.Contains(slot.m_bubble.m_bubbleColor))
+                else if (slot.m_bubble.m_bubbleType == BubbleType.Type.RegularBubble && !colors.Contains(slot.m_bubble.m_bubbleColor))
                 {
                     slot.m_bubble.ChangeColor(NextColor(), false);
                 }
