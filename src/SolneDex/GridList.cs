@@ -102,8 +102,8 @@ namespace SolneDex
 		}
 
 		/// <summary>
-		/// Maps any Y into 0 to m_bufferHeight - 1 for ordinary values. With height 500, y = 503
-		/// gives 3 and y = -1 gives (-1 % 500) + 500 = 499.
+		/// Maps any Y into 0 to m_bufferHeight - 1. With height 500, y = 503 gives 3, y = -1 gives
+		/// (-1 % 500) + 500 = 499 and y = -500 gives 0.
 		/// </summary>
 		int WrayHeight (int y)
 		{
@@ -111,7 +111,7 @@ namespace SolneDex
 			if (y >= 0) {
 				y %= m_bufferHeight;
 			} else {
-				y = (y % m_bufferHeight) + m_bufferHeight;
+				y = ((y % m_bufferHeight) + m_bufferHeight) % m_bufferHeight;
 			}
 
 			return y;
@@ -160,7 +160,8 @@ namespace SolneDex
 
 		/// <summary>
 		/// Adds one row at a time, without gaps, so the list covers every Y between its ends and y.
-		/// An empty grid starts with a single row at y.
+		/// An empty grid starts with a single row at y. It stops at a row whose wrapped slot is
+		/// taken, one buffer height from the far end.
 		/// </summary>
 		private void EnsureIncludeHeight (int y)
 		{
@@ -170,7 +171,8 @@ namespace SolneDex
 				while (m_cellRowsList.Last != null) {
 					var b = m_cellRowsList.Last.Value;
 					if (b.Y > y) {
-						AppendLast (b.Y - 1);
+						if (AppendLast (b.Y - 1) == null)
+							break;
 					} else {
 						break;
 					}
@@ -179,7 +181,8 @@ namespace SolneDex
 				while (m_cellRowsList.First != null) {
 					var b = m_cellRowsList.First.Value;
 					if (b.Y < y) {
-						AppendFirst (b.Y + 1);
+						if (AppendFirst (b.Y + 1) == null)
+							break;
 					} else {
 						break;
 					}
@@ -252,7 +255,7 @@ namespace SolneDex
 			EnsureIncludeHeight (y);
 
 			var rowNode = m_buffer [WrayHeight (y)];
-			if (rowNode != null) {
+			if (rowNode != null && rowNode.Y == y) {
 				bool result = rowNode.Insert (x, cell);
 
 				EnsureUnusedRowDelete ();
@@ -260,6 +263,7 @@ namespace SolneDex
 				return result;
 			}
 
+			EnsureUnusedRowDelete ();
 			DebugUtils.assert (false, string.Empty);
 			return false;
 		}
@@ -379,7 +383,7 @@ public class GridList2<TCell>
 		if (y >= 0) {
 			y %= m_height;
 		} else {
-			y = (y % m_height) + m_height;
+			y = ((y % m_height) + m_height) % m_height;
 		}
 
 		return y;

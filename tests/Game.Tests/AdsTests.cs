@@ -247,8 +247,9 @@ namespace Game.Tests
             var items = new List<AdItem> { new AdItem { name = "admob", weight = 2 }, new AdItem { name = "facebook" }, new AdItem { name = "self", weight = 6 } };
             var picks = Enumerable.Range(0, 400).Select(i => adapter.GetSelectedAdName(items)).ToList();
             Assert.DoesNotContain(AdvertisersPlatform.Name.facebook, picks);
-            Assert.InRange(picks.Count(p => p == AdvertisersPlatform.Name.admob), 110, 190);
+            Assert.InRange(picks.Count(p => p == AdvertisersPlatform.Name.admob), 60, 140);
             Assert.Equal(AdvertisersPlatform.Name.None, adapter.GetSelectedAdName(new List<AdItem>()));
+            Assert.Equal(AdvertisersPlatform.Name.self, adapter.GetSelectedAdName(new List<AdItem> { new AdItem { name = "admob" }, new AdItem { name = "self", weight = 1 } }));
 
             // Only the in-house network is in this build, so it is the one left to pick.
             var self = SelfAdvertisement.GetInstance();

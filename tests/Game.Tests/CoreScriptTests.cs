@@ -31,6 +31,16 @@ namespace Game.Tests
             Assert.True(grid.Replace(3, 2, null));
             Assert.Equal(0, grid.RowCount);
             Assert.Equal(GridList<string>.INVALID_HEIGHT, grid.FirstRowHeight);
+
+            // A row one buffer height down takes slot 0; a row as far again would share it, and is refused.
+            Assert.True(grid.SetCell(1, -500, "e"));
+            Assert.Equal("e", grid.GetCell(1, -500));
+            Assert.False(grid.SetCell(1, 0, "f"));
+            Assert.Equal((-500, -500), (grid.FirstRowHeight, grid.LastRowHeight));
+            var grid2 = new GridList2<string>();
+            grid2.ConfigSize(3, 4);
+            Assert.True(grid2.SetCell(2, -4, "g"));
+            Assert.Equal("g", grid2.GetCell(2, 0));
         }
 
         [Fact]
@@ -57,7 +67,7 @@ namespace Game.Tests
             var group = new GameObject("group").AddComponent<CanvasGroup>();
             var delay = new DelayAction { m_delay = 0.5f };
             var fade = new CanvasGroupFadeInAction { m_canvasGroup = group, m_duration = 0.5f };
-            var typing = new TextTypeWriteEffectAction { m_text = text, m_content = "abc" };
+            var typing = new TextTypeWriteEffectAction { m_text = text, m_content = "abc", m_speed = 10f };
             var wait = new WaitSkipAction();
             bool done = false;
             foreach (BaseSequenceAction a in new BaseSequenceAction[] { delay, fade, typing, wait })
@@ -71,6 +81,9 @@ namespace Game.Tests
             EngineHost.RunFor(0.4f);
             Assert.Equal(1, manager.RunningActionIndex);
             Assert.True(group.alpha > 0f && group.alpha < 1f);
+            Assert.True(EngineHost.RunUntil(() => manager.RunningActionIndex == 2, 1f));
+            EngineHost.RunFor(0.15f);
+            Assert.Equal("a", text.text);
             Assert.True(EngineHost.RunUntil(() => manager.RunningActionIndex == 3, 2f));
             Assert.Equal(1f, group.alpha);
             Assert.Equal("abc", text.text);

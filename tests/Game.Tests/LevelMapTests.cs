@@ -72,6 +72,7 @@ namespace Game.Tests
             Assert.Contains("World: World 1", shown);
             Assert.Same(Item(1).m_spriteUnlock, Item(1).m_spriteRenderer.sprite);
             Assert.True(Item(1).m_starContainer.activeSelf);
+            Assert.Equal((true, true, false), (Item(1).m_starRendererLeft.gameObject.activeSelf, Item(1).m_starRendererMiddle.gameObject.activeSelf, Item(1).m_starRendererRight.gameObject.activeSelf));
             Assert.False(Item(2).m_starContainer.activeSelf);
             Assert.Same(Item(4).m_spriteLocked, Item(4).m_spriteRenderer.sprite);
             Assert.Same(Item(4).m_materialLevelNameLock, Item(4).m_levelNameRenderer.fontSharedMaterial);

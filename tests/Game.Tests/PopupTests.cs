@@ -46,7 +46,15 @@ namespace Game.Tests
         {
             AndroidJavaClass.Answers["isGiftboxAdsAvailabled"] = true;
             int started = 0;
-            var popup = Open<UIGiftboxPopup>(UIPopupNameType.GiftboxProp, p => { p.Init(3); p.m_onPlayButtonClickEvent += () => started++; });
+            var popup = m_ui.ShowPopup(UIPopupNameType.GiftboxProp).GetComponent<UIGiftboxPopup>();
+            popup.Init(3);
+            popup.m_onPlayButtonClickEvent += () => started++;
+            // The box is set up once both the level's items and the in-animation are done, and only once.
+            EngineHost.Frame();
+            Assert.DoesNotContain("Hint", Commands.Show());
+            EngineHost.RunFor(0.5f);
+            Assert.Contains("Hint: Tap the gift!", Commands.Show());
+            popup.GetComponent<UIPopup>().m_mainAnimation.Play(SolneDex.UI.InOut.UIAnimationType.In, true, null);
             Assert.Contains("Hint: Tap the gift!", Commands.Show());
             Commands.Run("click Gift");
             EngineHost.RunFor(1f);
@@ -118,6 +126,13 @@ namespace Game.Tests
             EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr).name = "Second");
             EngineHost.Frame();
             Assert.False(GameObject.Find("Second").GetComponentsInChildren<UnityEngine.UI.Button>().Any());
+
+            // On a later day the count starts again.
+            PlayerPrefs.SetString("lastPlayVideoDate", System.DateTime.Now.AddDays(-1).ToString());
+            EngineHost.Build(() => Popups.AddFreeVideoButton(m_ui.m_UIContainerTr).name = "Third");
+            EngineHost.Frame();
+            Assert.True(GameObject.Find("Third").GetComponentsInChildren<UnityEngine.UI.Button>().Any());
+            Assert.Equal(0, Singleton<GameDataManager>.Instance.GetInt("lastPlayVideoCountInOneDay", -1));
         }
 
         [Fact]

@@ -200,13 +200,19 @@ namespace Game.Tests
             Assert.Equal(9, shooter.GetBubbleQueueCount());
             shooter.OnDropBubble(ReplenishmentReason.Award);
             Assert.Equal(10, shooter.GetBubbleQueueCount());
-            while (shooter.GetBubbleQueueCount() > 0)
+            while (shooter.GetBubbleQueueCount() > 1)
             {
                 EngineHost.RunUntil(CanShoot, 2f);
                 Commands.Shoot(-1, 0);
             }
             var logic = m_scene.m_gameMode.m_logicManager;
-            Assert.Equal(ShootLogic.BlockReasonType.CheckingLose, logic.m_shootLogic.m_blockReason & ShootLogic.BlockReasonType.CheckingLose);
+            EngineHost.RunUntil(CanShoot, 2f);
+            Commands.Tap(Commands.Cell(-1, 0));
+            Assert.True(EngineHost.RunUntil(() => (logic.m_shootLogic.m_blockReason & ShootLogic.BlockReasonType.CheckingLose) != 0, 1f));
+            // A bubble given during the check ends it: that bubble is shot, and the check comes again.
+            shooter.OnDropBubble(ReplenishmentReason.Award);
+            Assert.True(EngineHost.RunUntil(CanShoot, 3f));
+            Commands.Shoot(-1, 0);
             Assert.True(EngineHost.RunUntil(() => logic.GetLogic<GameLogicLose>().IsRunning, 3f));
         }
 

@@ -51,7 +51,7 @@ namespace SolneDex.Advertisement
         {
             // Does nothing if the network is not ready for banners or already has an entry. This
             // keeps one banner object per network.
-            if (!Utils.GetReadyForNgs(name) || _AdBannerList.ContainsKey(name))
+            if (!Utils.GetReadyForBanner(name) || _AdBannerList.ContainsKey(name))
             {
                 return;
             }
@@ -577,9 +577,9 @@ namespace SolneDex.Advertisement
         internal AdvertisersPlatform.Name GetSelectedAdName(List<AdItem> reallyItem)
         {
             // Weighted random pick. It builds the running sums of the weights, draws an integer in
-            // [0, sum), and returns the first item whose running sum is at least the draw.
-            // Example: weights 3, 5, 2 give sums 3, 8, 10 and a draw from 0 to 9. A draw of 3
-            // picks the first item and 4 to 8 pick the second. An empty or null list gives None.
+            // [0, sum), and returns the first item whose running sum is above the draw.
+            // Example: weights 3, 5, 2 give sums 3, 8, 10 and a draw from 0 to 9. A draw of 0 to 2
+            // picks the first item and 3 to 7 pick the second. An empty or null list gives None.
             if (reallyItem == null || reallyItem.Count == 0)
             {
                 return AdvertisersPlatform.Name.None;
@@ -601,13 +601,13 @@ namespace SolneDex.Advertisement
                 allItemsSum[i] = sum;
             }
 
-            // When every weight is 0, the draw is 0 and the first item is always returned.
+            // When every weight is 0, the draw is 0 and no item is above it, so None is returned.
             int randomSum = sum == 0 ? 0 : UnityEngine.Random.Range(0, sum);
 
             string retAdName = null;
             for (int i = 0; i < allItemsSum.Length; i++)
             {
-                if (allItemsSum[i] >= randomSum)
+                if (allItemsSum[i] > randomSum)
                 {
                     retAdName = reallyItem[i].name;
                     break;
@@ -771,6 +771,8 @@ namespace SolneDex.Advertisement
             Dictionary<string, string> customMap = UmengJsonParser.getMainParamsByKey("video_ctrl");
             if (customMap != null && customMap.Count != 0)
             {
+                // The positions are read afresh from the config on each call.
+                _VedioPos.Clear();
                 string temp = "";
                 temp = Utils.TryGetValue(customMap, "vungle_pos");
 
@@ -782,9 +784,8 @@ namespace SolneDex.Advertisement
                         foreach (string s in arr)
                         {
                             int pos = int.Parse(s);
-                            // Add throws on a count that is already present, for example when the
-                            // same list is parsed on a later call. The catch ends that list's
-                            // parse but keeps the entries added before the throw.
+                            // Add throws on a count listed twice in the config. The catch ends that
+                            // list's parse but keeps the entries added before the throw.
                             _VedioPos.Add(pos, AdvertisersPlatform.Name.vungle);
                         }
                     }
@@ -883,12 +884,11 @@ namespace SolneDex.Advertisement
                     temp = Utils.TryGetValue(customMap, UmengOnlineConfig.UNITY);
                     int unityWeight = temp == null ? 0 : int.Parse(temp);
                     int sum = vungleWeight + unityWeight;
-                    // Draws an integer in [0, sum). Unity plays only when the draw is greater than
-                    // vungle's weight. Example: vungle 3 and unity 2 give draws 0 to 4, and only 4
-                    // goes to unity. A sum of 0 gives draw 0, which goes to vungle. A missing
-                    // weight counts as 0.
+                    // Draws an integer in [0, sum). Unity plays when the draw is at least vungle's
+                    // weight. Example: vungle 3 and unity 2 give draws 0 to 4, and 3 and 4 go to
+                    // unity. A sum of 0 goes to vungle. A missing weight counts as 0.
                     var ram = UnityEngine.Random.Range(0, sum);
-                    if (ram > vungleWeight)
+                    if (unityWeight > 0 && ram >= vungleWeight)
                     {
                         Advertisement.Instance(AdvertisersPlatform.Name.unity).PlayVideoAd(isReward);
                     }

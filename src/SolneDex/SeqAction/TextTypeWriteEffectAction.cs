@@ -11,6 +11,7 @@ namespace SolneDex.SeqAction
         public string m_content;
 
         private int _curIndex;
+        private float _typedCount;
 
         protected override void OnStart ()
         {
@@ -18,6 +19,7 @@ namespace SolneDex.SeqAction
             m_text.text = string.Empty;
 
             _curIndex = 0;
+            _typedCount = 0f;
 
             base.OnStart ();
         }
@@ -26,9 +28,12 @@ namespace SolneDex.SeqAction
         {
             if (_curIndex < m_content.Length)
             {
-                // One character is added per frame, so typing speed follows the frame rate;
-                // m_speed is not read here.
-                m_text.text += m_content[_curIndex++];
+                // m_speed characters are typed a second, whatever the frame rate.
+                _typedCount += dt * m_speed;
+                while (_curIndex < m_content.Length && _curIndex < (int)_typedCount)
+                {
+                    m_text.text += m_content[_curIndex++];
+                }
             }
             else
             {

@@ -53,6 +53,12 @@ namespace SolneDex.Bubble.GameUI
             // If the stored date is missing or cannot be parsed, TryParse sets tempTime to
             // DateTime.MinValue. The elapsed time is then huge, so the interval check passes.
             DateTime.TryParse(lastPlayDate, out tempTime);
+            // A new day starts the count again, so the stored count is reset.
+            if (tempTime.Date != curDateTime.Date)
+            {
+                lastDayPlayCount = 0;
+                Singleton<GameDataManager>.Instance.SetInt(ONE_DAY_PLAY_COUNT, 0);
+            }
             int lastPlayVideoTime = (int)curDateTime.Subtract(tempTime).TotalSeconds;
             bool videoAvailable = Singleton<AdvertisementManager>.Instance.IsVideoAdAvailable();
             // The button shows only with fewer than 2 plays counted today, at least 300 seconds (5

@@ -34,6 +34,7 @@ namespace SolneDex.Bubble.GameUI
         private void Awake()
         {
             m_popup = GetComponent<UIPopup>();
+            m_popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.In).m_onAnimtionCompleteEvent.AddListener(OnInAnimationComplete);
          
             m_shopProps = null;
             m_giftboxAnimCtr.m_onGiftboxClickedEvent += OnGiftboxClicked;
@@ -138,7 +139,7 @@ namespace SolneDex.Bubble.GameUI
         /// </summary>
         private void OnInAnimationComplete(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
         {
-            if (m_isLoadedRes)
+            if (m_isLoadedRes && !m_handledInitedGiftbox)
             {
                 UpdateGiftboxBtnAvailabled();
                 m_handledInitedGiftbox = true;
@@ -211,7 +212,7 @@ namespace SolneDex.Bubble.GameUI
             }
             m_shopProps = items;
             m_isLoadedRes = true;
-            if (!m_handledInitedGiftbox)
+            if (m_showAnimCompleted && !m_handledInitedGiftbox)
             {
                 UpdateGiftboxBtnAvailabled();
                 m_handledInitedGiftbox = true;

@@ -22,6 +22,7 @@ namespace SolneDex.Bubble.Play
         public int m_scoreIndicatorMaxTimeout;
 
         float m_delay;
+        bool m_isTiming;
 
         [SerializeField]
         float _heightOffset = 0.8f;
@@ -136,12 +137,14 @@ namespace SolneDex.Bubble.Play
         {
             // m_delay can be extended while this runs, so a new collection keeps the indicator on
             // screen longer.
+            m_isTiming = true;
             while (m_delay > 0f)
             {
                 m_delay -= Time.deltaTime;
                 yield return null;
             }
             m_delay = 0f;
+            m_isTiming = false;
             OnTimeOut();
         }
 
@@ -156,9 +159,9 @@ namespace SolneDex.Bubble.Play
             {
                 m_delay = Mathf.Clamp(m_delay, 0f, m_scoreIndicatorMaxTimeout);
             }
-            // When the indicator is already showing, only the timer is extended, so a second
-            // coroutine is never started.
-            if (m_scoreIndicatorGO.activeSelf)
+            // While the timer runs, only the timer is extended, so a second coroutine is never
+            // started; once it has run out, the indicator is shown again over its hide tween.
+            if (m_isTiming)
             {
                 return;
             }

@@ -389,10 +389,12 @@ namespace SolneDex.Bubble.Play
                 {
                     checkTime -= Time.deltaTime;
 
-                    // If a bubble is queued, the coroutine exits early. The CheckingLose block and
-                    // the m_isCheckingAmmoIsOut flag are left set on this path.
+                    // If a bubble is queued, the coroutine exits early, lifting the CheckingLose
+                    // block and clearing m_isCheckingAmmoIsOut so that it can be shot and checked.
                     if (m_playScene.bubbleShooter.GetBubbleQueueCount() > 0)
                     {
+                        m_logicManager.m_shootLogic.UnBlock(ShootLogic.BlockReasonType.CheckingLose);
+                        m_isCheckingAmmoIsOut = false;
                         yield break; // 아직 슈팅할 버블이 있다 슈팅 준비 시퀀스로 넘어간다
                     }
                 }

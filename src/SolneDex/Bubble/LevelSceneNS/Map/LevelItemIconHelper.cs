@@ -103,22 +103,23 @@ namespace SolneDex.Bubble.LevelSceneNS.Map
 	    }
 
 	    /// <summary>
-	    /// Turns star slots on for counts 1 to 3; any other count leaves slot activity unchanged.
+	    /// Turns on as many star slots as the count, from the left, for counts 1 to 3 (the others
+	    /// off); any other count leaves slot activity unchanged.
 	    /// </summary>
 	    private static void  SetupStar(UIMapLevelItem levelItemUI, int starCount)
 	    {
 	        if (starCount == 1)
 	        {
-	            levelItemUI.m_starRendererMiddle.gameObject.SetActive(true);
+	            levelItemUI.m_starRendererMiddle.gameObject.SetActive(false);
 	            levelItemUI.m_starRendererLeft.gameObject.SetActive(true);
-	            levelItemUI.m_starRendererRight.gameObject.SetActive(true);
+	            levelItemUI.m_starRendererRight.gameObject.SetActive(false);
 	           
 	        }
 	        else if (starCount == 2)
 	        {
 	            levelItemUI.m_starRendererLeft.gameObject.SetActive(true);
 	            levelItemUI.m_starRendererMiddle.gameObject.SetActive(true);
-	            levelItemUI.m_starRendererRight.gameObject.SetActive(true);
+	            levelItemUI.m_starRendererRight.gameObject.SetActive(false);
 	        }
 	        else if (starCount == 3)
 	        {
