@@ -88,10 +88,10 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        }
 
 	        Debug.LogWarning("go to menu scene ======>call ");
-	        StartCoroutine(ShowLevelScene(0.5f));
+	        StartCoroutine(ShowMenuScene(0.5f));
 	    }
 
-	    IEnumerator ShowLevelScene(float delay)
+	    IEnumerator ShowMenuScene(float delay)
 	    {
 	        SceneManager.Instance.LoadScene(SceneInfo.Type.MainMenu, null, delay);
 	        yield break;
@@ -244,9 +244,9 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        Vector3 localPos = m_mapScroller.m_mapContent.m_cacheTr.InverseTransformPoint(worldPos);
 	        // Puts the level about one third of the view height above the bottom edge, as a 0..1
 	        // scroll position.
-	        float height = (localPos.y - m_mapScroller.m_viewBounds.size.y/3) / m_mapScroller.m_mapContent.m_mapHeight;
-	        height = Mathf.Clamp01(height);
-	        m_mapScroller.verticalNormalizedPosition = height;
+	        float scrollPosition = (localPos.y - m_mapScroller.m_viewBounds.size.y/3) / m_mapScroller.m_mapContent.m_mapHeight;
+	        scrollPosition = Mathf.Clamp01(scrollPosition);
+	        m_mapScroller.verticalNormalizedPosition = scrollPosition;
 	    }
 
 	    public IEnumerator ShowUICoroutine()
@@ -316,10 +316,10 @@ namespace SolneDex.Bubble.LevelSceneNS
 	            //if need to unlock episode
 	            if (episodeToUnlock != -1)
 	            {
-	                EpisodeInfo ei = lm.GetEpisodeInfo(episodeToUnlock);
+	                EpisodeInfo episodeInfo = lm.GetEpisodeInfo(episodeToUnlock);
 	                // Only episodes that are free and have no wait are auto-unlocked; other
 	                // episodes stay locked, and so does the level.
-	                if (ei.m_episodeDefinition.m_coinToUnlock != 0 || ei.m_episodeDefinition.m_timeToUnlock != 0)
+	                if (episodeInfo.m_episodeDefinition.m_coinToUnlock != 0 || episodeInfo.m_episodeDefinition.m_timeToUnlock != 0)
 	                {
 	                    Debug.LogError("Not Support");
 	                }
@@ -328,15 +328,15 @@ namespace SolneDex.Bubble.LevelSceneNS
 	                    lm.UnLockEpisode(episodeToUnlock, 0f, 0);
 	                }
 	            }
-	            LevelItemInfo li = lm.GetlevelInfo(levelToUnlock);
-	            EpisodeInfo ei2 = lm.GetEpisodeInfo(li.m_definition.m_episodeName);
-	            if (ei2.m_episodeStatus.m_isUnlock)
+	            LevelItemInfo levelInfo = lm.GetlevelInfo(levelToUnlock);
+	            EpisodeInfo levelEpisodeInfo = lm.GetEpisodeInfo(levelInfo.m_definition.m_episodeName);
+	            if (levelEpisodeInfo.m_episodeStatus.m_isUnlock)
 	            {
 	                lm.UnLockLevel(levelToUnlock, 0);
                     SolneDex.Leaderboard.LeaderboardsProxy.pushTotalLevel(levelToUnlock);
 
-					GameAnalyticsManager analMsg = Singleton<GameAnalyticsManager>.Instance;
-					analMsg.SetPlayerMaxLevel(levelToUnlock);
+					GameAnalyticsManager analytics = Singleton<GameAnalyticsManager>.Instance;
+					analytics.SetPlayerMaxLevel(levelToUnlock);
 
 	                m_mapCharacter.MoveCharacterToLevel(levelToUnlock, false);
 
@@ -363,8 +363,8 @@ namespace SolneDex.Bubble.LevelSceneNS
 	            if (focusedLevel != null && focusedLevel.m_status.m_isUnlocked)
 	            {
 	                int episodeName = focusedLevel.m_definition.m_episodeName;
-	                EpisodeInfo ei = lm.GetEpisodeInfo(episodeName);
-	                if (ei.m_episodeStatus.m_isUnlock)
+	                EpisodeInfo episodeInfo = lm.GetEpisodeInfo(episodeName);
+	                if (episodeInfo.m_episodeStatus.m_isUnlock)
 	                {
 	                    focusedLevelName = focusedLevel.m_levelName;
 	                    if (focusedLevel.m_status.m_winCount == 0 &&
