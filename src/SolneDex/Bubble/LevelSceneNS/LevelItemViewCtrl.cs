@@ -148,7 +148,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        m_panelState = PanelState.Closed;
 	    }
 
-	    void OnOpenned()
+	    void OnOpened()
 	    {
 	        m_canvasGroup.blocksRaycasts = true;
 	        m_panelState = PanelState.Openned;
@@ -202,12 +202,12 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        {
 	            //set anim start point
 	            m_canvasGroup.alpha = 0.5f;
-	            // Input stays blocked until the fade finishes and OnOpenned sets the Openned
+	            // Input stays blocked until the fade finishes and OnOpened sets the Openned
 	            // state.
 	            m_canvasGroup.blocksRaycasts = false;
 	            m_canvasGroup.DOFade(1,0.25f).OnComplete(()=>
 	            {
-	                OnOpenned();
+	                OnOpened();
 	            });
 	            // Starts 1000 units above the resting position and drops back with an overshoot
 	            // ease.
@@ -219,7 +219,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        else
 	        {
 	            m_rectTransform.anchoredPosition = m_defaultPos;
-	            OnOpenned();
+	            OnOpened();
 	        }
 	    }
 
@@ -243,10 +243,10 @@ namespace SolneDex.Bubble.LevelSceneNS
 	        
 	    }
 
-	    void OnCurrentLevelItemPageChanged(PageViewItem curretPage)
+	    void OnCurrentLevelItemPageChanged(PageViewItem currentPage)
 	    {
 	        // Ignores a null page or a page index that has no pagination item.
-	        if (curretPage == null || m_paginationRectTransform.childCount <= curretPage.m_pageIndex)
+	        if (currentPage == null || m_paginationRectTransform.childCount <= currentPage.m_pageIndex)
 	        {
 	            return;
 	        }
@@ -256,7 +256,7 @@ namespace SolneDex.Bubble.LevelSceneNS
 	            child.GetComponentInChildren<Toggle>(true).isOn = false;
 	        }
 
-	        m_paginationRectTransform.GetChild(curretPage.m_pageIndex).GetComponent<Toggle>().isOn = true;
+	        m_paginationRectTransform.GetChild(currentPage.m_pageIndex).GetComponent<Toggle>().isOn = true;
 	    }
 	}
 }
