@@ -66,21 +66,17 @@ namespace SolneDex.Bubble.LevelSceneNS.Map
 	        {
 	            case 1:
 	            {
-	                Sprite spriteLeft = levelItemUI.m_spriteStarLock;
-	                Sprite spriteRight = levelItemUI.m_spriteStarLock;
-	                levelItemUI.m_starRendererLeft.sprite = spriteLeft;
+	                levelItemUI.m_starRendererLeft.sprite = levelItemUI.m_spriteStarLock;
 	                levelItemUI.m_starRendererMiddle.sprite = levelItemUI.m_spriteStarLock;
-	                levelItemUI.m_starRendererRight.sprite = spriteRight;
+	                levelItemUI.m_starRendererRight.sprite = levelItemUI.m_spriteStarLock;
 
 	            }
 	                break;
 	            case 2:
 	            {
-	                Sprite spriteLeft = levelItemUI.m_spriteStarLock;
-	                Sprite spriteMiddle = levelItemUI.m_spriteStarLock;
-	                levelItemUI.m_starRendererLeft.sprite = spriteMiddle;
-	                levelItemUI.m_starRendererMiddle.sprite = spriteMiddle;
-	                levelItemUI.m_starRendererRight.sprite = spriteLeft;
+	                levelItemUI.m_starRendererLeft.sprite = levelItemUI.m_spriteStarLock;
+	                levelItemUI.m_starRendererMiddle.sprite = levelItemUI.m_spriteStarLock;
+	                levelItemUI.m_starRendererRight.sprite = levelItemUI.m_spriteStarLock;
 	                break;
 	            }
 	            case 3:
