@@ -49,17 +49,17 @@ namespace SolneDex.Bubble.GameUI
             m_lastPlayTimesOneDay = lastDayPlayCount;
             string lastPlayDate = PlayerPrefs.GetString(LAST_PLAY_DATE_TIME, string.Empty);
             DateTime curDateTime = DateTime.Now;
-            DateTime tempTime = curDateTime;
-            // If the stored date is missing or cannot be parsed, TryParse sets tempTime to
+            DateTime lastPlayDateTime = curDateTime;
+            // If the stored date is missing or cannot be parsed, TryParse sets lastPlayDateTime to
             // DateTime.MinValue. The elapsed time is then huge, so the interval check passes.
-            DateTime.TryParse(lastPlayDate, out tempTime);
+            DateTime.TryParse(lastPlayDate, out lastPlayDateTime);
             // A new day starts the count again, so the stored count is reset.
-            if (tempTime.Date != curDateTime.Date)
+            if (lastPlayDateTime.Date != curDateTime.Date)
             {
                 lastDayPlayCount = 0;
                 Singleton<GameDataManager>.Instance.SetInt(ONE_DAY_PLAY_COUNT, 0);
             }
-            int lastPlayVideoTime = (int)curDateTime.Subtract(tempTime).TotalSeconds;
+            int lastPlayVideoTime = (int)curDateTime.Subtract(lastPlayDateTime).TotalSeconds;
             bool videoAvailable = Singleton<AdvertisementManager>.Instance.IsVideoAdAvailable();
             // The button shows only with fewer than 2 plays counted today, at least 300 seconds (5
             // minutes) since the last play, and a video ready.
@@ -92,12 +92,12 @@ namespace SolneDex.Bubble.GameUI
             string lastPlayDate = PlayerPrefs.GetString(LAST_PLAY_DATE_TIME, string.Empty);
             // Both dates are cut to midnight so that only the calendar day is compared.
             DateTime curDateTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0);
-            DateTime tempTime = curDateTime;
-            DateTime.TryParse(lastPlayDate, out tempTime);
-            tempTime = new DateTime(tempTime.Year, tempTime.Month, tempTime.Day, 0, 0, 0);
+            DateTime lastPlayDateTime = curDateTime;
+            DateTime.TryParse(lastPlayDate, out lastPlayDateTime);
+            lastPlayDateTime = new DateTime(lastPlayDateTime.Year, lastPlayDateTime.Month, lastPlayDateTime.Day, 0, 0, 0);
             // On the same day the count goes up by one. On a new day it resets to 0, so the first
             // play of a day stores 0, not 1.
-            if (DateTime.Compare(curDateTime, tempTime) == 0)
+            if (DateTime.Compare(curDateTime, lastPlayDateTime) == 0)
             {
                 m_lastPlayTimesOneDay++;
             }
@@ -113,9 +113,9 @@ namespace SolneDex.Bubble.GameUI
             if (!Singleton<AdvertisementManager>.Instance.IsVideoAdAvailable())
                 return;
             string lastPlayDate = PlayerPrefs.GetString(LAST_PLAY_DATE_TIME, string.Empty);
-            DateTime tempTime = DateTime.Now;
-            DateTime.TryParse(lastPlayDate, out tempTime);
-            int lastPlayVideoTime = (int)DateTime.Now.Subtract(tempTime).TotalSeconds;
+            DateTime lastPlayDateTime = DateTime.Now;
+            DateTime.TryParse(lastPlayDate, out lastPlayDateTime);
+            int lastPlayVideoTime = (int)DateTime.Now.Subtract(lastPlayDateTime).TotalSeconds;
             int lastDayPlayCount = Singleton<GameDataManager>.Instance.GetInt(ONE_DAY_PLAY_COUNT, 0);
             if (lastPlayVideoTime >= FREE_BUTTON_INTERVAL && lastDayPlayCount < 2)
             {

@@ -176,8 +176,8 @@ namespace SolneDex.Bubble.GameUI
         private void UpdateGiftboxBtnAvailabled()
         {
             bool noad = Singleton<Player>.Instance.IsNoAdMode();
-            var advertisementMananger = Singleton<AdvertisementManager>.Instance;
-            bool available = advertisementMananger.IsGiftboxAvailabled() && !noad;
+            var advertisementManager = Singleton<AdvertisementManager>.Instance;
+            bool available = advertisementManager.IsGiftboxAvailabled() && !noad;
             // Props are offered only when gift box ads are allowed, no-ad mode is off, and the
             // level lists items.
             bool hasProps = available && m_shopProps != null && m_shopProps.Length > 0;

@@ -122,8 +122,8 @@ namespace SolneDex.Bubble.GameUI
                                         5f, 
                                         out pixelRect);
 
-            var nttype = SolneDex.Advertisement.AdvertisementManager.NgsType.LOADING;
-            Singleton<SolneDex.Advertisement.AdvertisementManager>.Instance.NativeAdShow(nttype, (int)pixelRect.size.x, (int)pixelRect.size.y, (int)pixelRect.xMin, (int)pixelRect.yMin);
+            var nativeType = SolneDex.Advertisement.AdvertisementManager.NgsType.LOADING;
+            Singleton<SolneDex.Advertisement.AdvertisementManager>.Instance.NativeAdShow(nativeType, (int)pixelRect.size.x, (int)pixelRect.size.y, (int)pixelRect.xMin, (int)pixelRect.yMin);
         }
     }
 }
