@@ -14,7 +14,7 @@ namespace SolneDex.Bubble.GameUI
         private void Start()
         {
             UIPopup popup = GetComponent<UIPopup>();
-            popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.Out).m_onAnimtionCompleteEvent.AddListener(OnOutCompoletedAnimationComplete);
+            popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.Out).m_onAnimtionCompleteEvent.AddListener(OnOutAnimationComplete);
         }
 
         public void UpdateUI(int coins)
@@ -31,7 +31,7 @@ namespace SolneDex.Bubble.GameUI
         /// <summary>
         /// When the out animation finishes, the icon that UpdateUI hid is shown again.
         /// </summary>
-        void OnOutCompoletedAnimationComplete(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
+        void OnOutAnimationComplete(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
         {
             if (MenuScene.Instance != null)
             {

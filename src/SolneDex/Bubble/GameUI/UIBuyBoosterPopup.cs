@@ -32,8 +32,8 @@ namespace SolneDex.Bubble.GameUI
         {
             m_popup = GetComponent<UIPopup>();
          
-            m_popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.In).m_onAnimtionStartEvent.AddListener(OnInAnimationInStart);
-            m_popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.Out).m_onAnimtionStartEvent.AddListener(OnInAnimationOutStart);
+            m_popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.In).m_onAnimtionStartEvent.AddListener(OnInAnimationStart);
+            m_popup.m_mainAnimation.GetAnimationSet(InOut.UIAnimationType.Out).m_onAnimtionStartEvent.AddListener(OnOutAnimationStart);
         }
 
         private void Start()
@@ -99,7 +99,7 @@ namespace SolneDex.Bubble.GameUI
             m_buyButton.interactable = price <= Singleton<Player>.Instance.m_inventory.GetItemCount(GameItem.Type.Coin);
         }
 
-        void OnInAnimationInStart(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
+        void OnInAnimationStart(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
         {
             // The top bar is shown with the popup's in animation so the coin balance stays visible
             // while buying.
@@ -107,7 +107,7 @@ namespace SolneDex.Bubble.GameUI
             topBar.Show(instant);
         }
 
-        void OnInAnimationOutStart(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
+        void OnOutAnimationStart(InOut.UIInOutAnimation.InOutAnimationSetInfo animSet, bool instant)
         {
             var topBar = this.FindObjectOfTypeInCache<UITopBar>();
             topBar.Hide(instant);

@@ -17,7 +17,7 @@ namespace SolneDex.Bubble.GameUI
         private int m_delayTime = 10;
 
         private float m_totalTime;
-        private bool m_isCountdownning;
+        private bool m_isCountingDown;
 
         // Use this for initialization
         private void Start()
@@ -40,12 +40,12 @@ namespace SolneDex.Bubble.GameUI
         private void Init()
         {
             m_totalTime = m_delayTime;
-            m_isCountdownning = true;
+            m_isCountingDown = true;
         }
 
         private void OnButtonFreeClick()
         {
-            m_isCountdownning = false;
+            m_isCountingDown = false;
             m_totalTime = m_delayTime;
             Singleton<AudioManager>.Instance.PlaySound(SfxSoundType.Sfx_Generic_Button_1);
             if (m_onButtonFreeClickEvent != null)
@@ -56,7 +56,7 @@ namespace SolneDex.Bubble.GameUI
 
         private void Update()
         {
-            if (!m_isCountdownning)
+            if (!m_isCountingDown)
                 return;
 
             m_totalTime -= Time.unscaledDeltaTime;
@@ -65,7 +65,7 @@ namespace SolneDex.Bubble.GameUI
             m_processBar.ProgressValue = Mathf.Max((int)m_totalTime, 0);
             if (m_totalTime <= 0)
             {
-                m_isCountdownning = false;
+                m_isCountingDown = false;
                 m_totalTime = m_delayTime;
                 // If the countdown ends without a tap, the popup closes itself.
                 UIManager.Instance.HidePopup(UIPopupNameType.FreeVideoSupplement);
