@@ -84,16 +84,16 @@ namespace SolneDex.Bubble.Data
                         def.m_gameItems = Array.ConvertAll(row[1..], DataText.Name<GameItem.Type>);
                         break;
                     case "pivot":
-                        int[] p = Array.ConvertAll(DataText.Args(row, 2), DataText.Int);
-                        def.pivotPoint = new Vector2Int(p[0], p[1]);
+                        int[] pivot = Array.ConvertAll(DataText.Args(row, 2), DataText.Int);
+                        def.pivotPoint = new Vector2Int(pivot[0], pivot[1]);
                         break;
                     case "chain":
-                        int[] c = Array.ConvertAll(row[1..], DataText.Int);
-                        if (c.Length < 4 || c.Length % 2 != 0)
+                        int[] coords = Array.ConvertAll(row[1..], DataText.Int);
+                        if (coords.Length < 4 || coords.Length % 2 != 0)
                         {
                             throw new FormatException("a chain takes two cells or more, X Y each");
                         }
-                        def.m_chains.Add(Enumerable.Range(0, c.Length / 2).Select(i => new Vector2Int(c[2 * i], c[2 * i + 1])).ToArray());
+                        def.m_chains.Add(Enumerable.Range(0, coords.Length / 2).Select(i => new Vector2Int(coords[2 * i], coords[2 * i + 1])).ToArray());
                         break;
                     case "grid":
                         DataText.Args(row, 0);

@@ -34,12 +34,12 @@ namespace SolneDex.Bubble.Level
             {
                 foreach (string[] row in DataText.Rows(asset.text))
                 {
-                    int[] v = Array.ConvertAll(row, DataText.Int);
-                    if (v.Length != 4 || v[0] != GetLastLevelName() + 1 || v[1] <= v[0])
+                    int[] values = Array.ConvertAll(row, DataText.Int);
+                    if (values.Length != 4 || values[0] != GetLastLevelName() + 1 || values[1] <= values[0])
                     {
                         throw new FormatException("episode " + (m_episodes.Count + 1) + " is not four numbers following on");
                     }
-                    m_episodes.Add(new EpisodeDefinition { m_levelNameStart = v[0], m_levelNameEnd = v[1], m_coinToUnlock = v[2], m_timeToUnlock = v[3] });
+                    m_episodes.Add(new EpisodeDefinition { m_levelNameStart = values[0], m_levelNameEnd = values[1], m_coinToUnlock = values[2], m_timeToUnlock = values[3] });
                 }
             }
             catch (FormatException e)
@@ -88,31 +88,31 @@ namespace SolneDex.Bubble.Level
 
         public LevelItemStatus GetLevelStatus(int levelName)
         {
-            int[] v = Array.ConvertAll(PlayerPrefs.GetString(StatusKey(levelName), "0 0 0 0 0").Split(' '), int.Parse);
+            int[] values = Array.ConvertAll(PlayerPrefs.GetString(StatusKey(levelName), "0 0 0 0 0").Split(' '), int.Parse);
             return new LevelItemStatus
             {
                 m_isUnlocked = levelName <= m_lastUnlockLevelName,
-                m_winCount = v[0],
-                m_lastScore = v[1],
-                m_lastStars = v[2],
-                m_highestScore = v[3],
-                m_highestStars = v[4],
+                m_winCount = values[0],
+                m_lastScore = values[1],
+                m_lastStars = values[2],
+                m_highestScore = values[3],
+                m_highestStars = values[4],
             };
         }
 
         /// <summary>Records a finished game: its score and stars are the last ones, and a win may raise the highest.</summary>
         public void UpdateLevelStatus(int levelName, GameResultType result, int score, int stars)
         {
-            LevelItemStatus s = GetLevelStatus(levelName);
-            s.m_lastScore = score;
-            s.m_lastStars = stars;
+            LevelItemStatus status = GetLevelStatus(levelName);
+            status.m_lastScore = score;
+            status.m_lastStars = stars;
             if (result == GameResultType.Win)
             {
-                s.m_winCount++;
-                s.m_highestScore = Math.Max(s.m_highestScore, score);
-                s.m_highestStars = Math.Max(s.m_highestStars, stars);
+                status.m_winCount++;
+                status.m_highestScore = Math.Max(status.m_highestScore, score);
+                status.m_highestStars = Math.Max(status.m_highestStars, stars);
             }
-            PlayerPrefs.SetString(StatusKey(levelName), string.Join(" ", s.m_winCount, s.m_lastScore, s.m_lastStars, s.m_highestScore, s.m_highestStars));
+            PlayerPrefs.SetString(StatusKey(levelName), string.Join(" ", status.m_winCount, status.m_lastScore, status.m_lastStars, status.m_highestScore, status.m_highestStars));
         }
 
         /// <summary>Opens the level and so every level before it. Levels have no price, so coin is not used.</summary>
