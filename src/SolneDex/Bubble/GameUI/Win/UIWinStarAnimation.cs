@@ -113,14 +113,14 @@ namespace SolneDex.Bubble.GameUI.Win
             var scaleDownTween = goldRT.DOScale(0.6f, duration);
             var rotateFixTween = goldRT.DORotate(srcRT.eulerAngles, duration);
             var fadeInTween = goldImage.DOFade(1f, duration);
-            var scaleDownTween2 = goldRT.DOScale(1f, 0.1f);
+            var settleTween = goldRT.DOScale(1f, 0.1f);
 
             Sequence seq = DOTween.Sequence();
 
             seq = seq.Join(scaleDownTween)
                     .Join(rotateFixTween)
                     .Join(fadeInTween)
-                    .Append(scaleDownTween2)
+                    .Append(settleTween)
                     .OnComplete(()=>{
                         // The particle and landing sound come only after the settle step ends.
                         starInfo.m_particle.gameObject.SetActive(true);
