@@ -66,7 +66,7 @@ namespace SolneDex
 				if (!row.isEmpty () || row.IsRootRow) {
 					break; 
 				}
-				m_buffer [WrayHeight (row.Y)] = null;
+				m_buffer [WrapHeight (row.Y)] = null;
 				m_cellRowsList.Remove (node);
 				row.Reset ();
 				m_rowPool.Release (row);
@@ -83,7 +83,7 @@ namespace SolneDex
 				if (!row.isEmpty () || row.IsRootRow) {
 					break; 
 				}
-				m_buffer [WrayHeight (row.Y)] = null;
+				m_buffer [WrapHeight (row.Y)] = null;
 				m_cellRowsList.Remove (node);
 				row.Reset ();
 				m_rowPool.Release (row);
@@ -105,7 +105,7 @@ namespace SolneDex
 		/// Maps any Y into 0 to m_bufferHeight - 1. With height 500, y = 503 gives 3, y = -1 gives
 		/// (-1 % 500) + 500 = 499 and y = -500 gives 0.
 		/// </summary>
-		int WrayHeight (int y)
+		int WrapHeight (int y)
 		{
 
 			if (y >= 0) {
@@ -123,39 +123,39 @@ namespace SolneDex
 		/// </summary>
 		private LinkedListNode<GridListRow<TCell>> AppendLast (int y)
 		{
-			int w = WrayHeight (y);
+			int w = WrapHeight (y);
 			if (m_buffer [w] != null) {
 				Debug.LogError ("BUG");
 				return null;
 			}
-			var node = m_rowPool.Get ();
-			if (node.rowNode.List != null) {
+			var row = m_rowPool.Get ();
+			if (row.rowNode.List != null) {
 				Debug.LogError ("error");
 				return null;
 			}
-			node.Y = y;
-			m_cellRowsList.AddLast (node.rowNode);
-			m_buffer [w] = node;
-			return node.rowNode;
+			row.Y = y;
+			m_cellRowsList.AddLast (row.rowNode);
+			m_buffer [w] = row;
+			return row.rowNode;
 		}
 
 		private LinkedListNode<GridListRow<TCell>> AppendFirst (int y)
 		{
-			int w = WrayHeight (y);
+			int w = WrapHeight (y);
 			if (m_buffer [w] != null) {
 				Debug.LogError ("BUG");
 				return null;
 			}
 
-			var node = m_rowPool.Get ();
-			if (node.rowNode.List != null) {
+			var row = m_rowPool.Get ();
+			if (row.rowNode.List != null) {
 				Debug.LogError ("error");
 				return null;
 			}
-			node.Y = y;
-			m_cellRowsList.AddFirst (node.rowNode);
-			m_buffer [w] = node;
-			return node.rowNode;
+			row.Y = y;
+			m_cellRowsList.AddFirst (row.rowNode);
+			m_buffer [w] = row;
+			return row.rowNode;
 		}
 
 		/// <summary>
@@ -169,9 +169,9 @@ namespace SolneDex
 				AppendFirst (y);
 			} else {
 				while (m_cellRowsList.Last != null) {
-					var b = m_cellRowsList.Last.Value;
-					if (b.Y > y) {
-						if (AppendLast (b.Y - 1) == null)
+					var lastRow = m_cellRowsList.Last.Value;
+					if (lastRow.Y > y) {
+						if (AppendLast (lastRow.Y - 1) == null)
 							break;
 					} else {
 						break;
@@ -179,9 +179,9 @@ namespace SolneDex
 				}
 
 				while (m_cellRowsList.First != null) {
-					var b = m_cellRowsList.First.Value;
-					if (b.Y < y) {
-						if (AppendFirst (b.Y + 1) == null)
+					var firstRow = m_cellRowsList.First.Value;
+					if (firstRow.Y < y) {
+						if (AppendFirst (firstRow.Y + 1) == null)
 							break;
 					} else {
 						break;
@@ -238,7 +238,7 @@ namespace SolneDex
 				return RemoveCell (x, y);
 			}
 
-			var row = m_buffer [WrayHeight (y)];
+			var row = m_buffer [WrapHeight (y)];
 			if (row != null) {
 				return row.Replace (x, cell);
 			}
@@ -254,9 +254,9 @@ namespace SolneDex
 		{
 			EnsureIncludeHeight (y);
 
-			var rowNode = m_buffer [WrayHeight (y)];
-			if (rowNode != null && rowNode.Y == y) {
-				bool result = rowNode.Insert (x, cell);
+			var row = m_buffer [WrapHeight (y)];
+			if (row != null && row.Y == y) {
+				bool result = row.Insert (x, cell);
 
 				EnsureUnusedRowDelete ();
 
@@ -270,9 +270,9 @@ namespace SolneDex
 
 		public bool RemoveCell (int x, int y)
 		{
-			var rowNode = m_buffer [WrayHeight (y)];
-			if (rowNode != null) {
-				var result = rowNode.Remove (x);
+			var row = m_buffer [WrapHeight (y)];
+			if (row != null) {
+				var result = row.Remove (x);
 
 				EnsureUnusedRowDelete ();
 
@@ -283,7 +283,7 @@ namespace SolneDex
 
 		public GridListRow<TCell> GetRowAt (int y)
 		{
-			var w = WrayHeight (y);
+			var w = WrapHeight (y);
 			if (w >= m_bufferHeight || w < 0) {
 				return null;
 			}
@@ -303,16 +303,16 @@ namespace SolneDex
 
 		public bool Contain (int x, int y)
 		{
-			GridListRow<TCell> rowNode = m_buffer [WrayHeight (y)];
-			if (rowNode != null) {
-				return rowNode.Contain (x);
+			GridListRow<TCell> row = m_buffer [WrapHeight (y)];
+			if (row != null) {
+				return row.Contain (x);
 			}
 			return false;
 		}
 
 		public bool ContainHeight (int y)
 		{
-			if (m_buffer [WrayHeight (y)] != null) {
+			if (m_buffer [WrapHeight (y)] != null) {
 				return true;
 			}
 			return false;
@@ -323,9 +323,9 @@ namespace SolneDex
 		/// </summary>
 		public int GetCellCount (int y)
 		{
-			GridListRow<TCell> rowNode = m_buffer [WrayHeight (y)];
-			if (rowNode != null) {
-				return rowNode.Count;
+			GridListRow<TCell> row = m_buffer [WrapHeight (y)];
+			if (row != null) {
+				return row.Count;
 			}
 			return -1;
 		}
@@ -345,7 +345,7 @@ namespace SolneDex
 				var node = cur;
 				cur = cur.Next;
 				var row = node.Value;
-				m_buffer [WrayHeight (row.Y)] = null;
+				m_buffer [WrapHeight (row.Y)] = null;
 				row.Reset ();
 				m_rowPool.Release (row);
 			}
@@ -420,15 +420,13 @@ public class GridList2<TCell>
 		if (x < 0 || x >= m_width)
 			return default(TCell);
 		y = WrayHeight (y);
-		TCell c = m_cellArray [y] [x];
-		return c;
+		return m_cellArray [y] [x];
 	}
 
 	public TCell [] GetCellRow (int y)
 	{
 		y = WrayHeight (y);
-		TCell [] row = m_cellArray [y];
-		return row;
+		return m_cellArray [y];
 	}
 
 	private LinkedListNode<TCell[]> AppendLast (int y)
