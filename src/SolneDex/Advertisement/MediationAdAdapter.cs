@@ -9,9 +9,9 @@ namespace SolneDex.Advertisement
     public class MediationAdAdapter
     {
         private AdvertisersPlatform.Name _CurrentBannerAdName = AdvertisersPlatform.Name.None;
-        private AdvertisersPlatform.Name _GameAdAction = AdvertisersPlatform.Name.None;
+        private AdvertisersPlatform.Name _GameAdName = AdvertisersPlatform.Name.None;
         private int _PlayCount;
-        private Dictionary<int, AdvertisersPlatform.Name> _VedioPos;
+        private Dictionary<int, AdvertisersPlatform.Name> _VideoPos;
         private string _DevPkg;
 
         private Dictionary<AdvertisersPlatform.Name, Advertisement> _AdvList;
@@ -39,7 +39,7 @@ namespace SolneDex.Advertisement
             _NativeAdList = new Dictionary<AdvertisersPlatform.Name, Advertisement>();
             // Maps a video play count to the network that must serve that play. It is filled from
             // "vungle_pos" and "unity_pos" in the video config.
-            _VedioPos = new Dictionary<int, AdvertisersPlatform.Name>(2);
+            _VideoPos = new Dictionary<int, AdvertisersPlatform.Name>(2);
             _NativeAdWeight = new Dictionary<AdvertisersPlatform.Name, int>();
         }
 
@@ -393,16 +393,16 @@ namespace SolneDex.Advertisement
             // draw wins. Example: facebook 2 and admob 3 give sum 5. A draw of 2.5 passes facebook
             // (total 2) and picks admob (total 5).
             System.Random r = new System.Random();
-            double ram = r.NextDouble() * sum;
-            double temp = 0.0;
+            double draw = r.NextDouble() * sum;
+            double total = 0.0;
 
             UmengOnlineConfig.isNativeAdAdmob = false;
 
             if (fbIsReady)
             {
-                temp += _NativeAdWeight[AdvertisersPlatform.Name.facebook];
+                total += _NativeAdWeight[AdvertisersPlatform.Name.facebook];
 
-                if (temp >= ram)
+                if (total >= draw)
                 {
                     AdCtrDebug.Log("Show: FB", AdCtrDebug.NATIVE_DEBUG);
                     _NativeAdList[AdvertisersPlatform.Name.facebook].ShowGameNativeAd(width, height, x, y);
@@ -413,8 +413,8 @@ namespace SolneDex.Advertisement
 
             if (admobIsReady)
             {
-                temp += _NativeAdWeight[AdvertisersPlatform.Name.admob];
-                if (temp >= ram)
+                total += _NativeAdWeight[AdvertisersPlatform.Name.admob];
+                if (total >= draw)
                 {
                     AdCtrDebug.Log("Native Show: AM,auto Hide Banner", AdCtrDebug.NATIVE_DEBUG);
                     //使用admob的Native广告的时候需要隐藏banner
@@ -428,8 +428,8 @@ namespace SolneDex.Advertisement
 
             if (imIsReady)
             {
-                temp += _NativeAdWeight[AdvertisersPlatform.Name.inmobi];
-                if (temp >= ram)
+                total += _NativeAdWeight[AdvertisersPlatform.Name.inmobi];
+                if (total >= draw)
                 {
                     AdCtrDebug.Log("Native Show: Im", AdCtrDebug.NATIVE_DEBUG);
                     _NativeAdList[AdvertisersPlatform.Name.inmobi].ShowGameNativeAd(width, height, x, y);
@@ -663,7 +663,7 @@ namespace SolneDex.Advertisement
             if (UmengOnlineConfig.INDEX_Banner_AM != -1)//开启使用自己权重
             {
                 int index_am = UmengOnlineConfig.INDEX_Banner_AM <= UmengOnlineConfig.WG_Banner_AM.Length - 1 ? UmengOnlineConfig.INDEX_Banner_AM : UmengOnlineConfig.WG_Banner_AM.Length - 1;
-                bool rInAdmobowl = false;
+                bool admobInList = false;
                 foreach (var item in reallyItem)
                 {
                     if (item == null || String.IsNullOrEmpty(item.name))
@@ -673,7 +673,7 @@ namespace SolneDex.Advertisement
 
                     if (item.name.ToLower() == UmengOnlineConfig.ADMOB)
                     {
-                        rInAdmobowl = true;
+                        admobInList = true;
                         try
                         {
                             item.weight = int.Parse(UmengOnlineConfig.WG_Banner_AM[index_am]);
@@ -686,19 +686,19 @@ namespace SolneDex.Advertisement
                 }
 
                 //缺少某一个平台，主动添加
-                if (!rInAdmobowl)
+                if (!admobInList)
                 {
-                    AdItem sjadmob = new AdItem();
-                    sjadmob.name = UmengOnlineConfig.ADMOB;
-                    sjadmob.weight = int.Parse(UmengOnlineConfig.WG_Banner_AM[index_am]);
-                    reallyItem.Add(sjadmob);
+                    AdItem admobItem = new AdItem();
+                    admobItem.name = UmengOnlineConfig.ADMOB;
+                    admobItem.weight = int.Parse(UmengOnlineConfig.WG_Banner_AM[index_am]);
+                    reallyItem.Add(admobItem);
                 }
             }
 
             if (UmengOnlineConfig.INDEX_Banner_FB != -1)//开启使用自己权重
             {
                 int index_fb = UmengOnlineConfig.INDEX_Banner_FB <= UmengOnlineConfig.WG_Banner_FB.Length - 1 ? UmengOnlineConfig.INDEX_Banner_FB : UmengOnlineConfig.WG_Banner_FB.Length - 1;
-                bool rInfacebook = false;
+                bool facebookInList = false;
                 foreach (var item in reallyItem)
                 {
                     if (item == null || String.IsNullOrEmpty(item.name))
@@ -708,7 +708,7 @@ namespace SolneDex.Advertisement
 
                     if (item.name.ToLower() == UmengOnlineConfig.FACEBOOK)
                     {
-                        rInfacebook = true;
+                        facebookInList = true;
                         try
                         {
                             item.weight = int.Parse(UmengOnlineConfig.WG_Banner_FB[index_fb]);
@@ -721,12 +721,12 @@ namespace SolneDex.Advertisement
                 }
 
                 //缺少某一个平台，主动添加
-                if (!rInfacebook)
+                if (!facebookInList)
                 {
-                    AdItem sjfacebook = new AdItem();
-                    sjfacebook.name = UmengOnlineConfig.FACEBOOK;
-                    sjfacebook.weight = int.Parse(UmengOnlineConfig.WG_Banner_FB[index_fb]);
-                    reallyItem.Add(sjfacebook);
+                    AdItem facebookItem = new AdItem();
+                    facebookItem.name = UmengOnlineConfig.FACEBOOK;
+                    facebookItem.weight = int.Parse(UmengOnlineConfig.WG_Banner_FB[index_fb]);
+                    reallyItem.Add(facebookItem);
                 }
             }
 
@@ -736,15 +736,15 @@ namespace SolneDex.Advertisement
             {
                 for (int i = 0; i < UmengOnlineConfig.IGNORE_Banners.Length; i++)
                 {
-                    string str = UmengOnlineConfig.IGNORE_Banners[i];
+                    string ignoredName = UmengOnlineConfig.IGNORE_Banners[i];
                     for (int index = 0; index < reallyItem.Count; index++)
                     {
-                        AdItem itm = reallyItem[index];
-                        if (itm == null || String.IsNullOrEmpty(itm.name))
+                        AdItem item = reallyItem[index];
+                        if (item == null || String.IsNullOrEmpty(item.name))
                         {
                             continue;
                         }
-                        if (itm.name.ToLower() == str)
+                        if (item.name.ToLower() == ignoredName)
                         {
                             reallyItem.RemoveAt(index);
                             index--;
@@ -757,7 +757,7 @@ namespace SolneDex.Advertisement
         }
         #endregion
 
-        #region Vidio
+        #region Video
         /// <summary>
         /// Each call counts one play. The count is matched against the "vungle_pos" and "unity_pos"
         /// lists, so a listed play goes to that network first and to the other one if the first SDK
@@ -772,7 +772,7 @@ namespace SolneDex.Advertisement
             if (customMap != null && customMap.Count != 0)
             {
                 // The positions are read afresh from the config on each call.
-                _VedioPos.Clear();
+                _VideoPos.Clear();
                 string temp = "";
                 temp = Utils.TryGetValue(customMap, "vungle_pos");
 
@@ -786,7 +786,7 @@ namespace SolneDex.Advertisement
                             int pos = int.Parse(s);
                             // Add throws on a count listed twice in the config. The catch ends that
                             // list's parse but keeps the entries added before the throw.
-                            _VedioPos.Add(pos, AdvertisersPlatform.Name.vungle);
+                            _VideoPos.Add(pos, AdvertisersPlatform.Name.vungle);
                         }
                     }
                     catch
@@ -804,7 +804,7 @@ namespace SolneDex.Advertisement
                         foreach (string s in arr)
                         {
                             int pos = int.Parse(s);
-                            _VedioPos.Add(pos, AdvertisersPlatform.Name.unity);
+                            _VideoPos.Add(pos, AdvertisersPlatform.Name.unity);
                         }
                     }
                     catch
@@ -813,7 +813,7 @@ namespace SolneDex.Advertisement
                 }
 
                 AdvertisersPlatform.Name videoPos;
-                bool hasPos = _VedioPos.TryGetValue(_PlayCount, out videoPos);
+                bool hasPos = _VideoPos.TryGetValue(_PlayCount, out videoPos);
 
                 if (hasPos && videoPos == AdvertisersPlatform.Name.vungle)
                 {
@@ -887,8 +887,8 @@ namespace SolneDex.Advertisement
                     // Draws an integer in [0, sum). Unity plays when the draw is at least vungle's
                     // weight. Example: vungle 3 and unity 2 give draws 0 to 4, and 3 and 4 go to
                     // unity. A sum of 0 goes to vungle. A missing weight counts as 0.
-                    var ram = UnityEngine.Random.Range(0, sum);
-                    if (unityWeight > 0 && ram >= vungleWeight)
+                    var draw = UnityEngine.Random.Range(0, sum);
+                    if (unityWeight > 0 && draw >= vungleWeight)
                     {
                         Advertisement.Instance(AdvertisersPlatform.Name.unity).PlayVideoAd(isReward);
                     }
@@ -999,7 +999,7 @@ namespace SolneDex.Advertisement
         /// installed. It returns true only when the "exe" switch is on and such a package exists.
         /// _DevPkg is cleared first, so a failed lookup leaves it null.
         /// </summary>
-        private bool GenerateUnstallIconAd()
+        private bool GenerateUninstalledIconAd()
         {
             Dictionary<string, string> customMap = UmengJsonParser.getMainParamsByKey("dev_ctrl");
             _DevPkg = null;
@@ -1039,7 +1039,7 @@ namespace SolneDex.Advertisement
 
         internal bool HaveDevAdSwitch()
         {
-            return GenerateUnstallIconAd();
+            return GenerateUninstalledIconAd();
         }
         #endregion
 
@@ -1056,13 +1056,13 @@ namespace SolneDex.Advertisement
             var ret = AdvertisersPlatform.Name.self;
             foreach (AdItem item in UmengOnlineConfig.staticGameAdList)
             {
-                AdvertisersPlatform.Name itm = AdvertisersPlatform.NameToType(item.name);
-                if (adNameList.Contains(itm))
+                AdvertisersPlatform.Name itemName = AdvertisersPlatform.NameToType(item.name);
+                if (adNameList.Contains(itemName))
                 {
                     if (item.weight > weight)
                     {
                         weight = item.weight;
-                        ret = itm;
+                        ret = itemName;
                     }
                 }
             }
@@ -1127,34 +1127,34 @@ namespace SolneDex.Advertisement
                 // The filtered list is stored in staticGameAdList because GetBackAd weighs the
                 // fallbacks against it.
                 UmengOnlineConfig.staticGameAdList = GetGameAdList();
-                _GameAdAction = GetSelectedAdName(UmengOnlineConfig.staticGameAdList);
+                _GameAdName = GetSelectedAdName(UmengOnlineConfig.staticGameAdList);
             }
             catch
             {
                 UmengOnlineConfig.staticGameAdList = null;
-                _GameAdAction = AdvertisersPlatform.Name.None;
+                _GameAdName = AdvertisersPlatform.Name.None;
             }
 
 
-            AdCtrDebug.Log("CurrentGameAd=" + _GameAdAction, AdCtrDebug.AD_DEBUG);
-            if (_GameAdAction == AdvertisersPlatform.Name.None)
+            AdCtrDebug.Log("CurrentGameAd=" + _GameAdName, AdCtrDebug.AD_DEBUG);
+            if (_GameAdName == AdvertisersPlatform.Name.None)
             {
                 return;
             }
 
             // Self is loaded and shown directly if ready. The other networks are then recached so
             // the next show has choices.
-            if (_GameAdAction == AdvertisersPlatform.Name.self)
+            if (_GameAdName == AdvertisersPlatform.Name.self)
             {
-                Advertisement tmpAd = Advertisement.Instance(AdvertisersPlatform.Name.self);
-                if (!tmpAd.IsReady(AdsType.Interstitial))
+                Advertisement selfAd = Advertisement.Instance(AdvertisersPlatform.Name.self);
+                if (!selfAd.IsReady(AdsType.Interstitial))
                 {
-                    tmpAd.LoadAd(AdsType.Interstitial);
+                    selfAd.LoadAd(AdsType.Interstitial);
                 }
 
-                if (tmpAd.IsReady(AdsType.Interstitial))
+                if (selfAd.IsReady(AdsType.Interstitial))
                 {
-                    tmpAd.ShowGameAd();
+                    selfAd.ShowGameAd();
                 }
 
                 CacheGameAd();
@@ -1167,16 +1167,16 @@ namespace SolneDex.Advertisement
             var fallBackAdNameList = new List<AdvertisersPlatform.Name>();
             foreach (AdItem item in UmengOnlineConfig.staticGameAdList)
             {
-                AdvertisersPlatform.Name tmp = AdvertisersPlatform.NameToType(item.name);
-                if (_GameAdAction != tmp)
+                AdvertisersPlatform.Name adName = AdvertisersPlatform.NameToType(item.name);
+                if (_GameAdName != adName)
                 {
-                    fallBackAdNameList.Add(tmp);
+                    fallBackAdNameList.Add(adName);
                 }
             }
 
-            if (_AdvList.ContainsKey(_GameAdAction) && _AdvList[_GameAdAction] != null && _AdvList[_GameAdAction].IsReady(AdsType.Interstitial))
+            if (_AdvList.ContainsKey(_GameAdName) && _AdvList[_GameAdName] != null && _AdvList[_GameAdName].IsReady(AdsType.Interstitial))
             {
-                _AdvList[_GameAdAction].ShowGameAd();
+                _AdvList[_GameAdName].ShowGameAd();
             }
             else
             {
@@ -1251,7 +1251,7 @@ namespace SolneDex.Advertisement
             if (UmengOnlineConfig.INDEX_Ngs_AM != -1)//开启使用自己权重
             {
                 int index_am = UmengOnlineConfig.INDEX_Ngs_AM <= UmengOnlineConfig.WG_Ngs_AM.Length - 1 ? UmengOnlineConfig.INDEX_Ngs_AM : UmengOnlineConfig.WG_Ngs_AM.Length - 1;
-                bool rInAdmobowl = false;
+                bool admobInList = false;
                 foreach (var item in reallyItem)
                 {
                     if (item == null || String.IsNullOrEmpty(item.name))
@@ -1261,7 +1261,7 @@ namespace SolneDex.Advertisement
 
                     if (item.name.ToLower() == UmengOnlineConfig.ADMOB)
                     {
-                        rInAdmobowl = true;
+                        admobInList = true;
 
                         try
                         {
@@ -1275,28 +1275,28 @@ namespace SolneDex.Advertisement
                 }
 
                 //缺少某一个平台，主动添加
-                if (!rInAdmobowl)
+                if (!admobInList)
                 {
-                    AdItem sjadmob = new AdItem();
-                    sjadmob.name = UmengOnlineConfig.ADMOB;
+                    AdItem admobItem = new AdItem();
+                    admobItem.name = UmengOnlineConfig.ADMOB;
                     //默认添加的理论权重
                     try
                     {
-                        sjadmob.weight = int.Parse(UmengOnlineConfig.WG_Ngs_AM[index_am]);
+                        admobItem.weight = int.Parse(UmengOnlineConfig.WG_Ngs_AM[index_am]);
                     }
                     catch
                     {
-                        sjadmob.weight = 0;
+                        admobItem.weight = 0;
                     }
 
-                    reallyItem.Add(sjadmob);
+                    reallyItem.Add(admobItem);
                 }
             }
 
             if (UmengOnlineConfig.INDEX_Ngs_FB != -1)//开启使用自己权重
             {
                 int index_fb = UmengOnlineConfig.INDEX_Ngs_FB <= UmengOnlineConfig.WG_Ngs_FB.Length - 1 ? UmengOnlineConfig.INDEX_Ngs_FB : UmengOnlineConfig.WG_Ngs_FB.Length - 1;
-                bool rInfacebook = false;
+                bool facebookInList = false;
                 foreach (var item in reallyItem)
                 {
                     if (item == null || String.IsNullOrEmpty(item.name))
@@ -1306,7 +1306,7 @@ namespace SolneDex.Advertisement
 
                     if (item.name.ToLower() == UmengOnlineConfig.FACEBOOK)
                     {
-                        rInfacebook = true;
+                        facebookInList = true;
 
                         try
                         {
@@ -1320,21 +1320,21 @@ namespace SolneDex.Advertisement
                 }
 
                 //缺少某一个平台，主动添加
-                if (!rInfacebook)
+                if (!facebookInList)
                 {
-                    AdItem sjfacebook = new AdItem();
-                    sjfacebook.name = UmengOnlineConfig.FACEBOOK;
+                    AdItem facebookItem = new AdItem();
+                    facebookItem.name = UmengOnlineConfig.FACEBOOK;
                     //默认添加的理论权重
                     try
                     {
-                        sjfacebook.weight = int.Parse(UmengOnlineConfig.WG_Ngs_FB[index_fb]);
+                        facebookItem.weight = int.Parse(UmengOnlineConfig.WG_Ngs_FB[index_fb]);
                     }
                     catch
                     {
-                        sjfacebook.weight = 0;
+                        facebookItem.weight = 0;
                     }
 
-                    reallyItem.Add(sjfacebook);
+                    reallyItem.Add(facebookItem);
                 }
             }
 
