@@ -40,7 +40,7 @@ namespace SolneDex.Advertisement
         /// </summary>
         public static Advertisement Instance(AdvertisersPlatform.Name name)
         {
-            Advertisement ce = null;
+            Advertisement ad = null;
             switch (name)
             {
                 case AdvertisersPlatform.Name.unity:
@@ -52,7 +52,7 @@ namespace SolneDex.Advertisement
                 case AdvertisersPlatform.Name.facebook:
                     break;
                 case AdvertisersPlatform.Name.self:
-                    ce = SelfAdvertisement.GetInstance();
+                    ad = SelfAdvertisement.GetInstance();
                     break;
                 case AdvertisersPlatform.Name.inmobi:
                     break;
@@ -61,7 +61,7 @@ namespace SolneDex.Advertisement
                     break;
             }
 
-            return ce;
+            return ad;
         }
 
         public virtual bool Init(AdvertisementManager adMsg)

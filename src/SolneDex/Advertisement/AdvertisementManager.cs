@@ -6,7 +6,7 @@ namespace SolneDex.Advertisement
 {
     public class AdvertisementManager : Singleton<AdvertisementManager>
     {
-        private System.Action<int> m_onOfferAdRewardCompeted;
+        private System.Action<int> m_onOfferAdRewardCompleted;
 
         public enum NgsType
         {
@@ -227,7 +227,7 @@ namespace SolneDex.Advertisement
         {
             // Only the latest reward callback is kept; an earlier pending offer's reward goes to
             // the new one.
-            m_onOfferAdRewardCompeted = rewardCallback;
+            m_onOfferAdRewardCompleted = rewardCallback;
 
             GetAdInstance().ShowOffer((int)taskType);
         }
@@ -248,9 +248,9 @@ namespace SolneDex.Advertisement
             // is kept for later rewards.
             int.TryParse(msg, out coin);
 
-            if (m_onOfferAdRewardCompeted != null && coin > 0)
+            if (m_onOfferAdRewardCompleted != null && coin > 0)
             {
-                m_onOfferAdRewardCompeted(coin);
+                m_onOfferAdRewardCompleted(coin);
             }
 
         }

@@ -7,7 +7,7 @@ namespace SolneDex.Advertisement
     //android广告平台接口
     public class AdvertisementProxy
     {
-        private static System.Action onVideoPlayCompeted = null;
+        private static System.Action onVideoPlayCompleted = null;
         private static System.Action onExitGamePlay;
 
         const string DEFAULT_PKG_NAME = "com.soldevo.main.lib";
@@ -20,7 +20,7 @@ namespace SolneDex.Advertisement
             AN_ProxyPool.CallStatic (AdvertisementProxy.DEFAULT_PKG_NAME + CLASS_NAME, methodName, args);
         }
 
-        static RetType CallActivityReultFunction<RetType>(string methodName, params object[] args)
+        static RetType CallActivityResultFunction<RetType>(string methodName, params object[] args)
         {
             return AN_ExtpandProxyPool.CallRetStatic<RetType>(AdvertisementProxy.DEFAULT_PKG_NAME + CLASS_NAME, methodName, args);
         }
@@ -64,7 +64,7 @@ namespace SolneDex.Advertisement
 
         public static void SetRewardListener(System.Action rewardListener)
         {
-            onVideoPlayCompeted = rewardListener;
+            onVideoPlayCompleted = rewardListener;
         }
 
         /// <summary>
@@ -76,11 +76,11 @@ namespace SolneDex.Advertisement
             CallActivityFunction("freeAd");
             if (callback != null)
             {
-                onVideoPlayCompeted = callback;
+                onVideoPlayCompleted = callback;
             }
             else
             {
-                onVideoPlayCompeted = null;
+                onVideoPlayCompleted = null;
             }
         }
 
@@ -104,12 +104,12 @@ namespace SolneDex.Advertisement
         /// </summary>
         public static bool CanShowMoreGame()
         {
-            return CallActivityReultFunction<bool>("canShowMoreGame");
+            return CallActivityResultFunction<bool>("canShowMoreGame");
         }
 
         public static bool GetVideoAdAvailable()
         {
-            return CallActivityReultFunction<bool>("getVideoAdAvailable");
+            return CallActivityResultFunction<bool>("getVideoAdAvailable");
         }
 
         public static void ShowExitDialog()
@@ -137,10 +137,10 @@ namespace SolneDex.Advertisement
         public static void AdsVideoPlayCompletedCallback(string msg)
         {
             //再次退入游戏唤起激励视频
-            if (onVideoPlayCompeted != null)
+            if (onVideoPlayCompleted != null)
             {
-                onVideoPlayCompeted();
-                onVideoPlayCompeted = null;
+                onVideoPlayCompleted();
+                onVideoPlayCompleted = null;
             }
         }
 
@@ -156,7 +156,7 @@ namespace SolneDex.Advertisement
         /// <returns><c>true</c>, if ad was gotted, <c>false</c> otherwise.</returns>
         public static bool GetNativeLoaded()
         {
-            return CallActivityReultFunction<bool>("getNativeLoaded");
+            return CallActivityResultFunction<bool>("getNativeLoaded");
         }
 
         public static void NativeAdShow(int w, int h, int x, int y)
@@ -176,17 +176,17 @@ namespace SolneDex.Advertisement
 
         public static bool GetNativeWithBanner()
         {
-            return CallActivityReultFunction<bool>("getNativeWithBanner");
+            return CallActivityResultFunction<bool>("getNativeWithBanner");
         }
 
         public static bool GetNativeWithNgs()
         {
-            return CallActivityReultFunction<bool>("getNativeWithNgs");
+            return CallActivityResultFunction<bool>("getNativeWithNgs");
         }
 
         public static bool GetDevAdSwtich()
         {
-            return CallActivityReultFunction<bool>("getDevAdSwtich");
+            return CallActivityResultFunction<bool>("getDevAdSwtich");
         }
 
         public static void DevAdClick()
@@ -201,7 +201,7 @@ namespace SolneDex.Advertisement
                 return false;
             }
 
-            return CallActivityReultFunction<bool>("isGiftboxAdsAvailabled");
+            return CallActivityResultFunction<bool>("isGiftboxAdsAvailabled");
         }
 
         /// <summary>
@@ -253,11 +253,11 @@ namespace SolneDex.Advertisement
                 return offset;
             }
 
-            // Despite the name, y holds the full camera height, that is twice orthographicSize.
-            Vector2 halvedCameraSize = new Vector2(0, orthographicSize * 2);
+            // y holds the full camera height, that is twice orthographicSize.
+            Vector2 cameraSize = new Vector2(0, orthographicSize * 2);
             // Maps a world y in [-size, size] to 0..1 from the bottom. Example: size 5 and y 0
             // give 0.5.
-            float posRate = (orthographicSize + y) / halvedCameraSize.y;
+            float posRate = (orthographicSize + y) / cameraSize.y;
 
             Vector2 screenSize = new Vector2(Screen.width,
                 Screen.height);
@@ -279,7 +279,7 @@ namespace SolneDex.Advertisement
             float yOff = ngsY - ngsHeight;
 
             //banner的实际高度
-            float bannerHeight = 92.5f / (halvedCameraSize.y * 100)
+            float bannerHeight = 92.5f / (cameraSize.y * 100)
                                  * screenSize.y;
 
             // If the ad would drop below the bottom, it is shrunk to sit 20 px above it, keeping

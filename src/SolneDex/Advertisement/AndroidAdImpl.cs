@@ -12,7 +12,7 @@ namespace SolneDex.Advertisement
         /// Separate from AdvertisementProxy's fields, so a callback set through one is not seen by
         /// the other.
         /// </summary>
-        private static System.Action onVideoPlayCompeted = null;
+        private static System.Action onVideoPlayCompleted = null;
         private static System.Action onExitGamePlay;
 
         private AndroidJavaClass m_mainClass;
@@ -86,7 +86,7 @@ namespace SolneDex.Advertisement
         {
             // The callback is stored before the native call, so a completion that comes back at
             // once still finds it.
-            onVideoPlayCompeted = cb;
+            onVideoPlayCompleted = cb;
             CallMethod("playVideoAds", new object[0]);
         }
 
@@ -94,9 +94,9 @@ namespace SolneDex.Advertisement
         {
             // Unlike AdvertisementProxy, the callback is not cleared, so repeated completion
             // messages reward again until the next PlayVideo.
-            if (onVideoPlayCompeted != null)
+            if (onVideoPlayCompleted != null)
             {
-                onVideoPlayCompeted();
+                onVideoPlayCompleted();
             }
         }
 
