@@ -44,7 +44,7 @@ namespace SolneDex.Advertisement
 
         internal static GameObject MakeClone(GameObject sourcePrefab, Vector3 position, Quaternion rotation, Transform parent)
         {
-            GameObject clonedObj = (GameObject)GameObject.Instantiate(sourcePrefab, position, rotation);
+            GameObject clonedObj = GameObject.Instantiate(sourcePrefab, position, rotation);
 
             clonedObj.transform.SetParent(parent, false);
             return clonedObj;
