@@ -5,7 +5,7 @@ public class TestEventDispatch : MonoBehaviour
 {
     EventDispatcher dispatcher = new EventDispatcher();
 
-    struct DumpyEvent
+    struct DummyEvent
     {
         public string name;
     }
@@ -13,16 +13,16 @@ public class TestEventDispatch : MonoBehaviour
     void Start()
     {
         // The subscription is never removed, so it lasts as long as the dispatcher.
-        dispatcher.OnEvent<DumpyEvent>().Subscribe(OnReceiveEvent);
+        dispatcher.OnEvent<DummyEvent>().Subscribe(OnReceiveEvent);
     }
 
-    void OnReceiveEvent(DumpyEvent e)
+    void OnReceiveEvent(DummyEvent e)
     {
     }
 
     void SendEvent()
     {
-        DumpyEvent e = new DumpyEvent() { name = string.Empty };
+        DummyEvent e = new DummyEvent() { name = string.Empty };
         dispatcher.Publish(e, false, false);
     }
 

@@ -100,7 +100,7 @@ namespace Game.Tests
         {
             var sender = new GameObject("dispatch").AddComponent<TestEventDispatch>();
             var dispatcher = (EventDispatcher)typeof(TestEventDispatch).GetField("dispatcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sender);
-            var eventType = typeof(TestEventDispatch).GetNestedType("DumpyEvent", BindingFlags.NonPublic);
+            var eventType = typeof(TestEventDispatch).GetNestedType("DummyEvent", BindingFlags.NonPublic);
             int received = 0;
             var onEvent = typeof(EventDispatcher).GetMethod("OnEvent").MakeGenericMethod(eventType).Invoke(dispatcher, null);
             var handler = typeof(CoreScriptTests).GetMethod(nameof(Counter), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(eventType).Invoke(null, new object[] { new System.Action(() => received++) });

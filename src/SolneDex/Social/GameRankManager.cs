@@ -82,7 +82,7 @@ namespace SolneDex.Social
             });
         }
 
-        private void ReporeProcess(string id, float value)
+        private void ReportProcess(string id, float value)
         {
             // The progress value is passed through as given; any range it must fall in is set by
             // the platform's Social API.
@@ -99,7 +99,7 @@ namespace SolneDex.Social
                 Debug.Log("Push Achievement Process fail, check login!");
                 return;
             }
-            ReporeProcess(id, value);
+            ReportProcess(id, value);
         }
 
         #endregion
