@@ -3,7 +3,7 @@ using UnityEngine;
 public class AdCtrDebug
 {
 	/// <summary>
-	/// SDKVERSION is not read anywhere in the code shown.
+	/// SDKVERSION is not read anywhere.
 	/// </summary>
 	readonly static string SDKVERSION = "1.0.0";
 	readonly static string FLAG = "GameAd_Sdk:" ;

@@ -118,7 +118,7 @@ namespace SolneDex.Advertisement
         }
 
         /// <summary>
-        /// onExitGamePlay is never assigned in the code shown, so this call does nothing there.
+        /// onExitGamePlay is never assigned, so this call does nothing.
         /// </summary>
         public void ExitGamePlay(string msg)
         {
