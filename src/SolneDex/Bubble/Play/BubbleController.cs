@@ -112,8 +112,8 @@ namespace SolneDex.Bubble.Play
             {
                 // An attached animal stops the hang only when a listener reports it handled the
                 // removal; with no listener, or a false result, the bubble falls like any other.
-                var res = TriggerAnimalRescuedEvent(bubble);
-                if (res)
+                var handled = TriggerAnimalRescuedEvent(bubble);
+                if (handled)
                     return;
             }
 
@@ -194,8 +194,8 @@ namespace SolneDex.Bubble.Play
 
         private void AddRandomForceToHangBubble(BubbleEntity bubble)
         {
-            var regBB = bubble.m_bubbleGraphic;
-            var rb2D = regBB.m_rigidbody2D;
+            var bubbleUI = bubble.m_bubbleGraphic;
+            var rb2D = bubbleUI.m_rigidbody2D;
 
             // Starts the fall with a small random push: horizontal speed in [-1, 1] and vertical
             // in [-0.5, 0.5], then gravity (scale 1) takes over.
@@ -203,18 +203,18 @@ namespace SolneDex.Bubble.Play
         }
         private void SetupPhysicsForRegularBubble(BubbleEntity bubble)
         {
-            var regBB = bubble.m_bubbleGraphic;
-            regBB.m_rigidbody2D = regBB.gameObject.AddComponent<Rigidbody2D>();
+            var bubbleUI = bubble.m_bubbleGraphic;
+            bubbleUI.m_rigidbody2D = bubbleUI.gameObject.AddComponent<Rigidbody2D>();
 
-            var rb2D = regBB.m_rigidbody2D;
+            var rb2D = bubbleUI.m_rigidbody2D;
             rb2D.mass = 1;
             rb2D.angularDrag = 0.1f;
             rb2D.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
             rb2D.drag = 0.1f;
             rb2D.gravityScale = 1;
 
-            regBB.m_colliderGameObject.layer = 9;
-            regBB.EnableCollider(true);
+            bubbleUI.m_colliderGameObject.layer = 9;
+            bubbleUI.EnableCollider(true);
         }
 
         public event Action<BubbleEntity, BubbleColor.Color, bool> m_onBubbleColorChangedEvent;
@@ -646,8 +646,7 @@ namespace SolneDex.Bubble.Play
                 // A graphic under a grid slot has its collider on only while the bubble is
                 // attached to the grid.
                 bubbleGraphic.EnableCollider(bubble.m_isAttachedToGrid);
-                var layer = 10;
-                bubbleGraphic.m_colliderGameObject.layer = layer;
+                bubbleGraphic.m_colliderGameObject.layer = BubbleLayer.Attached;
             }
             bubble.PlayIdleAnimation();
         }
@@ -707,8 +706,8 @@ namespace SolneDex.Bubble.Play
                 {
                     // A head that becomes invisible without having been recorded as visible is
                     // only logged.
-                    var suc = m_visibleBubbleList.Remove(bubble);
-                    if (!suc)
+                    var removed = m_visibleBubbleList.Remove(bubble);
+                    if (!removed)
                     {
                         Debug.LogError("error to remove bubble");
                     }
