@@ -13,11 +13,11 @@ namespace SolneDex.Bubble.Play.BubbleCtrl
         void Start()
         {
             m_bubbleCtrl = GetComponent<BubbleController>();
-            m_bubbleCtrl.m_ctlPlayIdleAnimationEvent += PlayIdelAnimation;
+            m_bubbleCtrl.m_ctlPlayIdleAnimationEvent += PlayIdleAnimation;
             m_bubbleCtrl.m_ctlStopIdleAnimationEvent += StopIdleAnimation;
         }
 
-        void PlayIdelAnimation(BubbleEntity bubble)
+        void PlayIdleAnimation(BubbleEntity bubble)
         {   
             var animator = bubble.m_bubbleGraphic.m_animator;
             // The speed is set again on each play so the inspector value holds after the Animator

@@ -28,9 +28,9 @@ namespace SolneDex.Bubble.Play.BubbleCtrl
 
             var bound = graphic.m_spriteRender.sprite.bounds;
             var rectSize = m_bubbleCtl.m_gameLevel.m_bubbleCellRadius * 2f;
-            var scale1 = rectSize / bound.size.x;
-            var scale2 = rectSize / bound.size.y;
-            var finalScale = Mathf.Min(scale1, scale2);
+            var xScale = rectSize / bound.size.x;
+            var yScale = rectSize / bound.size.y;
+            var finalScale = Mathf.Min(xScale, yScale);
             // The z scale is kept so depth ordering is not changed.
             graphic.m_rootObjectTr.localScale = new Vector3(finalScale, finalScale, graphic.m_rootObjectTr.localScale.z);
         }

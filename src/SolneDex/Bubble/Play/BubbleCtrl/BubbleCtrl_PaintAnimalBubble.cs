@@ -48,14 +48,14 @@ namespace SolneDex.Bubble.Play.BubbleCtrl
             if (m_spineName != PrefabName.Invalid && graphic.m_spineEntity == null)
             {
                 //Spine动画也需要到预制体处注册
-                var SpineEntity = m_bubbleCtl.m_bubbleFactory.CreateEntity<SpineEntity>(m_spineName);
+                var spineEntity = m_bubbleCtl.m_bubbleFactory.CreateEntity<SpineEntity>(m_spineName);
                 // Parented with worldPositionStays false so the local position and scale below are
                 // the values that take effect.
-                SpineEntity.m_cachedTr.SetParent(graphic.m_rootObjectTr, false);
-                SpineEntity.m_cachedTr.localPosition = m_spineLocalPosition;
-                SpineEntity.m_cachedTr.localScale = m_spineLocalScale;
-                SpineEntity.m_cachedTr.SetAsLastSibling();
-                graphic.m_spineEntity = SpineEntity;
+                spineEntity.m_cachedTr.SetParent(graphic.m_rootObjectTr, false);
+                spineEntity.m_cachedTr.localPosition = m_spineLocalPosition;
+                spineEntity.m_cachedTr.localScale = m_spineLocalScale;
+                spineEntity.m_cachedTr.SetAsLastSibling();
+                graphic.m_spineEntity = spineEntity;
                 // The spine is despawned together with the graphic so pooled graphics don't keep a
                 // stale animal.
                 graphic.m_onDestroyEvent += RemoveSpine;

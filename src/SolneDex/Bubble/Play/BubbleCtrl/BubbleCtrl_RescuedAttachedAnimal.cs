@@ -19,8 +19,8 @@ namespace SolneDex.Bubble.Play.BubbleCtrl
             if (bubble.HasAttr(BubbleAttrFlagType.AttachedAnimal))
             {
                 bubble.m_bubbleCtrl.RemoveAttachedAnimal(bubble);
-                var gameMode = this.FindObjectOfTypeInCache<BaseGameTarget>();
-                gameMode.OnCollectTarget();
+                var gameTarget = this.FindObjectOfTypeInCache<BaseGameTarget>();
+                gameTarget.OnCollectTarget();
                 // A fresh animal entity is spawned at the bubble's root position, under the hang
                 // root, to play the rescue there.
                 var newAnimal = m_bubbleCtrl.m_bubbleFactory.m_attachedAnimalEntityPrefab.SpawnEntity<AttachedAnimalEntity>();
