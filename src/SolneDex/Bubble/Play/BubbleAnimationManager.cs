@@ -202,17 +202,17 @@ namespace SolneDex.Bubble.Play
             // 0.5 and then 0.3 cell radii from the centre. This gives an inward spiral. If start
             // and end are the same point, normalized gives a zero vector and every point falls on
             // endVec.
-            var randomVec1 = (startVec - endVec).normalized;
-            var pointA = Mathfx.Cross(1f, ref randomVec1) * cellRadius * 0.9f + endVec;
+            var dirA = (startVec - endVec).normalized;
+            var pointA = Mathfx.Cross(1f, ref dirA) * cellRadius * 0.9f + endVec;
 
-            var randomVec2 = (pointA - endVec).normalized;
-            var pointB = Mathfx.Cross(1f, ref randomVec2) * cellRadius * 0.7f + endVec;
+            var dirB = (pointA - endVec).normalized;
+            var pointB = Mathfx.Cross(1f, ref dirB) * cellRadius * 0.7f + endVec;
 
-            var randomVec3 = (pointB - endVec).normalized;
-            var pointC = Mathfx.Cross(1f, ref randomVec3) * cellRadius * 0.5f + endVec;
+            var dirC = (pointB - endVec).normalized;
+            var pointC = Mathfx.Cross(1f, ref dirC) * cellRadius * 0.5f + endVec;
 
-            var randomVec4 = (pointC - endVec).normalized;
-            var pointD = Mathfx.Cross(1f, ref randomVec4) * cellRadius * 0.3f + endVec;
+            var dirD = (pointC - endVec).normalized;
+            var pointD = Mathfx.Cross(1f, ref dirD) * cellRadius * 0.3f + endVec;
             #endregion
 
             var duration = 1.5f;

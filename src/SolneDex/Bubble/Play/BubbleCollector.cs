@@ -90,19 +90,19 @@ namespace SolneDex.Bubble.Play
             effects.transform.SetParent(_scoreSpawnPoint.transform, false);
             effects.transform.localPosition = new Vector3(0f, 0.3f, 0f);
             effects.DespawnWithDelay(1f);
-            var paritcleSystem = effects.m_particles[0];
+            var particleSystem = effects.m_particles[0];
             // Multipliers of 1 and 5 use a 1.8 start size; every other multiplier uses 1.5.
             if (_multiply == 1)
             {
-                paritcleSystem.startSize = 1.8f;
+                particleSystem.startSize = 1.8f;
             }
             else if (_multiply == 5)
             {
-                paritcleSystem.startSize = 1.8f;
+                particleSystem.startSize = 1.8f;
             }
             else
             {
-                paritcleSystem.startSize = 1.5f;
+                particleSystem.startSize = 1.5f;
             }
         }
 

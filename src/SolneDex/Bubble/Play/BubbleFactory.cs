@@ -69,11 +69,9 @@ namespace SolneDex.Bubble.Play
         }
 
         public BubbleGraphic CreateBubbleGraphic(BubbleEntity entity) {
-            BubbleGraphic graphic = null;
             // The prefab comes from the entity's controller, so m_bubbleCtrl must be set before
             // this is called.
-            graphic = entity.m_bubbleCtrl.m_bubbleGraphPrefab.SpawnEntity<BubbleGraphic>();
-            return graphic;
+            return entity.m_bubbleCtrl.m_bubbleGraphPrefab.SpawnEntity<BubbleGraphic>();
         }
 
         //重构后原方法
@@ -118,8 +116,7 @@ namespace SolneDex.Bubble.Play
                 return null;
             }
             EntityBase entity = prefab.SpawnEntity<EntityBase>();
-            T ret = entity.GetComponent<T>();
-            return ret;
+            return entity.GetComponent<T>();
         }
 
         /// <summary>
@@ -127,8 +124,7 @@ namespace SolneDex.Bubble.Play
         /// more.
         /// </summary>
         public BubbleController GetBubbleControllerByBubbleType(BubbleType.Type type) {
-            var ret = m_bubbleControllers[(int)type];
-            return ret;
+            return m_bubbleControllers[(int)type];
         }
         private void SetupBubbleController() {
             // Indexed by the enum value, so every BubbleType.Type value must stay below 105.

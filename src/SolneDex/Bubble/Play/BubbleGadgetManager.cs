@@ -39,7 +39,7 @@ namespace SolneDex.Bubble.Play
         private List<Vector2> m_spawnPositionList;
         private List<Vector2> m_usedPositionList = new List<Vector2>();
         /// <summary>
-        /// Capacity matches the cap of 6 enforced in OnSpawnGadage.
+        /// Capacity matches the cap of 6 enforced in OnSpawnGadget.
         /// </summary>
         private List<GadgetEntity> m_entityList = new List<GadgetEntity>(6);
         [SerializeField]
@@ -101,15 +101,15 @@ namespace SolneDex.Bubble.Play
             m_scoreManager = CachedMonoBehavior<BubbleScoreManager>.Instance;
             CurrentEventManager.Subscribe<OnGameStartEvent>(OnGameStart);
             CurrentEventManager.Subscribe<OnSetupGadageRegionEvent>(UpdateRegion);
-            CurrentEventManager.Subscribe<OnSpawnGadageEvent>(OnSpawnGadage);
-            PoolExtensions.CreatePool((RecyclableGameObject)PoolablePrefabDB.GetPrefabByName(m_gadagePrefabName), 5, 0);
+            CurrentEventManager.Subscribe<OnSpawnGadageEvent>(OnSpawnGadget);
+            PoolExtensions.CreatePool(PoolablePrefabDB.GetPrefabByName(m_gadagePrefabName), 5, 0);
         }
 
         private void OnDestroy()
         {
             CurrentEventManager.Unsubscribe<OnGameStartEvent>(OnGameStart);
             CurrentEventManager.Unsubscribe<OnSetupGadageRegionEvent>(UpdateRegion);
-            CurrentEventManager.Unsubscribe<OnSpawnGadageEvent>(OnSpawnGadage);
+            CurrentEventManager.Unsubscribe<OnSpawnGadageEvent>(OnSpawnGadget);
         }
 
         /// <summary>
@@ -130,9 +130,8 @@ namespace SolneDex.Bubble.Play
             m_rect.width -= padding * 2;
             m_regionLeft = m_rect;
             m_regionRight = m_rect;
-            BubbleShooterManager shooterManager = m_bubbleShooterManager;
-            Bounds bub = shooterManager.m_bubbleTurret.GetWorldBounds();
-            float turretWidth = bub.size.x * shooterWidthScale;
+            Bounds turretBounds = m_bubbleShooterManager.m_bubbleTurret.GetWorldBounds();
+            float turretWidth = turretBounds.size.x * shooterWidthScale;
             // Each strip gets half of what the turret leaves: with usable width 5.6 and turret
             // width 1.6 each strip is 2 wide.
             float width = (m_rect.width - turretWidth) / 2;
@@ -194,7 +193,7 @@ namespace SolneDex.Bubble.Play
             entity.transform.SetParent(transform, false);
             // Subscribed on each spawn and unsubscribed in DespawnRandom, so a pooled entity does
             // not raise bounce sounds twice.
-            entity.m_onCollision += OnGadageCollision;
+            entity.m_onCollision += OnGadgetCollision;
             m_entityList.Add(entity);
             entity.GadgetEnter(localFrom, localTo);
             return entity;
@@ -228,12 +227,12 @@ namespace SolneDex.Bubble.Play
             // Frees the point again by converting the gadget's stored local target back to world
             // space.
             m_spawnPositionList.Add(worldPoint);
-            Vector2 worldPosition = GetRandomPosition();
+            Vector2 exitPosition = GetRandomPosition();
             // The exit point is a screen edge on this manager's side, converted to local because
             // GadgetExit moves in local space.
-            worldPosition = transform.InverseTransformPoint(worldPosition);
-            entity.GadgetExit(worldPosition, speed);
-            entity.m_onCollision -= OnGadageCollision;
+            exitPosition = transform.InverseTransformPoint(exitPosition);
+            entity.GadgetExit(exitPosition, speed);
+            entity.m_onCollision -= OnGadgetCollision;
         }
 
         private void OnDrawGizmos()
@@ -243,7 +242,7 @@ namespace SolneDex.Bubble.Play
             GameUtil.DrawGizmosRect(m_regionRight);
         }
 
-        private void OnSpawnGadage(OnSpawnGadageEvent e)
+        private void OnSpawnGadget(OnSpawnGadageEvent e)
         {
             if (e.isSpawn)
             {
@@ -267,7 +266,7 @@ namespace SolneDex.Bubble.Play
             }
         }
 
-        private void OnGadageCollision(GadgetEntity gadgetEntity)
+        private void OnGadgetCollision(GadgetEntity gadgetEntity)
         {
             PlayBounceSound(gadgetEntity);
         }
@@ -304,8 +303,8 @@ namespace SolneDex.Bubble.Play
             // Half the visible width of the orthographic camera, so x at this value lies on the
             // screen edge.
             float offscreen = m_guiManager.m_gameCamera.orthographicSize * m_guiManager.m_gameCamera.aspect;
-            float radomY = 1;
-            float height = Rand.Instance.NextFloat(-radomY, radomY);
+            float randomY = 1;
+            float height = Rand.Instance.NextFloat(-randomY, randomY);
             Vector2 worldPosition;
             if (transform.localPosition.x < 0)
             {
