@@ -24,7 +24,7 @@ namespace Example
         public static void Build()
         {
             // The project's layer matrix: falling bubbles (layer 9) pass the board's (layer 10).
-            Physics2D.IgnoreLayerCollision(9, 10);
+            Physics2D.IgnoreLayerCollision(9, BubbleLayer.Attached);
             // The roof (layer 11) is for shots, which meet it in their own flight: falling bubbles pass it, as those above a scrolled view must.
             Physics2D.IgnoreLayerCollision(9, 11);
             var camera = new GameObject("GameCamera", typeof(Camera));

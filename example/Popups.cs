@@ -11,7 +11,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using T = SolneDex.UI.UIPopupNameType;
 
 namespace Example
 {
@@ -82,42 +81,42 @@ namespace Example
         {
             switch (type)
             {
-                case T.Paused:
+                case UIPopupNameType.Paused:
                     var paused = Popup(type, "Paused", typeof(UIPausedPopup));
                     paused.GetComponent<UIPausedPopup>().Set("m_buttonQuit", Button(paused, "Quit")).Set("m_buttonRetry", Button(paused, "Retry"))
                         .Set("m_adContainer", Node(paused, "AdContainer", typeof(AdContainer)).transform);
                     Button(paused, "Resume", true);
                     return paused;
-                case T.StartGame:
+                case UIPopupNameType.StartGame:
                     var start = Popup(type, "Play the level with boosters", typeof(UIStartGamePopup));
                     var boosters = new[] { GameItem.Type.Award8, GameItem.Type.Award10, GameItem.Type.AimingLine, GameItem.Type.DoubleCoins }
                         .Select(t => Item(start, t.ToString(), t, typeof(Toggle))).ToArray();
                     start.GetComponent<UIStartGamePopup>().Set("m_levelText", Label(start, "Level")).Set("m_boosterItems", boosters).Set("m_playButton", Button(start, "Play"));
                     Button(start, "Close", true);
                     return start;
-                case T.HintAwardCoin:
+                case UIPopupNameType.HintAwardCoin:
                     var reward = Popup(type, "You got coins", typeof(HintRewardCoinPopup));
                     reward.GetComponent<HintRewardCoinPopup>().Set("m_rewardCoinsTxt", Label(reward, "Coins"));
                     Button(reward, "OK", true);
                     return reward;
-                case T.FreeVideoSupplement:
+                case UIPopupNameType.FreeVideoSupplement:
                     var video = Popup(type, "Watch a video for more bubbles", typeof(UIFreeVideoPopup));
                     var bar = Node(video, "Countdown", typeof(UINormalProgressBar));
                     bar.GetComponent<UINormalProgressBar>().Set("m_fill", Node(bar, "Fill").transform).Set("m_valueText", Label(bar, "Seconds"));
                     video.GetComponent<UIFreeVideoPopup>().Set("m_buttonFree", Button(video, "Free")).m_processBar = bar.GetComponent<UINormalProgressBar>();
                     Button(video, "Close", true);
                     return video;
-                case T.FacebookLogin:
+                case UIPopupNameType.FacebookLogin:
                     var login = Popup(type, "Log in to keep your progress", typeof(UIFacebookLoginPopup));
                     login.GetComponent<UIFacebookLoginPopup>().Set("m_buttonCancel", Button(login, "Cancel")).Set("m_buttonLogin", Button(login, "Login"));
                     return login;
-                case T.UnlockItem:
+                case UIPopupNameType.UnlockItem:
                     var unlock = Popup(type, "New item unlocked", typeof(UIUnlockItemPopup));
                     unlock.GetComponent<UIUnlockItemPopup>().Set("m_nameText", Label(unlock, "Item")).Set("m_descText", Label(unlock, "Description"))
                         .Set("m_image", Node(unlock, "Icon", typeof(Image)).GetComponent<Image>());
                     Button(unlock, "OK", true);
                     return unlock;
-                case T.GiftboxProp:
+                case UIPopupNameType.GiftboxProp:
                     var gift = Popup(type, "A gift for this level", typeof(UIGiftboxPopup));
                     gift.GetComponent<UIPopup>().m_hideOnBackKey = false;
                     var box = Node(gift, "Giftbox", typeof(UIGiftboxAnimControler));
@@ -128,12 +127,12 @@ namespace Example
                     gift.GetComponent<UIGiftboxPopup>().Set("m_giftboxAnimCtr", box.GetComponent<UIGiftboxAnimControler>())
                         .Set("m_awardProp", props.GetComponent<UIStartGame_AwardProp>()).Set("m_startGameBtn", Button(gift, "Start"));
                     return gift;
-                case T.PreWin:
+                case UIPopupNameType.PreWin:
                     var preWin = Popup(type, "Level complete!", typeof(UIWinPreviewPopup));
                     preWin.GetComponent<UIPopup>().m_autoHideDelay = 1f;
                     preWin.GetComponent<UIPopup>().m_hideOnBackKey = false;
                     return preWin;
-                case T.Win:
+                case UIPopupNameType.Win:
                     var win = Popup(type, "You win!", typeof(UIWinPopup));
                     win.GetComponent<UIPopup>().m_hideOnBackKey = false;
                     var nativeWin = Node(win, "NativeAdsPanel", typeof(UIWinNativeAdsPanel));
@@ -146,27 +145,27 @@ namespace Example
                     win.GetComponent<UIWinPopup>().Set("m_winNativeAdsPanel", nativeWin.GetComponent<UIWinNativeAdsPanel>())
                         .Set("m_winNoneNativeAdsPanel", plainWin.GetComponent<UIWinNoneNativeAdsPanel>());
                     return win;
-                case T.Lose:
+                case UIPopupNameType.Lose:
                     var lose = Popup(type, "Out of bubbles", typeof(UILosePopup));
                     var nativeLose = LosePanel(lose, "NativeAdsPanel");
                     Node(nativeLose.gameObject, "AdContainer", typeof(AdContainer));
                     lose.GetComponent<UILosePopup>().Set("m_nativeAdsPanel", nativeLose).Set("m_noneNativeAdsPanel", LosePanel(lose, "Panel"));
                     return lose;
-                case T.HaveFun:
+                case UIPopupNameType.HaveFun:
                     var fun = Popup(type, "Having fun? Rate the game", typeof(UIRatePopup));
                     fun.GetComponent<UIRatePopup>().Set("m_buttonRate", Button(fun, "Rate"));
                     Button(fun, "Later", true);
                     return fun;
-                case T.RateSupplement:
+                case UIPopupNameType.RateSupplement:
                     var rate = Popup(type, "Rate the game for more bubbles", typeof(UIRateSupplementPopup));
                     rate.GetComponent<UIRateSupplementPopup>().Set("m_buttonRate", Button(rate, "Rate"));
                     Button(rate, "Later", true);
                     return rate;
-                case T.TaskHint:
+                case UIPopupNameType.TaskHint:
                     var hint = Popup(type, "Reach the level's target to win");
                     Button(hint, "OK", true);
                     return hint;
-                case T.BuyBooster:
+                case UIPopupNameType.BuyBooster:
                     var buy = Popup(type, "Buy", typeof(UIBuyBoosterPopup));
                     buy.GetComponent<UIBuyBoosterPopup>().Set("m_descText", Label(buy, "Description")).Set("m_image", Node(buy, "Icon", typeof(Image)).GetComponent<Image>())
                         .Set("m_buyButton", Button(buy, "Buy")).Set("m_coinText", Label(buy, "Price"));
