@@ -73,7 +73,7 @@ namespace UnityEngine
         {
             foreach (var c in s_running.ToList())
             {
-                if (c.m_owner == (object)owner && (co == null && routine == null || c == (object)co || c.m_routine == routine))
+                if (c.m_owner == (object)owner && (co == null && routine == null || c == co || c.m_routine == routine))
                 {
                     c.Finish(false);
                 }

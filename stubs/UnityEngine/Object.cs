@@ -25,10 +25,10 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn)
+            bool aIsNull = IsNull(a), bIsNull = IsNull(b);
+            if (aIsNull || bIsNull)
             {
-                return an && bn;
+                return aIsNull && bIsNull;
             }
             return ReferenceEquals(a, b);
         }

@@ -178,9 +178,9 @@ namespace UnityEngine
             {
                 for (int j = i + 1; j < live.Count; j++)
                 {
-                    var (a, ba) = live[i];
-                    var (b, bb) = live[j];
-                    if (ba == bb || !Collides(a, b))
+                    var (a, bodyA) = live[i];
+                    var (b, bodyB) = live[j];
+                    if (bodyA == bodyB || !Collides(a, b))
                     {
                         continue;
                     }
@@ -192,7 +192,7 @@ namespace UnityEngine
                             messages.Add((a, b, "OnTriggerEnter2D"));
                         }
                     }
-                    else if ((IsDynamic(ba) || IsDynamic(bb)) && Contact(a, b, out _) > -k_contactOffset && contacts.Add(key))
+                    else if ((IsDynamic(bodyA) || IsDynamic(bodyB)) && Contact(a, b, out _) > -k_contactOffset && contacts.Add(key))
                     {
                         messages.Add((a, b, s_contacts.Contains(key) ? "OnCollisionStay2D" : "OnCollisionEnter2D"));
                     }
