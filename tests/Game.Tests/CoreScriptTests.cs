@@ -70,9 +70,9 @@ namespace Game.Tests
             var typing = new TextTypeWriteEffectAction { m_text = text, m_content = "abc", m_speed = 10f };
             var wait = new WaitSkipAction();
             bool done = false;
-            foreach (BaseSequenceAction a in new BaseSequenceAction[] { delay, fade, typing, wait })
+            foreach (BaseSequenceAction action in new BaseSequenceAction[] { delay, fade, typing, wait })
             {
-                manager.AddAction(a);
+                manager.AddAction(action);
             }
             manager.m_eventOnComplete += () => done = true;
             manager.RunActions();

@@ -4,6 +4,7 @@ using Object = UnityEngine.Object;
 using SolneDex.Bubble;
 using SolneDex.Bubble.Level;
 using SolneDex.Bubble.Play;
+using SolneDex.Bubble.Play.Logic;
 using SolneDex.UI;
 using UnityEngine;
 using Xunit;
@@ -68,7 +69,7 @@ namespace Game.Tests
         protected static bool CanShoot()
         {
             var scene = GamePlayScene.Instance;
-            return scene != null && scene.m_gameMode.m_logicManager != null && scene.m_gameMode.m_logicManager.m_shootLogic.m_blockReason == 0
+            return scene != null && scene.m_gameMode.m_logicManager != null && scene.m_gameMode.m_logicManager.m_shootLogic.m_blockReason == ShootLogic.BlockReasonType.None
                 && scene.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).m_bubble != null && !scene.bubbleShooter.GetBubbleAmmoSlot(BubbleSlotName.First).IsBusy;
         }
 
