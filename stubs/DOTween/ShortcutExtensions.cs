@@ -124,12 +124,12 @@ namespace DG.Tweening
             return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
         }
 
-        private static Vector3[] CatmullRom(Vector3[] w, int resolution)
+        private static Vector3[] CatmullRom(Vector3[] waypoints, int resolution)
         {
-            var points = new Vector3[(w.Length - 1) * resolution + 1];
-            for (int i = 0; i < w.Length - 1; ++i)
+            var points = new Vector3[(waypoints.Length - 1) * resolution + 1];
+            for (int i = 0; i < waypoints.Length - 1; ++i)
             {
-                Vector3 p0 = w[Math.Max(i - 1, 0)], p1 = w[i], p2 = w[i + 1], p3 = w[Math.Min(i + 2, w.Length - 1)];
+                Vector3 p0 = waypoints[Math.Max(i - 1, 0)], p1 = waypoints[i], p2 = waypoints[i + 1], p3 = waypoints[Math.Min(i + 2, waypoints.Length - 1)];
                 for (int k = 0; k < resolution; ++k)
                 {
                     float t = (float)k / resolution;
@@ -137,7 +137,7 @@ namespace DG.Tweening
                         + (p1 * 3f - p0 - p2 * 3f + p3) * (t * t * t)) * 0.5f;
                 }
             }
-            points[points.Length - 1] = w[w.Length - 1];
+            points[points.Length - 1] = waypoints[waypoints.Length - 1];
             return points;
         }
     }
