@@ -378,7 +378,7 @@ public class GridList2<TCell>
 		m_height = height;
 	}
 
-	public int WrayHeight (int y)
+	public int WrapHeight (int y)
 	{
 		if (y >= 0) {
 			y %= m_height;
@@ -397,7 +397,7 @@ public class GridList2<TCell>
 	{
 		if (x < 0 || x >= m_width)
 			return false;
-		y = WrayHeight (y);
+		y = WrapHeight (y);
 		TCell c = m_cellArray [y] [x];
 		if (c != null) {
 			return false;
@@ -411,7 +411,7 @@ public class GridList2<TCell>
 	{
 		if (x < 0 || x >= m_width)
 			return false;
-		y = WrayHeight (y);
+		y = WrapHeight (y);
 		m_cellArray [y] [x] = default(TCell);
 		return true;
 	}
@@ -419,13 +419,13 @@ public class GridList2<TCell>
 	public TCell GetCell(int x, int y){
 		if (x < 0 || x >= m_width)
 			return default(TCell);
-		y = WrayHeight (y);
+		y = WrapHeight (y);
 		return m_cellArray [y] [x];
 	}
 
 	public TCell [] GetCellRow (int y)
 	{
-		y = WrayHeight (y);
+		y = WrapHeight (y);
 		return m_cellArray [y];
 	}
 
@@ -438,7 +438,7 @@ public class GridList2<TCell>
 			return null;
 		}
 
-		rowNode.Value = m_cellArray [WrayHeight (y)];
+		rowNode.Value = m_cellArray [WrapHeight (y)];
 		m_cellLinkedList.AddLast (rowNode);
 		return rowNode;
 	}
@@ -452,7 +452,7 @@ public class GridList2<TCell>
 			return null;
 		}
 
-		rowNode.Value = m_cellArray [WrayHeight (y)];
+		rowNode.Value = m_cellArray [WrapHeight (y)];
 
 		m_cellLinkedList.AddFirst (rowNode);
 
