@@ -208,7 +208,7 @@ namespace SolneDex.Bubble.Play
 
         protected MagicBottleDaemon m_currentMagicBottle;
 
-        int m_quiteCount = 0;
+        int m_menuOpenCount = 0;
 
         bool m_showNativeAd = false;
         bool m_isShowNativeAd = false;
@@ -224,16 +224,16 @@ namespace SolneDex.Bubble.Play
 
             // The counter rises on every open and wraps after 3. For example, opens 1, 2 and 3 run
             // with counts 0, 1 and 2, and open 4 resets the count to 0.
-            if (isAnimStart && isOpened && m_quiteCount > 2)
+            if (isAnimStart && isOpened && m_menuOpenCount > 2)
             {
-                m_quiteCount = 0;
+                m_menuOpenCount = 0;
             }
 
             var player = Singleton<Player>.Instance;
 
             var unlockLevel = Singleton<LevelManager>.Instance.m_lastUnlockLevelName;
 
-            var Instance = Singleton<AdvertisementManager>.Instance;
+            var adManager = Singleton<AdvertisementManager>.Instance;
 
             // Ads are skipped for paid players, and until the last unlocked level is past
             // m_noAdsLevel.
@@ -250,30 +250,30 @@ namespace SolneDex.Bubble.Play
                     // Slot 0 fires when the menu starts opening on count 2. Slot 1 fires on the
                     // event after that opening, when the count has already reached 3.
                     var timing = 
-                        (m_quiteCount == 2 && isAnimStart)
+                        (m_menuOpenCount == 2 && isAnimStart)
                         ||
-                        (m_quiteCount == 3 && !isAnimStart);
+                        (m_menuOpenCount == 3 && !isAnimStart);
 
                     if (timing)
                     {
                         if (isAnimStart)
                         {
-                            Instance.ShowGameAd(0, AdvertisementManager.NgsType.PAUSE);
+                            adManager.ShowGameAd(0, AdvertisementManager.NgsType.PAUSE);
                         }
                         else
                         {
-                            Instance.ShowGameAd(1, AdvertisementManager.NgsType.PAUSE);
+                            adManager.ShowGameAd(1, AdvertisementManager.NgsType.PAUSE);
                         }
 
-                        Instance.HideBanner();
+                        adManager.HideBanner();
 
                         // At the ad timing, the native ad also needs GetNativeWithNgs to be true.
                         // Otherwise a loaded native ad alone is enough.
-                        isShow = Instance.GetNativeWithNgs() && Instance.GetNativeLoaded(AdvertisementManager.NgsType.PAUSE);
+                        isShow = adManager.GetNativeWithNgs() && adManager.GetNativeLoaded(AdvertisementManager.NgsType.PAUSE);
                     }
                     else
                     {
-                        isShow = Instance.GetNativeLoaded(AdvertisementManager.NgsType.PAUSE);
+                        isShow = adManager.GetNativeLoaded(AdvertisementManager.NgsType.PAUSE);
                     }
 
                     if (isShow)
@@ -289,7 +289,7 @@ namespace SolneDex.Bubble.Play
                     // matching show does nothing.
                     if (m_isShowNativeAd)
                     {
-                        Instance.NativeAdHide();
+                        adManager.NativeAdHide();
 
                         m_isShowNativeAd = false;
                     }
@@ -300,7 +300,7 @@ namespace SolneDex.Bubble.Play
             // before this open.
             if (isAnimStart && isOpened)
             {
-                m_quiteCount++;
+                m_menuOpenCount++;
             }
         }
 
