@@ -132,7 +132,7 @@ namespace SolneDex.Bubble.Play
         /// Advances the scroll timer in the same way as DoHangRequest and calls StartScroll when it
         /// fires.
         /// </summary>
-        bool DoLevelScollRequest()
+        bool DoLevelScrollRequest()
         {
             var deltaTime = Time.deltaTime;
             if (updateLevelScrollRequestElapsedTimeSum != -1f)
@@ -175,7 +175,7 @@ namespace SolneDex.Bubble.Play
 
         public void UpdateLevelScroll()
         {
-            DoLevelScollRequest();
+            DoLevelScrollRequest();
         }
 
         /// <summary>

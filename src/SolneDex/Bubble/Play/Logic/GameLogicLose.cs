@@ -50,10 +50,10 @@ namespace SolneDex.Bubble.Play.Logic
 			base.OnStart();
 		}
 
-		protected override void OnFinish(bool m)
+		protected override void OnFinish(bool manual)
 		{
 			gameObject.FindObjectOfTypeInCache<GameMode>().m_logicManager.m_shootLogic.UnBlock(ShootLogic.BlockReasonType.Lose);
-			base.OnFinish(m);
+			base.OnFinish(manual);
 		}
 
 		/// <summary>

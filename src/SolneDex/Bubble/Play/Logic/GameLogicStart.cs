@@ -33,7 +33,7 @@ namespace SolneDex.Bubble.Play.Logic
 		/// Flies an award effect from a fixed spawn point to the shooter's first slot with count
 		/// bubbles, and returns when the effect signals it is complete.
 		/// </summary>
-		private IEnumerator AwardCorountine(int count)
+		private IEnumerator AwardCoroutine(int count)
 		{
 			Award10BubbleVisualEffect effect = CachedMonoBehavior<BubbleFactory>.Instance
 	             .CreateEntity<Award10BubbleVisualEffect>(PrefabName.VisualEffect_Award10);
@@ -133,13 +133,13 @@ namespace SolneDex.Bubble.Play.Logic
 			while (playSettings.HasPreGameBooster(GameItem.Type.Award10))
 			{
 				playSettings.RemovePreGameBooster(GameItem.Type.Award10);
-				yield return StartCoroutine(AwardCorountine(10));
+				yield return StartCoroutine(AwardCoroutine(10));
 			}
 
 			while (playSettings.HasPreGameBooster(GameItem.Type.Award8))
 			{
 				playSettings.RemovePreGameBooster(GameItem.Type.Award8);
-				yield return StartCoroutine(AwardCorountine(5));
+				yield return StartCoroutine(AwardCoroutine(5));
 			}
 
 			gameObject.FindObjectOfTypeInCache<ShooterIndicator>().m_longerIndicator = playSettings.HasPreGameBooster(GameItem.Type.AimingLine) ? true : false;
