@@ -70,7 +70,7 @@ namespace SolneDex.Bubble.Play
 			GetComponent<FX_Fire>().enabled = isSuperMode;
 		}
 		
-		string GetBackgrondTextPath(string fileName)
+		string GetBackgroundTexturePath(string fileName)
 		{
 			string texturePath = Path.Combine(Application.streamingAssetsPath, "GamePlay/BG/");
 			texturePath = Path.Combine(texturePath, fileName);
@@ -101,18 +101,18 @@ namespace SolneDex.Bubble.Play
 			float rightWallX = instance.rightWall.transform.position.x;
 
 			Bounds bounds = _leftTransRender.bounds;
-			Vector3 postion = _leftTransRender.transform.position;
+			Vector3 position = _leftTransRender.transform.position;
 			// Places the left strip so its right edge meets the left wall; the right strip below
 			// mirrors this.
-			postion.x = leftWallX - bounds.size.x / 2;
-			_leftTransRender.transform.position = postion;
-			Debug.Log("OnEnvColliderSetup, left = " + postion);
+			position.x = leftWallX - bounds.size.x / 2;
+			_leftTransRender.transform.position = position;
+			Debug.Log("OnEnvColliderSetup, left = " + position);
 
 			Bounds rightBounds = _rightTransRender.bounds;
-			Vector3 rightPostion = _rightTransRender.transform.position;
-			rightPostion.x = rightWallX + rightBounds.size.x / 2;
-			_rightTransRender.transform.position = rightPostion;
-			Debug.Log("OnEnvColliderSetup, right = " + rightPostion);
+			Vector3 rightPosition = _rightTransRender.transform.position;
+			rightPosition.x = rightWallX + rightBounds.size.x / 2;
+			_rightTransRender.transform.position = rightPosition;
+			Debug.Log("OnEnvColliderSetup, right = " + rightPosition);
 
 			Debug.Log("OnEnvColliderSetup, left = " + leftWallX + " right = " + rightWallX);
 		}
@@ -123,7 +123,7 @@ namespace SolneDex.Bubble.Play
 			bool isEpisode1 = (ObjectExtension.FindObjectOfTypeInCache<PlaySceneSettings>(this).m_levelName & 2) == 0;
 			int tempIndex = isEpisode1 ? 1 : 0;
 			string file = m_episodeFileName[tempIndex];
-			return GetBackgrondTextPath(file);
+			return GetBackgroundTexturePath(file);
 		}
 		
 	    void LoadBackground()
@@ -156,7 +156,7 @@ namespace SolneDex.Bubble.Play
 	    
 	    void LayoutBackground()
 	    {
-	        Bounds size = _spriteRender.sprite.bounds;
+	        Bounds spriteBounds = _spriteRender.sprite.bounds;
 
 	        float zpos = transform.localPosition.z;
 	        // Horizontally centred at 0; only the vertical centre follows the bounds, and depth is
@@ -165,8 +165,8 @@ namespace SolneDex.Bubble.Play
 	        
 	        // The larger of the two ratios covers the whole region and crops the overflow. A 10×20
 	        // sprite in an 8×24 region gives max(0.8, 1.2) = 1.2.
-	        float scalex = _bounds.width  / size.size.x;
-	        float scaley = _bounds.height / size.size.y;
+	        float scalex = _bounds.width  / spriteBounds.size.x;
+	        float scaley = _bounds.height / spriteBounds.size.y;
 	       
 	        float scale = Mathf.Max(scalex, scaley);
 

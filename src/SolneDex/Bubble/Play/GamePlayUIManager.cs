@@ -325,14 +325,14 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         private void UpdateBarVisiblity()
         {
-            bool hidden = Screen.height > Screen.width;
+            bool isPortrait = Screen.height > Screen.width;
 
             if (barUpObjectRt == null || barDownObjectRt == null)
             {
                 Debug.LogError("can not find barUp or barDown");
                 return;
             }
-            else if (!hidden)
+            else if (!isPortrait)
             {
                 barUpObjectRt.gameObject.SetActive(false);
                 barDownObjectRt.gameObject.SetActive(false);
