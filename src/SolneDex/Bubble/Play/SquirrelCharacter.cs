@@ -41,7 +41,7 @@ namespace SolneDex.Bubble.Play
 
         private BubbleShooterManager m_bubbleShooterManager;
 
-        private string m_curSkineName;
+        private string m_curSkinName;
 
         private bool m_isSuperMode;
 
@@ -211,7 +211,7 @@ namespace SolneDex.Bubble.Play
         {
             var skinName = ConvertBubbleColorToSkin(color);
             // Skipping an unchanged skin avoids calling SetSkin on every call.
-            if (skinName == m_curSkineName)
+            if (skinName == m_curSkinName)
             {
                 return;
             }
@@ -232,7 +232,7 @@ namespace SolneDex.Bubble.Play
             {
                 m_bubbleSlot.A = 1.0f;
             }
-            m_curSkineName = skinName;
+            m_curSkinName = skinName;
         }
 
         /// <summary>
@@ -240,12 +240,12 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         private void ReMovePlace()
         {
-            Vector3 v = m_animation.transform.position;
-            Vector3 bubbleTmp = GamePlayScene.Instance.bubbleShooter.m_bubbleTurret.transform.position;
+            Vector3 characterPosition = m_animation.transform.position;
+            Vector3 turretPosition = GamePlayScene.Instance.bubbleShooter.m_bubbleTurret.transform.position;
             // Moves only x, keeping the character a scaled m_throwBallDistance to the left of the
             // turret.
-            float x = bubbleTmp.x - m_throwBallDistance * m_animation.transform.localScale.x;
-            m_animation.transform.position = new Vector3(x, v.y, v.z);
+            float x = turretPosition.x - m_throwBallDistance * m_animation.transform.localScale.x;
+            m_animation.transform.position = new Vector3(x, characterPosition.y, characterPosition.z);
         }
 
         /// <summary>
@@ -253,8 +253,8 @@ namespace SolneDex.Bubble.Play
         /// </summary>
         private void ReSizeBubbleSize()
         {
-            GameLevel l = CachedMonoBehavior<GameLevel>.Instance;
-            float defaultBallDiameter = l.m_bubbleCellRadius * 2f;
+            GameLevel gameLevel = CachedMonoBehavior<GameLevel>.Instance;
+            float defaultBallDiameter = gameLevel.m_bubbleCellRadius * 2f;
             float defaultBallShowDiameter = defaultBallDiameter * 1f;
 
             Bone bubbleBone = m_animation.Skeleton.FindBone(m_bubbleBone);
