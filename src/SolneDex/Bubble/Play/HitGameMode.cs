@@ -37,11 +37,11 @@ namespace SolneDex.Bubble.Play
         {
             base.CreateGameTarget();
 
-            var t = m_playScene.m_gameEnv.m_targetObjectTr;
+            var targetTr = m_playScene.m_gameEnv.m_targetObjectTr;
 
             // The target is added as a component on the scene's target object. The base Start
             // subscribes to its completion event right after this.
-            m_gamePlayTarget = t.gameObject.AddComponent<HitGameTarget>();
+            m_gamePlayTarget = targetTr.gameObject.AddComponent<HitGameTarget>();
         }
     }
 }

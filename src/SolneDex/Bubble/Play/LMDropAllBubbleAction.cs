@@ -27,9 +27,9 @@ namespace SolneDex.Bubble.Play
             {
                 // The next node is stored before OnBubbleHang runs, so the walk still continues if
                 // the hang call unlinks the current node.
-                var next = currNode;
+                var node = currNode;
                 currNode = currNode.Next;
-                var bubble = next.Value;
+                var bubble = node.Value;
                 if (bubble.m_isAlive)
                 {
                     bubble.OnBubbleHang();
@@ -40,8 +40,7 @@ namespace SolneDex.Bubble.Play
 
         public static LMDropAllBubbleAction Create()
         {
-            var action = new LMDropAllBubbleAction();
-            return action;
+            return new LMDropAllBubbleAction();
         }
         #endregion
     }

@@ -38,11 +38,11 @@ namespace SolneDex.Bubble.Play
             LinkedListNode<GridSpaceContainer> currNode = spaceVisibility.m_visibleGridSpaceUIList.First;
             while (currNode != null)
             {
-                var h_node = currNode;
+                var node = currNode;
                 // The next node is stored before the current one is handled, so the walk continues
                 // even if the current node is unlinked.
                 currNode = currNode.Next;
-                var bubbleEntity = h_node.Value.m_bubbleEntity;
+                var bubbleEntity = node.Value.m_bubbleEntity;
                 switch (bubbleEntity.m_bubbleType)
                 {
                     case BubbleType.Type.RegularBubble:

@@ -26,9 +26,8 @@ namespace SolneDex.Bubble.Play
 		private HexPoint GetPivotPoint()
 		{
 			var pivotPoint = PlaySceneSettings.Instance.levelDefinition.pivotPoint;
-			HexPoint hexPoint = GameUtil.OffsetPointToHexPoint(
+			return GameUtil.OffsetPointToHexPoint(
 				pivotPoint.x, pivotPoint.y);
-			return hexPoint;
 		}
 
 		protected override void OnBeforeLoadLevelData(OnBeforeLoadLevelDataEvent e)

@@ -83,25 +83,25 @@ namespace SolneDex.Bubble.Play.Handler
         }
 
         /// <summary>
-        /// Fires up to pubCount bubbles from the ammo queue straight up at speed 20, one per
+        /// Fires up to punishmentCount bubbles from the ammo queue straight up at speed 20, one per
         /// iteration.
         /// </summary>
-        private IEnumerator StartPunishmentBubble(int pubCount)
+        private IEnumerator StartPunishmentBubble(int punishmentCount)
         {
-            var v = Vector2.up;
+            var direction = Vector2.up;
             BubbleShooterManager mgr = this.FindObjectOfTypeInCache<BubbleShooterManager>();
-            while (pubCount-- > 0)
+            while (punishmentCount-- > 0)
             {
                 // 1. 采用之前的弹药库来惩罚玩家
                 BubbleEntity bubble = mgr.InstanceTopAmmoInQueue();
                 if (bubble != null)
                 {
                     // 射出去
-                    bubble.Shoot(v, 20);
+                    bubble.Shoot(direction, 20);
                     mgr.UpdateQueueCountLabel();
                     continue;
                 }
-                // Stops early once the ammo queue is empty, so fewer than pubCount bubbles may be
+                // Stops early once the ammo queue is empty, so fewer than punishmentCount bubbles may be
                 // fired.
                 yield break;
             }
