@@ -61,8 +61,7 @@ namespace SolneDex.Bubble.Play
         {
             // Each bucket must have a child named "bucket" with a SpriteRenderer and a sprite;
             // otherwise this throws.
-            var bounds = bucket.transform.Find("bucket").GetComponent<SpriteRenderer>().sprite.bounds;
-            return bounds;
+            return bucket.transform.Find("bucket").GetComponent<SpriteRenderer>().sprite.bounds;
         }
 
         // Caculate all collectors.

@@ -43,7 +43,7 @@ namespace SolneDex.Bubble.Play
 	    /// </summary>
 	    public Sprite GetColorSprite(BubbleColor.Color c)
 	    {
-	        if ((int)c == 0)
+	        if (c == BubbleColor.Color.None)
 	        {
 	            Debug.LogError("cannot get sprite for color none");
 	            return null;
