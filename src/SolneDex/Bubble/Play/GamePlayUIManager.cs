@@ -289,7 +289,7 @@ namespace SolneDex.Bubble.Play
             barDownObjectRt.sizeDelta = new Vector2(barDownObjectRt.sizeDelta.x, barDownHeight);
         }
 
-        private void RebuiltUiCanvas()
+        private void RebuildUiCanvas()
         {
             LayoutRebuilder.MarkLayoutForRebuild(m_uiCanvas.GetComponent<RectTransform>());
         }
@@ -323,7 +323,7 @@ namespace SolneDex.Bubble.Play
         /// The bars are shown only when the screen is taller than wide. In landscape and on square
         /// screens they are deactivated.
         /// </summary>
-        private void UpdateBarVisiblity()
+        private void UpdateBarVisibility()
         {
             bool isPortrait = Screen.height > Screen.width;
 
@@ -460,13 +460,13 @@ namespace SolneDex.Bubble.Play
 
             LayoutTopBottomBar();
 
-            UpdateBarVisiblity();
+            UpdateBarVisibility();
 
             UpdateUICanvasScaler();
 
             LayoutBackground();
 
-            RebuiltUiCanvas();
+            RebuildUiCanvas();
 
             yield return null;
 
