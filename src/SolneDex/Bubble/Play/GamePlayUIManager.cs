@@ -234,7 +234,7 @@ namespace SolneDex.Bubble.Play
         /// edge when there is no BucketCollectorManager, up to 0.2 above the turret top. Its width
         /// is the play area width. It reads turret bounds, so it must run after LayoutShooter.
         /// </summary>
-        private void LayoutGadageRegion()
+        private void LayoutGadgetRegion()
         {
             float wallY = -m_gameCamera.orthographicSize;
 
@@ -253,15 +253,15 @@ namespace SolneDex.Bubble.Play
 
             const float PADDING = 0.2f;
 
-            var gadageTopY = turretTopY + PADDING;
+            var gadgetTopY = turretTopY + PADDING;
 
-            float gadageBottomY = wallY + 0.5f;
+            float gadgetBottomY = wallY + 0.5f;
 
-            r.height = gadageTopY - gadageBottomY;
+            r.height = gadgetTopY - gadgetBottomY;
 
             r.width = m_gameLevel.m_playArea.width;
 
-            r.center = new Vector2(m_gameFrame.center.x, gadageBottomY + r.height / 2f);
+            r.center = new Vector2(m_gameFrame.center.x, gadgetBottomY + r.height / 2f);
 
             CurrentEventManager.Publish(new OnSetupGadageRegionEvent()
             {
@@ -452,7 +452,7 @@ namespace SolneDex.Bubble.Play
         /// Steps before the yield change the camera, the canvas scaler and the bars. The one-frame
         /// wait lets the canvas rebuild, so the target icon read later by SetupTargetPosition sits
         /// at its laid-out position. The shooter must be laid out before UpdatePlayArea and
-        /// LayoutGadageRegion, because both read the turret bounds.
+        /// LayoutGadgetRegion, because both read the turret bounds.
         /// </summary>
         private IEnumerator _startLayout()
         {
@@ -476,7 +476,7 @@ namespace SolneDex.Bubble.Play
 
             UpdatePlayArea();
 
-            LayoutGadageRegion();
+            LayoutGadgetRegion();
 
             SetupTargetPosition();
 
